@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BombTrigger : MonoBehaviour
+{
+
+    public int BombHits;
+}
