@@ -369,18 +369,18 @@ public class ItemNew : MonoBehaviour
                 float OutlinesAddX = 0;
                 for (int i = 0; i < MyItemList.Count; i++)
                 {
-                    GameObject _Outline = GameObject.CreatePrimitive(PrimitiveType.Quad);
-                    Renderer _OutlineRend = _Outline.GetComponent<Renderer>();
+                    GameObject _OutlineQuad = GameObject.CreatePrimitive(PrimitiveType.Quad);
+                    Renderer _OutlineRend = _OutlineQuad.GetComponent<Renderer>();
                     _OutlineRend.material = Instantiate(this.Icon_Renderer.material);
                     _OutlineRend.material.color = Color.white * 0.5f;
                     _OutlineRend.material.mainTexture = (Texture)ItemList.Items[MyItemList[i]]["IconTex"];
-                    _Outline.transform.parent = this._Transform;
-                    _Outline.transform.localScale = new Vector3(5 * ((_OutlineRend.material.mainTexture.width * 1f) / (_OutlineRend.material.mainTexture.height * 1f)), 5, 1) * 0.8f;
-                    _Outline.transform.parent = this.StatText_Transform;
-                    _Outline.transform.position = this.StatText_Transform.GetComponent<Renderer>().bounds.center + Vector3.up * this.StatText_Transform.GetComponent<Renderer>().bounds.extents.y;
-                    _Outline.transform.position = _Outline.transform.position + Vector3.up * (_Outline.transform.lossyScale.y * 0.5f);
-                    ItemsT.Add(_Outline.transform);
-                    OutlinesAddX += _Outline.transform.lossyScale.x + 1f;
+                    _OutlineQuad.transform.parent = this._Transform;
+                    _OutlineQuad.transform.localScale = new Vector3(5 * ((_OutlineRend.material.mainTexture.width * 1f) / (_OutlineRend.material.mainTexture.height * 1f)), 5, 1) * 0.8f;
+                    _OutlineQuad.transform.parent = this.StatText_Transform;
+                    _OutlineQuad.transform.position = this.StatText_Transform.GetComponent<Renderer>().bounds.center + Vector3.up * this.StatText_Transform.GetComponent<Renderer>().bounds.extents.y;
+                    _OutlineQuad.transform.position = _OutlineQuad.transform.position + Vector3.up * (_OutlineQuad.transform.lossyScale.y * 0.5f);
+                    ItemsT.Add(_OutlineQuad.transform);
+                    OutlinesAddX += _OutlineQuad.transform.lossyScale.x + 1f;
                 }
                 float OutlinesOffsetX = 0;
                 for (int i = 0; i < ItemsT.Count; i++)

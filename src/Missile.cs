@@ -269,7 +269,7 @@ public class Missile : MonoBehaviour {
 						_PlayerScript.CritRing_Timer = 8;
 						if(_PlayerScript.CritRing_FireRateScale < 1){
 							_PlayerScript.CritRing_FireRateScale += 0.2f;
-							_PlayerScript._PlayerStats.SetStats();
+							_PlayerScript._PlayerStats.SetStats(false);
 						}
 					}
 									

@@ -24,8 +24,8 @@ public class MobileJoystick : MonoBehaviour {
 			OldScreenHeight = Screen.height;
 
 			Center = new Vector2(Mathf.RoundToInt(Screen.width * 0.15f), Mathf.RoundToInt(Screen.height * 0.2f));
-			Vector3 Temp_WorldPos = _MainCamera.ScreenToWorldPoint(new Vector3(Center.x, Center.y,10));
-			Joystick.transform.position = new Vector3(Temp_WorldPos.x, Temp_WorldPos.y, Joystick.transform.position.z);
+			Vector3 Temp_CenterWorldPos = _MainCamera.ScreenToWorldPoint(new Vector3(Center.x, Center.y,10));
+			Joystick.transform.position = new Vector3(Temp_CenterWorldPos.x, Temp_CenterWorldPos.y, Joystick.transform.position.z);
 		}
 
 		Joystick_JumpDown = false;

@@ -372,6 +372,6 @@ public class Hub_Character : MonoBehaviour
 	private bool InputAccept(int LocalPlayer)
 	{
 		bool flag = true;
-		return MyInputManager.Input_ConfirmDown[LocalPlayer] || Input.GetKeyDown(KeyCode.Return) || (MyInputManager.PlayerInputType[LocalPlayer] == MyInputManager.PlayerInputTypes.Controller && MyInputManager.Input_JumpDown[LocalPlayer] == flag);
+		return MyInputManager.Input_ConfirmDown[LocalPlayer] || Input.GetKeyDown(KeyCode.Return) || (MyInputManager.PlayerInputType[LocalPlayer] == 1 && MyInputManager.Input_JumpDown[LocalPlayer] == flag);
 	}
 }

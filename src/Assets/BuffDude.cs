@@ -78,11 +78,11 @@ public class BuffDude : MonoBehaviour
 
 
 		_Animation["run_right"].speed = 13f;
-		_Animation.AddClip(MyFunctions.MirrorAnimationClip(_Animation, _Animation_rootJoint, _Animation["run_right"].clip), "run_left");
+		_Animation.AddClip(MyFunctions.MyFunctions.MirrorAnimationClip(_Animation, _Animation_rootJoint, _Animation["run_right"].clip), "run_left");
 		_Animation["run_left"].speed = 13f;
 
 		_Animation["punch_left"].speed = 2f;
-		_Animation.AddClip(MyFunctions.MirrorAnimationClip(_Animation, _Animation_rootJoint, _Animation["punch_left"].clip), "punch_right");
+		_Animation.AddClip(MyFunctions.MyFunctions.MirrorAnimationClip(_Animation, _Animation_rootJoint, _Animation["punch_left"].clip), "punch_right");
 		_Animation["punch_right"].speed = 2f;
 
 		_Animation["jump_start"].speed = 1.5f;

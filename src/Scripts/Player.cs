@@ -38,7 +38,7 @@ public partial class Player : MonoBehaviour
 		yield break;
 	}
 
-	IEnumerator TeleportDelayed (Vector3 pos, float time)
+	IEnumerator TeleportHold (Vector3 pos, float time)
 	{
 		while (time > 0) {
 			time -= Time.deltaTime;

@@ -489,10 +489,15 @@ public partial class Player : MonoBehaviour
     IEnumerator DoItemRerollMaster(int ItemViewID,int PlayerID)
     {
         Vector3 ItemPos = PhotonView.Find(ItemViewID).transform.position;
-        _GameEvents.DoSpawnEffect.Invoke(ItemPos);
+        int _Rarity = (int)ItemList.Items[PhotonView.Find(ItemViewID).GetComponent<ItemNew>().ItemID]["Rarity"];
+        PhotonNetwork.InstantiateSceneObject("ItemReroll", ItemPos, Quaternion.identity, 0, null);
         PhotonNetwork.Destroy(PhotonView.Find(ItemViewID));
         yield return new WaitForSeconds(0.35f);
-        PhotonNetwork.Instantiate(_ItemManager.ItemNewObj.name, ItemPos, Quaternion.identity,0, new object[] { _ItemManager.GetRandomItemID() , PlayerID, false });
+        int ItemID = _Rarity == 10 ? MyFunctions.MyFunctions.GetRandomItem_Active(ref _Rarity) : MyFunctions.MyFunctions.GetRandomItem(ref _Rarity);
+        PhotonNetwork.InstantiateSceneObject("ItemNew", ItemPos, Quaternion.identity, 0, new object[] { "ItemID:" + ItemID });
+        ExitGames.Client.Photon.Hashtable ExitProps = new ExitGames.Client.Photon.Hashtable();
+        ExitProps.Add("ItemSpawned" + ItemID, 0);
+        PhotonNetwork.room.SetCustomProperties(ExitProps);
     }
 
     [PunRPC]

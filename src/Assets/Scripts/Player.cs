@@ -280,6 +280,7 @@ public partial class Player : MonoBehaviour {
 	void Start (){
 	
 		_PlayerStats = GetComponent<PlayerStats>();
+		_PlayerItems = GetComponent<PlayerItems>();
 		
 		_Transform = transform;
 		_CharacterController = GetComponent<CharacterController>();

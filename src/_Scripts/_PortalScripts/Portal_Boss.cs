@@ -134,7 +134,7 @@ foreach (MyFunctions.PlayerComponents C in MainNetwork.PlayersComponents) {
 			Text_Transform.localScale = Vector3.Lerp (Text_Transform.localScale, Vector3.one * 0.63f, 5 * Time.deltaTime);
 			bool still_porting = true;
 foreach (MyFunctions.PlayerComponents C in MainNetwork.PlayersComponents) {
-				if (C._Player.AnimState != (int)PlayerScript.States.Statues) {
+				if (C._Player.AnimState != -10) {
 					if (C._Transform.position.y > -9000) {
 						still_porting = false;
 					}
@@ -178,7 +178,7 @@ for (int i = Mathf.RoundToInt(10*(1-TraversingPortalTimer/6)); i > 0; i--) {
 						PlayerIsPorting = false;
 						LastTimePortalUsed = Time.time;
 						if (!IsVillainPortal) {
-							MainNetwork.GenerateLevel (true);
+							MainNetwork.GenerateLevel (true, false);
 						} else {
 foreach (Transform child in LevelMaster._Transform) {
 								LevelSettings child_LevelSettings = child.GetComponent <LevelSettings> ();

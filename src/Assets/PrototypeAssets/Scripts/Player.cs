@@ -594,7 +594,7 @@ public partial class Player : MonoBehaviour
 
 			if (LocalPlayer > 0)
 			{
-				StartCoroutine(TeleportDelayed(pos, 1f + (0.25f * LocalPlayer)));
+				StartCoroutine(TeleportHold(pos, 1f + (0.25f * LocalPlayer)));
 			}
 
 			Current_LevelSettings = ((LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(pos.z / 100) * 100]);

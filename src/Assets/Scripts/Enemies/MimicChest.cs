@@ -459,7 +459,7 @@ public class MimicChest : MonoBehaviour
         {
             List<object> instantiationData = new List<object>();
             instantiationData.Add("IsSecret");
-            PhotonNetwork.InstantiateSceneObject("ChestMedium", _EnemyVars._LevelSettings.ItemRoom_ItemSpawnPos + Vector3.forward * _Transform.position.z, Quaternion.identity, 0, instantiationData.ToArray());
+            PhotonNetwork.InstantiateSceneObject("ChestMedium", (Vector3)_EnemyVars._LevelSettings.ItemRoom_ItemSpawnPos + Vector3.forward * _Transform.position.z, Quaternion.identity, 0, instantiationData.ToArray());
 
             int itemID = ItemList.ItemNameToID("MimicsBlessing");
 

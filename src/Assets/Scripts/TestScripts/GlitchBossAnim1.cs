@@ -336,7 +336,7 @@ public class GlitchBossAnim1 : MonoBehaviour
 				{
 					if(!PhotonNetwork.room.CustomProperties.ContainsKey("PlayGlitchBossAnimQuit"))
 					{
-						Hashtable Prop = new Hashtable(){{"PlayGlitchBossAnimQuit", true}};
+						ExitGames.Client.Photon.Hashtable Prop = new ExitGames.Client.Photon.Hashtable(){{"PlayGlitchBossAnimQuit", true}};
 						PhotonNetwork.room.SetCustomProperties(Prop);
 					}
 				}

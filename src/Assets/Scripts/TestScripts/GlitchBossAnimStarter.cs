@@ -24,7 +24,7 @@ public class GlitchBossAnimStarter : MonoBehaviour
 		{
 			if(!PhotonNetwork.room.CustomProperties.ContainsKey("PlayGlitchBossAnimStarter"))
 			{
-				Hashtable Prop = new Hashtable(){{"PlayGlitchBossAnimStarter", true}};
+				ExitGames.Client.Photon.Hashtable Prop = new ExitGames.Client.Photon.Hashtable(){{"PlayGlitchBossAnimStarter", true}};
 				PhotonNetwork.room.SetCustomProperties(Prop);
 				print("PlayGlitchBossAnimStarter");
 				PhotonNetwork.InstantiateSceneObject("GlitchBossAnim1", transform.position + Vector3.right * 9999, Quaternion.identity, 0, null);

@@ -1,0 +1,121 @@
+// The host's part: builds the game's two scenes, loads scene 0 and runs frames headless, driven by plain
+// commands on standard input (see README). Prints each log line and, when it changes, what the GUI drew.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+namespace Start
+{
+	public static class Program
+	{
+		static string LastScreen = "";
+
+		public static void Main(string[] args)
+		{
+			GameScenes.Register();
+			UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0 || words[0].StartsWith("#"))
+				{
+					continue;
+				}
+				string rest = words.Length > 1 ? words[1] : "";
+				switch (words[0])
+				{
+					case "frames":
+						RunFrames(int.Parse(rest));
+						break;
+					case "press":
+						Input.SetKey(Key(rest), true);
+						RunFrames(1);
+						Input.SetKey(Key(rest), false);
+						RunFrames(1);
+						break;
+					case "hold":
+						Input.SetKey(Key(rest), true);
+						break;
+					case "release":
+						Input.SetKey(Key(rest), false);
+						break;
+					case "mouse":
+						MoveMouse(rest);
+						break;
+					case "click":
+						MoveMouse(rest);
+						Input.SetMouseButton(0, true);
+						RunFrames(1);
+						Input.SetMouseButton(0, false);
+						RunFrames(1);
+						break;
+					case "type":
+						Input.SetInputString(rest);
+						RunFrames(1);
+						Input.SetInputString("");
+						break;
+					case "screen":
+						Console.WriteLine(Screen(GUI.Drawn));
+						break;
+					default:
+						Console.WriteLine("unknown command: " + words[0]);
+						break;
+				}
+			}
+		}
+
+		static void RunFrames(int count)
+		{
+			for (int i = 0; i < count && !EngineHost.QuitRequested; i++)
+			{
+				EngineHost.Frame();
+				string screen = Screen(GUI.Drawn);
+				if (screen != LastScreen)
+				{
+					LastScreen = screen;
+					Console.WriteLine(screen);
+				}
+			}
+		}
+
+		// "X Y" in GUI coordinates (origin top left), or the text of a drawn element to aim at its centre.
+		static void MoveMouse(string where)
+		{
+			string[] xy = where.Split(' ');
+			Vector2 guiPos;
+			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+			{
+				guiPos = new Vector2(x, y);
+			}
+			else
+			{
+				GUIRecord target = GUI.Drawn.LastOrDefault(r => r.Text == where);
+				if (target.Text == null)
+				{
+					Console.WriteLine("nothing drawn reads: " + where);
+					return;
+				}
+				guiPos = new Vector2(target.Rect.x + target.Rect.width * 0.5f, target.Rect.y + target.Rect.height * 0.5f);
+			}
+			Input.SetMousePosition(new Vector3(guiPos.x, UnityEngine.Screen.height - guiPos.y, 0));
+		}
+
+		static KeyCode Key(string name)
+		{
+			return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+		}
+
+		public static string Screen(List<GUIRecord> drawn)
+		{
+			var lines = new List<string> { "--- screen (frame " + Time.frameCount + ") ---" };
+			foreach (GUIRecord r in drawn)
+			{
+				lines.Add(string.Format(CultureInfo.InvariantCulture, "{0,-9} ({1:0},{2:0} {3:0}x{4:0}) {5}", r.Kind, r.Rect.x, r.Rect.y, r.Rect.width, r.Rect.height, r.Text));
+			}
+			return string.Join("\n", lines);
+		}
+	}
+}

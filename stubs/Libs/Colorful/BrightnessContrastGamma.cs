@@ -1,0 +1,11 @@
+// Stand-in for Colorful FX's BrightnessContrastGamma image effect (no graphics device here): a camera component that draws nothing.
+using UnityEngine;
+
+namespace Colorful
+{
+	[ExecuteInEditMode]
+	[RequireComponent(typeof(Camera))]
+	public class BrightnessContrastGamma : MonoBehaviour
+	{
+	}
+}

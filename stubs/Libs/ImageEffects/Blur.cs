@@ -1,0 +1,11 @@
+// Stand-in for Unity Standard Assets' Blur image effect (no graphics device here): a camera component that draws nothing.
+using UnityEngine;
+
+namespace UnityStandardAssets.ImageEffects
+{
+	[ExecuteInEditMode]
+	[RequireComponent(typeof(Camera))]
+	public class Blur : MonoBehaviour
+	{
+	}
+}

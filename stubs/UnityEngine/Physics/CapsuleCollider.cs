@@ -1,0 +1,43 @@
+// Stand-in for UnityEngine's CapsuleCollider (no engine here): a segment along X, Y or Z grown by the radius, scaled as Unity does.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class CapsuleCollider : Collider
+	{
+		private Vector3 m_Center = Vector3.zero;
+		private float m_Radius = 0.5f;
+		private float m_Height = 2f;
+		private int m_Direction = 1;
+
+		public Vector3 center
+		{
+			get { return m_Center; }
+			set { m_Center = value; }
+		}
+
+		public float radius
+		{
+			get { return m_Radius; }
+			set { m_Radius = value; }
+		}
+
+		public float height
+		{
+			get { return m_Height; }
+			set { m_Height = value; }
+		}
+
+		// 0 = X, 1 = Y, 2 = Z.
+		public int direction
+		{
+			get { return m_Direction; }
+			set { m_Direction = value; }
+		}
+
+		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)
+		{
+			AppendCapsule(pose, scale, m_Center, Mathf.Clamp(m_Direction, 0, 2), m_Radius, m_Height, shapes);
+		}
+	}
+}
