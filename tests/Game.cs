@@ -1,17 +1,34 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
-// Runs the game as the start does: its scenes, scene 0 first, frame by frame, with a fresh save folder.
+// Runs the game as the start does: its scenes, scene 0 first, frame by frame, with a fresh save folder and the
+// game's static state as a new process has it.
 public static class Game
 {
 	public static void Start()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+		File.Delete(Path.Combine(Application.dataPath, "../SaveData.glitch"));
 		EngineHost.Reset();
+		ResetStatics();
 		global::Start.GameScenes.Register();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 		Frames(1);
+	}
+
+	// From the booted menu, plays offline as the menu's Play choice does: MainNetwork makes room "Off" and the hub is built.
+	public static void PlayOffline()
+	{
+		Frames(10);
+		PhotonNetwork.offlineMode = true;
+		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
+		{
+			EngineHost.Frame();
+		}
 	}
 
 	public static void Frames(int count)
@@ -20,5 +37,61 @@ public static class Game
 		{
 			EngineHost.Frame();
 		}
+	}
+
+	// The game's static fields as they stood before it first ran, copied back in before each run.
+	static Dictionary<FieldInfo, object> InitialStatics;
+
+	static void ResetStatics()
+	{
+		if (InitialStatics == null)
+		{
+			InitialStatics = new Dictionary<FieldInfo, object>();
+			foreach (System.Type type in typeof(MainNetwork).Assembly.GetTypes())
+			{
+				if (type.ContainsGenericParameters)
+				{
+					continue;
+				}
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+					{
+						InitialStatics[field] = Copy(field.GetValue(null));
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> initial in InitialStatics)
+		{
+			initial.Key.SetValue(null, Copy(initial.Value));
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value == null || value is string || value is System.Delegate || value is MemberInfo || value is UnityEngine.Object || value.GetType().IsPrimitive || value.GetType().IsEnum)
+		{
+			return value;
+		}
+		if (value is System.Array array && array.Rank == 1)
+		{
+			System.Array arrayCopy = (System.Array)array.Clone();
+			for (int i = 0; i < array.Length; i++)
+			{
+				arrayCopy.SetValue(Copy(array.GetValue(i)), i);
+			}
+			return arrayCopy;
+		}
+		object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+		for (System.Type type = value.GetType(); type != null; type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				field.SetValue(copy, Copy(field.GetValue(value)));
+			}
+		}
+		return copy;
 	}
 }
