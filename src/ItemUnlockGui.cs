@@ -64,6 +64,7 @@ public class ItemUnlockGui : MonoBehaviour
 					
 					if (NewProgress >= 100)
 					{
+						UnlockItem((int)NewUnlocks[0][1]);
 						State = 100;
 						Timer = 10.0f;
 						MatrixScaleValStartTime = Time.time;
@@ -268,6 +269,17 @@ public class ItemUnlockGui : MonoBehaviour
 	void UnlockItem(int _ItemID)
 	{
 		print("unlock item");
+		NewUnlocks.RemoveAt(0);
+
+		List<int> ItemIDs_Unlocked = ItemList.Load_UnlockedItems();
+		ItemIDs_Unlocked.Add(_ItemID);
+		ItemList.Save_UnlockedItems(ItemIDs_Unlocked);
+		PlayerPrefs.SetInt("NewUnlocked" + _ItemID.ToString(), 1);
+
+		Unlock_Icon = (Texture)ItemList.Items[_ItemID]["IconTex"];
+		Unlock_Rarity = (int)ItemList.Items[_ItemID]["Rarity"];
+		Unlock_StatText = ItemList.GetStatText(_ItemID, 1.1f, 0f);
+		Unlock_StatTextBlack = ItemList.GetStatText(_ItemID, 1.1f, 1f);
 	}
 	
 	void GiveExp()
@@ -275,7 +287,7 @@ public class ItemUnlockGui : MonoBehaviour
 		
 		ProgressAnim = 0;
 		
-		if (MainNetwork.RoomsCleared <= 0)
+		if (MainNetwork.RoomsCleared > 0)
 		{
 			
 			ProgressToSpend += (MainNetwork.RoomsCleared * 8);

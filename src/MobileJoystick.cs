@@ -56,5 +56,9 @@ public class MobileJoystick : MonoBehaviour {
 		}
 
 		JoystickVal = (JoystickPad.position.x - Joystick.position.x)/7;
+
+		MyInputManager.Input_MoveDir[0].x = JoystickVal;
+		if(Joystick_JumpDown) MyInputManager.Input_JumpDown[0] = true;
+		if(Joystick_JumpUp) MyInputManager.Input_JumpUp[0] = true;
 	}
 }

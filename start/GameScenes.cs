@@ -38,7 +38,8 @@ namespace Start
 			Make("LoadedLevels", mainNetwork.transform, typeof(LevelMaster));
 			GameObject mainMenu = Make("MainMenu", mainNetwork.transform, typeof(MainMenu));
 			Make("OuterColl", mainMenu.transform);
-			Make("InputManager", mainNetwork.transform, typeof(MyInputManager));
+			MyInputManager inputManager = Make("InputManager", mainNetwork.transform, typeof(MyInputManager)).GetComponent<MyInputManager>();
+			inputManager.AllInputStrings = Resources.Load<TextAsset>("AllInputStrings");
 			Make("TempNullEnemy", mainNetwork.transform);
 			GameObject zoneUnlockMsg = Make("ZoneUnlockMsg", null, typeof(ZoneUnlockMsg));
 			MainNetwork network = mainNetwork.AddComponent<MainNetwork>();
@@ -53,6 +54,7 @@ namespace Start
 			Make("Music", null, typeof(Music));
 			Make("DiscordController", null, typeof(DiscordController));
 			Make("ItemUnlockGui", null, typeof(ItemUnlockGui));
+			Make("UnlockManager", null, typeof(UnlockManager));
 			Make("LevelHeadline", null, typeof(LevelHeadline));
 			Make("MobileJoystick", null, typeof(MobileJoystick));
 		}

@@ -58,7 +58,7 @@ namespace Start
 						Input.SetInputString("");
 						break;
 					case "screen":
-						Console.WriteLine(Screen(GUI.Drawn));
+						Console.WriteLine(Screen(Drawn(GUI.Drawn)));
 						break;
 					default:
 						Console.WriteLine("unknown command: " + words[0]);
@@ -72,11 +72,11 @@ namespace Start
 			for (int i = 0; i < count && !EngineHost.QuitRequested; i++)
 			{
 				EngineHost.Frame();
-				string screen = Screen(GUI.Drawn);
-				if (screen != LastScreen)
+				string drawn = Drawn(GUI.Drawn);
+				if (drawn != LastScreen)
 				{
-					LastScreen = screen;
-					Console.WriteLine(screen);
+					LastScreen = drawn;
+					Console.WriteLine(Screen(drawn));
 				}
 			}
 		}
@@ -108,14 +108,19 @@ namespace Start
 			return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 		}
 
-		public static string Screen(List<GUIRecord> drawn)
+		static string Screen(string drawn)
 		{
-			var lines = new List<string> { "--- screen (frame " + Time.frameCount + ") ---" };
+			return "--- screen (frame " + Time.frameCount + ") ---" + drawn;
+		}
+
+		static string Drawn(List<GUIRecord> drawn)
+		{
+			var lines = new System.Text.StringBuilder();
 			foreach (GUIRecord r in drawn)
 			{
-				lines.Add(string.Format(CultureInfo.InvariantCulture, "{0,-9} ({1:0},{2:0} {3:0}x{4:0}) {5}", r.Kind, r.Rect.x, r.Rect.y, r.Rect.width, r.Rect.height, r.Text));
+				lines.Append(string.Format(CultureInfo.InvariantCulture, "\n{0,-9} ({1:0},{2:0} {3:0}x{4:0}) {5}", r.Kind, r.Rect.x, r.Rect.y, r.Rect.width, r.Rect.height, r.Text));
 			}
-			return string.Join("\n", lines);
+			return lines.ToString();
 		}
 	}
 }

@@ -113,7 +113,20 @@ public class ChallengesManager : MonoBehaviour
 
     public void DoUnlock(string _ChallengeName)
     {
-        
+        if (ChallengesDone.Contains(_ChallengeName)) return;
+        ChallengesDone.Add(_ChallengeName);
+
+        foreach (MyFunctions.ChallengeInfo _Challenge in ChallengesList)
+        {
+            if (_Challenge.Name != _ChallengeName) continue;
+
+            if (_Challenge.UnlockType == "Char")
+            {
+                CagedChar.JustUnlocked = _Challenge.Unlock;
+                UnlockManager.NewUnlocks.Add(new object[] { "UnlockChar", _Challenge.Unlock, _ChallengeName });
+            }
+            else UnlockManager.NewUnlocks.Add(new object[] { "UnlockItem", ItemList.ItemNameToID(_Challenge.Unlock), _ChallengeName });
+        }
     }
 
     public static void AddState(string _Challenge, object _State)
@@ -146,17 +159,17 @@ public class ChallengesManager : MonoBehaviour
 
     public static void SetStompChallenge()
     {
-     
+        PlayerPrefs.SetInt("StompChallenge", PlayerPrefs.GetInt("StompChallenge", 500) - 1);
     }
 
 
     public static void SetKill1000Challenge()
     {
-      
+        PlayerPrefs.SetInt("Kill1000Challenge", PlayerPrefs.GetInt("Kill1000Challenge", 1000) - 1);
     }
 
     public static void SetDie50TimesChallenge()
     {
-     
+        PlayerPrefs.SetInt("Die50TimesChallenge", PlayerPrefs.GetInt("Die50TimesChallenge", 50) - 1);
     }
 }

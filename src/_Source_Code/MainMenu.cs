@@ -195,7 +195,7 @@ public partial class MainMenu : MonoBehaviour {
 		}
 
 		PlayerName = PlayerPrefs.GetString ("PlayerName", "");
-		if (PlayerName == "") {
+		if (PlayerName == "" && SteamManager.Initialized) {
 			PlayerName = Steamworks.SteamFriends.GetPersonaName();
 			PlayerPrefs.SetString ("PlayerName", PlayerName);
 		}

@@ -14,6 +14,7 @@ public enum PhotonTargets
 public enum ClientState
 {
 	PeerCreated = 1,
+	JoinedLobby = 4,
 	Joined = 9,
 	Disconnected = 15,
 	ConnectedToMaster = 16

@@ -3,6 +3,7 @@
 public class ErrorCode
 {
 	public const short GameDoesNotExist = 32758;
+	public const short NoRandomMatchFound = 32760;
 }
 
 public class RoomOptions
@@ -11,6 +12,7 @@ public class RoomOptions
 	public byte MaxPlayers;
 	public int PlayerTtl;
 	public int EmptyRoomTtl;
+	public bool IsVisible = true;
 }
 
 public class TypedLobby

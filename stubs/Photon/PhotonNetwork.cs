@@ -182,6 +182,19 @@ public static class PhotonNetwork
 			return false;
 		}
 		EnterRoom(roomName);
+		room.IsVisible = roomOptions == null || roomOptions.IsVisible;
+		return true;
+	}
+
+	// Online, no other client exists, so no room is open to join.
+	public static bool JoinRandomRoom()
+	{
+		if (onlineState != ClientState.ConnectedToMaster)
+		{
+			Debug.LogError("JoinRandomRoom failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnJoinedLobby or OnConnectedToMaster.");
+			return false;
+		}
+		SendMonoMessage("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
 		return true;
 	}
 
@@ -268,10 +281,29 @@ public static class PhotonNetwork
 		SendMonoMessage("OnLeftRoom");
 	}
 
-	// No lobby is ever joined here (the game calls no JoinLobby and autoJoinLobby is off), so there is none to leave.
+	// The default lobby (autoJoinLobby is off: only JoinLobby enters it); its room list comes at once.
+	public static bool JoinLobby()
+	{
+		if (onlineState != ClientState.ConnectedToMaster)
+		{
+			Debug.LogError("JoinLobby() failed. Client is not on Master Server or not yet ready to call operations. Wait for callback: OnConnectedToMaster.");
+			return false;
+		}
+		onlineState = ClientState.JoinedLobby;
+		SendMonoMessage("OnJoinedLobby");
+		SendMonoMessage("OnReceivedRoomListUpdate");
+		return true;
+	}
+
 	public static bool LeaveLobby()
 	{
-		return false;
+		if (onlineState != ClientState.JoinedLobby)
+		{
+			return false;
+		}
+		onlineState = ClientState.ConnectedToMaster;
+		SendMonoMessage("OnLeftLobby");
+		return true;
 	}
 
 	// No other client exists, so no room is listed.

@@ -81,6 +81,7 @@ public class MainNetwork : MonoBehaviour
     public static GameObject _MouseCursor;
     public GameObject ZoneUnlockMsg;
     public static GameObject _ZoneUnlockMsg;
+    public static GameObject _ItemUnlockGui;
     public static ChallengesManager _ChallengesManager;
 
     public static Hashtable PickupsThatCouldNotBeDropped = new Hashtable();
@@ -150,6 +151,7 @@ public class MainNetwork : MonoBehaviour
         MainNetwork._MouseCursor = GameObject.Find("MouseCursor");
         MainNetwork._MyInputManager = GameObject.Find("InputManager").GetComponent<MyInputManager>();
         MainNetwork._ZoneUnlockMsg = this.ZoneUnlockMsg;
+        MainNetwork._ItemUnlockGui = GameObject.Find("ItemUnlockGui");
         MainNetwork._ChallengesManager = GameObject.Find("ChallengesManager").GetComponent<ChallengesManager>();
         MainNetwork.ButtonClick = GameObject.Find("Audio_ButtonClick").GetComponent<AudioSource>();
 
@@ -515,6 +517,7 @@ public class MainNetwork : MonoBehaviour
                 {
                     SetDeathTime = false;
                     PlayerPrefs.SetString("DeathTime", System.DateTime.Now.Year.ToString() + "," + System.DateTime.Now.Month.ToString() + "," + System.DateTime.Now.Day.ToString() + "," + System.DateTime.Now.Hour.ToString() + "," + System.DateTime.Now.Minute.ToString() + "," + System.DateTime.Now.Second.ToString());
+                    _ItemUnlockGui.SetActive(true);
                 }
             }
             else
@@ -604,6 +607,33 @@ public class MainNetwork : MonoBehaviour
 
             if (MyPlayer != null)
             {
+                // Drop pickers (IngameGui): the drop key with the stats shown picks an item, with a direction a coin count; confirm drops, the drop key again closes
+                if (MyInputManager.Input_DropCoinsDown[0] && (DoDropItem > 0 || MyInputManager.Input_ShowStats[0] || MyInputManager.Input_MoveDir[0].x != 0))
+                {
+                    DoDropItem = (DoDropItem > 0) ? 0 : (MyInputManager.Input_ShowStats[0] ? 1 : 2);
+                    IngameGui.ItemToDrop = 0;
+                    MyInputManager.Input_DropCoinsDown[0] = false;
+                }
+                if (DoDropItem > 0 && MyInputManager.Input_ConfirmDown[0])
+                {
+                    ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
+                    if (DoDropItem == 1)
+                    {
+                        List<short> ListItems = new List<short>((short[])PhotonNetwork.room.CustomProperties[MyPlayerPhotonView.viewID.ToString() + "ItemList"]);
+                        _PhotonView.RPC("DropItem", PhotonTargets.MasterClient, MyPlayerPhotonView.viewID, (int)ListItems[IngameGui.ItemToDrop], string.Empty);
+                        ListItems.RemoveAt(IngameGui.ItemToDrop);
+                        hash.Add(MyPlayerPhotonView.viewID.ToString() + "ItemList", ListItems.ToArray());
+                    }
+                    else
+                    {
+                        _PhotonView.RPC("DropCoinsB", PhotonTargets.MasterClient, MyPlayerPhotonView.viewID, MyPlayer.position, IngameGui.ItemToDrop + 1);
+                        hash.Add(MyPlayerPhotonView.viewID.ToString() + "Coins", (int)PhotonNetwork.room.CustomProperties[MyPlayerPhotonView.viewID.ToString() + "Coins"] - (IngameGui.ItemToDrop + 1));
+                    }
+                    PhotonNetwork.room.SetCustomProperties(hash);
+                    DoDropItem = 0;
+                    MyInputManager.Input_ConfirmDown[0] = false;
+                }
+
                 for (int pi = 0; pi < 4; pi++)
                 {
                     if (MyInputManager.Input_DropCoinsDown[pi] && MainNetwork.LocalPlayersEnabled[pi] && MyInputManager.Input_MoveDir[pi].x == 0)

@@ -499,8 +499,9 @@ namespace UnityEngine
 		// a Transform at a blank child's transform, another component at an inactive child carrying it (so a blank
 		// script does not run and a blank collider or camera is not found), an asset at a new blank asset; each
 		// named after the field, the children hidden (HideFlags.HideInHierarchy: Find and FindObjectsOfType skip
-		// them). An array of such gets an empty array. Fields hidden from the inspector and plain C# fields stay.
-		public static void FillBlankReferences(Component c)
+		// them). An array of such gets an empty array. Fields hidden from the inspector, plain C# fields and the fields
+		// named in none (set to None) stay.
+		public static void FillBlankReferences(Component c, ICollection<string> none = null)
 		{
 			if (!(c is MonoBehaviour))
 			{
@@ -510,7 +511,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!Object.IsSerialized(f) || f.GetCustomAttribute<HideInInspector>() != null || f.GetValue(c) != null)
+					if (!Object.IsSerialized(f) || f.GetCustomAttribute<HideInInspector>() != null || f.GetValue(c) != null || none != null && none.Contains(f.Name))
 					{
 						continue;
 					}

@@ -7,7 +7,7 @@
 // MonoBehaviour of the same name when there is one (with blank parts for its unset references), for an asset a
 // blank instance of the asked type. Resources.Load(path) without a type asks for the type the calling code casts
 // the result to ((Material)Resources.Load(..) or Resources.Load(..) as Texture), read from the caller's IL right
-// after the call; without a cast it asks for a GameObject.
+// after the call; without a cast it gives the asset of the file at that path, else a GameObject.
 //
 // The json prefab shape (comments and trailing commas allowed):
 // {
@@ -25,8 +25,8 @@
 // class; for a reference to a UnityEngine.Object: a path inside the same prefab ("" the root, "child/grandchild",
 // "child/grandchild:TypeName" for a given component; a Transform or component field takes that object's
 // transform or component of the field's type), {"asset": "TypeName"} for a blank asset, {"resource": "path"}
-// for what Resources.Load(path) gives for the field's type. Fields left unset get blank parts
-// (EngineHost.FillBlankReferences).
+// for what Resources.Load(path) gives for the field's type, null for none (the inspector's None). Fields left unset
+// get blank parts (EngineHost.FillBlankReferences).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,7 +83,8 @@ namespace UnityEngine
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Object Load(string path)
 		{
-			return Load(path, AskedType() ?? typeof(GameObject));
+			string file = FindFile(path, typeof(Object));
+			return Load(path, AskedType() ?? (file != null ? FileType(file) : typeof(GameObject)));
 		}
 
 		public static T Load<T>(string path) where T : Object
@@ -444,7 +445,15 @@ namespace UnityEngine
 					}
 					foreach (KeyValuePair<Component, JsonElement> e in fields)
 					{
-						EngineHost.FillBlankReferences(e.Key);
+						List<string> none = new List<string>();
+						foreach (JsonProperty p in e.Value.EnumerateObject())
+						{
+							if (p.Value.ValueKind == JsonValueKind.Null)
+							{
+								none.Add(p.Name);
+							}
+						}
+						EngineHost.FillBlankReferences(e.Key, none);
 					}
 					return root;
 				}

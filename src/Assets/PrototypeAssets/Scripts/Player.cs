@@ -259,7 +259,7 @@ public partial class Player : MonoBehaviour
 				GameObject ClosestChest = null;
 				foreach (GameObject _Obj in LevelMaster.LevelObjects)
 				{
-					if (_Obj != null && _Obj.name.Contains("Chest"))
+					if (_Obj != null && _Obj.GetComponent<TreasureChest>() != null)
 					{
 						if (Mathf.Abs(_Obj.transform.position.z - _Transform.position.z) < 5f && Vector2.Distance(_Obj.transform.position, _Transform.position) <= 6f)
 						{

@@ -12,5 +12,9 @@ public class FailyUnlock : MonoBehaviour
 	}
 	
 	void Update(){
+		if(DoUnlock && _LevelSettings.EnemyCount <= 0 && _LevelSettings.EnemyWave >= _LevelSettings.EnemyList.Count){
+			DoUnlock = false;
+			MainNetwork._ChallengesManager.DoUnlock("Faily");
+		}
 	}
 }

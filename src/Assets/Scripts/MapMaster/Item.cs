@@ -143,7 +143,7 @@ public class Item : MonoBehaviour {
 	}
 
 	void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged){
-		if (PhotonNetwork.room.CustomProperties["Level"] != null && (string)PhotonNetwork.room.CustomProperties["Level"] != MainNetwork._Level_Name) {
+		if (PhotonNetwork.room.CustomProperties["Level"] != null && PhotonNetwork.room.CustomProperties["Level"].ToString() != MainNetwork._Level_Name) {
 		}
 	}
 }

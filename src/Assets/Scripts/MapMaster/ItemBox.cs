@@ -155,7 +155,7 @@ public class ItemBox : MonoBehaviour {
 		State = 1;
 		Timer = 1;
 		BoxParticles.Stop ();
-		IngameGui.LevelArray_SomeSecretTaken_Hash.Add((Vector2)PhotonView.Find(PlayerID).owner.CustomProperties["CurrentLevel"]);
+		IngameGui.LevelArray_SomeSecretTaken_Hash.Add((Vector2)PhotonNetwork.room.CustomProperties[PlayerID.ToString() + "CurrentLevel"]);
 
 	}
 }

@@ -15,6 +15,10 @@ public class GlitchBossAnimStarter : MonoBehaviour
 		LevelMaster.LevelObjects.Add(gameObject);
 		LevelMaster.LocalLevelObjects.Add(gameObject);
 		_LevelSettings = LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(transform.position.z/100)*100] as LevelSettings;
+
+		// a new level: the intro may play again
+		if(PhotonNetwork.isMasterClient)
+			PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable(){{"PlayGlitchBossAnimStarter", null}, {"PlayGlitchBossAnimQuit", null}});
 	}
 
 	void Update ()

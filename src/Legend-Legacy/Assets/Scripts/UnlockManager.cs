@@ -57,6 +57,32 @@ public class UnlockManager : MonoBehaviour {
 	}
 
 	void Update () {
+		// Pop in
+		MatrixScaleVal = Mathf.Clamp01(MatrixScaleVal - 3f * Time.deltaTime);
+		MatrixScaleY = Mathf.Lerp(1f, 0.9f + Mathf.SmoothStep(0f, 1f, Mathf.PingPong((Time.time - MatrixScaleValStartTime) * 10f, 1f)) * 0.9f, MatrixScaleVal);
+		MatrixScaleX = Mathf.Lerp(1f, 1f + Mathf.SmoothStep(0f, 1f, Mathf.PingPong((Time.time - MatrixScaleValStartTime) * 10f + 0.5f, 1f)) * 0.3f, MatrixScaleVal);
+
+		// Next unlock: { what, value, challenge accomplished (optional) }
+		if (State == 0 && NewUnlocks.Count > 0) {
+			object[] Unlock = NewUnlocks[0];
+			NewUnlocks.RemoveAt(0);
+			ChallengeUnlock = (Unlock.Length > 2) ? (string)Unlock[2] : string.Empty;
+			if ((string)Unlock[0] == "UnlockItem") UnlockItem((int)Unlock[1]);
+			if ((string)Unlock[0] == "UnlockChar") UnlockChar((string)Unlock[1]);
+			if ((string)Unlock[0] == "UnlockRandomSkin") UnlockRandomSkin();
+		}
+
+		// Shown until the time is up, then shrink out
+		if (State != 0) {
+			Timer -= Time.deltaTime;
+			if (Timer * 8f <= 1f) {
+				MatrixScaleY = Mathf.Clamp01(Timer * 8f);
+				MatrixScaleX = Mathf.Clamp01(Timer * 8f);
+			}
+			if (Timer <= 0f) {
+				State = 0;
+			}
+		}
 	}
 
 	// Give experience

@@ -330,6 +330,587 @@ public partial class MainMenu : MonoBehaviour
 
 	}
 	
+	void OnGUI()
+	{
+		if(LevelMaster.Level_ID != -1 && LevelMaster.IsCurrentlyLoadingLevel)
+		{
+			MainNetwork._MainMenu.SetActive(false); // the run starts or the next level loads
+			return;
+		}
+		
+		if(DoSetResolution > 0 && Time.time >= DoSetResolution)
+		{
+			DoSetResolution = 0;
+			Screen.SetResolution(Resolutions[ResSet].width, Resolutions[ResSet].height, Screen.fullScreen);
+		}
+		
+		GUI.depth = -20;
+		GUI.skin.font = _Font;
+		
+		ry = Screen.height / 1080f * Scale * IngameGui.GuiScale;
+		float ScreenX = Screen.width / ry;
+		float ScreenY = Screen.height / ry;
+		MatrixPosY = Screen.height * 0.5f * (1f - MatrixScaleY);
+		GUI.matrix = Matrix4x4.TRS(new Vector3(Screen.width * 0.5f * (1f - MatrixScaleX), MatrixPosY, 0), Quaternion.identity, new Vector3(ry * MatrixScaleX, ry * MatrixScaleY, 1f));
+		
+		Vector2[] Center = new Vector2[]{new Vector2(-0.5f, -0.5f)};
+		Vector2[] Arrows = new Vector2[]{new Vector2(-0.5f, -0.5f), new Vector2(-1f, 0), new Vector2(1f, 0)};
+		Color Grey = new Color(0.6f, 0.6f, 0.6f, 1f);
+		float X = ScreenX * 0.5f;
+		float Y = 120;
+		float Step = 66;
+		int Size = 46;
+		int Res = -1;
+		
+		MyBox(new Rect(X - 700, 0, 1400, ScreenY), new Color(0, 0, 0, 0.3f));
+		
+		// Name input
+		if(PlayerSetup_EditName || CreateRoom_EditName || JoinRoomByName_EditName)
+		{
+			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.5f - 100)}, new string[]{PlayerSetup_EditName ? "Your Name:" : "Room Name:"}, Size, Color.white, Center, false);
+			
+			GUI.color = Color.white;
+			GUI.skin.textField.fontSize = Size;
+			GUI.FocusControl("EditName");
+			GUI.SetNextControlName("EditName");
+			Rect FieldRect = new Rect(X - 400, ScreenY * 0.5f - 35, 800, 70);
+			if(PlayerSetup_EditName){PlayerName = GUI.TextField(FieldRect, PlayerName, 20);}
+			if(CreateRoom_EditName){RoomName = GUI.TextField(FieldRect, RoomName, 20);}
+			if(JoinRoomByName_EditName){SelectedRoom = GUI.TextField(FieldRect, SelectedRoom, 20);}
+			
+			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.5f + 100)}, new string[]{"'Return' to accept, 'Escape' to cancel"}, 30, Grey, Center, false);
+			
+			if(Input.GetKeyDown(KeyCode.Return))
+			{
+				if(PlayerSetup_EditName && PlayerName != string.Empty)
+				{
+					PlayerPrefs.SetString("PlayerName", PlayerName);
+					PhotonNetwork.playerName = PlayerName;
+				}
+				if(JoinRoomByName_EditName)
+				{
+					if(SelectedRoom == string.Empty)
+					{
+						RoomError_NoNameInput = Time.time + 3f;
+					}
+					else
+					{
+						MainNetwork.ResetGameOverStats();
+						PhotonNetwork.JoinRoom(SelectedRoom);
+					}
+				}
+			}
+			if(Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Escape))
+			{
+				PlayerName = PhotonNetwork.playerName;
+				PlayerSetup_EditName = false;
+				CreateRoom_EditName = false;
+				JoinRoomByName_EditName = false;
+			}
+			return;
+		}
+		
+		if(CurrentMenu == "Error")
+		{
+			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.4f)}, new string[]{"Steam is not running!"}, 70, Color.red, Center, false);
+			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.4f + 100)}, new string[]{"Please start the game through Steam."}, 40, Color.white, Center, false);
+			if(MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.4f + 250)}, new string[]{"Quit"}, Size, Color.white, Center, true) == 0)
+			{
+				Application.Quit();
+			}
+		}
+		else if(CurrentMenu == "Main")
+		{
+			if(LevelMaster.Level_ID == -1)
+			{
+				// Logo
+				Rect LogoRect = new Rect(X - 500, 40, 1000, 330);
+				GUI.color = LogoGlitchColor;
+				GUI.DrawTexture(new Rect(LogoRect.x + LogoGlitchDirLerped.x * LogoGlitchDist * 20f, LogoRect.y + LogoGlitchDirLerped.y * LogoGlitchDist * 20f, LogoRect.width, LogoRect.height), Logo_NoShadow, ScaleMode.ScaleToFit);
+				GUI.color = Color.white;
+				GUI.DrawTexture(LogoRect, Logo, ScaleMode.ScaleToFit);
+				Y = 450;
+				
+				bool CanPlay = PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated && !IsPingingServers;
+				if(CanContinue == -1)
+				{
+					CanContinue = ES3.Load<int>("Continue2", 0, MainNetwork._ES3Settings);
+				}
+				if(CanContinue == 1)
+				{
+					if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Continue"}, Size, CanPlay ? Color.white : Grey, Center, CanPlay) == 0)
+					{
+						MainNetwork.DoContinue = true;
+						MainNetwork.ResetGameOverStats();
+						PhotonNetwork.offlineMode = true;
+					}
+					Y += Step;
+				}
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Play"}, Size, CanPlay ? Color.white : Grey, Center, CanPlay) == 0)
+				{
+					MainNetwork.ResetGameOverStats();
+					PhotonNetwork.offlineMode = true;
+				}
+				Y += Step;
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Play Online"}, Size, Color.white, Center, true) == 0)
+				{
+					if(RoomName == string.Empty)
+					{
+						RoomName = GameObject.Find("MainNetwork").GetComponent<MainNetwork>().RoomName;
+					}
+					DoSwitchMenu("OnlineMenu");
+					if(!IsPingingServers)
+					{
+						StartCoroutine(PingRegions());
+					}
+				}
+				Y += Step;
+			}
+			else
+			{
+				Y = 250;
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back to Game"}, Size, Color.white, Center, true) == 0 && EnableAgainDelay < Time.time)
+				{
+					EnableAgainDelay = Time.time + 0.1f;
+					MainNetwork._MainMenu.SetActive(false);
+				}
+				Y += Step;
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{ShowSeed == -1 ? "Show Seed" : "Seed: " + ShowSeed.ToString()}, Size, Color.white, Center, true) == 0 && PhotonNetwork.room.CustomProperties.ContainsKey("Seed"))
+				{
+					ShowSeed = (int)PhotonNetwork.room.CustomProperties["Seed"];
+				}
+				Y += Step;
+			}
+			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Player Setup"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("PlayerSetup");
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Settings"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Settings");
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Controls"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Controls");
+			}
+			Y += Step;
+			if(LevelMaster.Level_ID != -1)
+			{
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Leave Game"}, Size, Color.white, Center, true) == 0)
+				{
+					PhotonNetwork.Disconnect();
+				}
+				Y += Step;
+			}
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Quit"}, Size, Color.white, Center, true) == 0)
+			{
+				Application.Quit();
+			}
+		}
+		else if(CurrentMenu == "PlayerSetup")
+		{
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Player Setup"}, 70, Color.white, Center, false);
+			Y += Step * 2;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Name: " + PlayerName}, Size, Color.white, Center, true) == 0)
+			{
+				PlayerSetup_EditName = true;
+			}
+			Y += Step;
+			
+			int LocalPlayers = 1;
+			for(int i = 1; i < 4; i++)
+			{
+				if(MainNetwork.LocalPlayersEnabled[i]){LocalPlayers = i + 1;}
+			}
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Local Players: " + LocalPlayers.ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){LocalPlayers = LocalPlayers % 4 + 1;}
+			if(Res == 1){LocalPlayers = Mathf.Max(1, LocalPlayers - 1);}
+			if(Res == 2){LocalPlayers = Mathf.Min(4, LocalPlayers + 1);}
+			for(int i = 1; i < 4; i++)
+			{
+				MainNetwork.LocalPlayersEnabled[i] = i < LocalPlayers;
+			}
+			Y += Step * 2;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "Settings")
+		{
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Settings"}, 70, Color.white, Center, false);
+			Y += Step * 1.5f;
+			
+			string[] VolumeGroups = new string[]{"Master", "Music", "Sound"};
+			string[] VolumeKeys = new string[]{"GlobalVolume_v4", "MusicVolume_v4", "SoundVolume_v4"};
+			for(int i = 0; i < VolumeGroups.Length; i++)
+			{
+				float Volume = MainNetwork.GetVolume(VolumeGroups[i]);
+				Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{VolumeGroups[i] + " Volume: " + Mathf.RoundToInt(Volume * 100).ToString() + "%", "<", ">"}, Size, Color.white, Arrows, true);
+				if(Res == 0){Volume = Volume >= 0.99f ? 0 : Volume + 0.1f;}
+				if(Res == 1){Volume -= 0.1f;}
+				if(Res == 2){Volume += 0.1f;}
+				if(Res >= 0)
+				{
+					Volume = Mathf.Clamp01(Mathf.Round(Volume * 10) / 10f);
+					MainNetwork.SetVolume(VolumeGroups[i], Volume);
+					PlayerPrefs.SetFloat(VolumeKeys[i], Volume);
+				}
+				Y += Step;
+			}
+			
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Resolution: " + Resolutions[ResSet].width.ToString() + "x" + Resolutions[ResSet].height.ToString() + " " + GetAspectRatio(Resolutions[ResSet]), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){DoSetResolution = Time.time;}
+			if(Res == 1){ResSet = Mathf.Max(0, ResSet - 1); DoSetResolution = Time.time + 1f;}
+			if(Res == 2){ResSet = Mathf.Min(Resolutions.Length - 1, ResSet + 1); DoSetResolution = Time.time + 1f;}
+			Y += Step;
+			
+			int VSync = PlayerPrefs.GetInt("VSync", 0);
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"VSync: " + (VSync == 1 ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				PlayerPrefs.SetInt("VSync", 1 - VSync);
+				QualitySettings.SetQualityLevel(1 - VSync, true);
+			}
+			Y += Step;
+			
+			int[] MaxFps = new int[]{30, 60, 120, 144, 240};
+			int FpsSet = System.Array.IndexOf(MaxFps, Application.targetFrameRate);
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Max FPS: " + Application.targetFrameRate.ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){FpsSet = (FpsSet + 1) % MaxFps.Length;}
+			if(Res == 1){FpsSet = Mathf.Max(0, FpsSet - 1);}
+			if(Res == 2){FpsSet = Mathf.Min(MaxFps.Length - 1, FpsSet + 1);}
+			if(Res >= 0)
+			{
+				Application.targetFrameRate = MaxFps[FpsSet];
+				PlayerPrefs.SetInt("MaxFps2", MaxFps[FpsSet]);
+			}
+			Y += Step;
+			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Show FPS: " + (IngameGui.ShowFps ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				IngameGui.ShowFps = !IngameGui.ShowFps;
+				PlayerPrefs.SetInt("ShowFps", IngameGui.ShowFps ? 1 : 0);
+			}
+			Y += Step;
+			
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"GUI Scale: " + Mathf.RoundToInt(IngameGui.GuiScale * 100).ToString() + "%", "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){IngameGui.GuiScale = IngameGui.GuiScale >= 1.49f ? 0.5f : IngameGui.GuiScale + 0.1f;}
+			if(Res == 1){IngameGui.GuiScale -= 0.1f;}
+			if(Res == 2){IngameGui.GuiScale += 0.1f;}
+			if(Res >= 0)
+			{
+				IngameGui.GuiScale = Mathf.Clamp(Mathf.Round(IngameGui.GuiScale * 10) / 10f, 0.5f, 1.5f);
+				PlayerPrefs.SetFloat("GuiScale", IngameGui.GuiScale);
+			}
+			Y += Step;
+			
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Camera Zoom: " + Mathf.RoundToInt(Cam.minOrthographicSize).ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){Cam.minOrthographicSize = Cam.minOrthographicSize >= 44 ? 28 : Cam.minOrthographicSize + 2;}
+			if(Res == 1){Cam.minOrthographicSize -= 2;}
+			if(Res == 2){Cam.minOrthographicSize += 2;}
+			if(Res >= 0)
+			{
+				Cam.minOrthographicSize = Mathf.Clamp(Cam.minOrthographicSize, 28, 44);
+				PlayerPrefs.SetFloat("CameraZoom5", Cam.minOrthographicSize);
+			}
+			Y += Step;
+			
+			string[] ImageQualityNames = new string[]{"No CRT", "Normal", "High"}; // -1, 0 = Normal, 1 = High
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Image Quality: " + ImageQualityNames[Mathf.Clamp(MainNetwork.ImageQuality + 1, 0, 2)], "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){MainNetwork.ImageQuality = MainNetwork.ImageQuality >= 1 ? -1 : MainNetwork.ImageQuality + 1;}
+			if(Res == 1){MainNetwork.ImageQuality = Mathf.Max(-1, MainNetwork.ImageQuality - 1);}
+			if(Res == 2){MainNetwork.ImageQuality = Mathf.Min(1, MainNetwork.ImageQuality + 1);}
+			if(Res >= 0)
+			{
+				PlayerPrefs.SetInt("ImageQuality", MainNetwork.ImageQuality);
+			}
+			Y += Step;
+			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Antialiasing: " + (Cam._Camera.allowMSAA ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				Cam._Camera.allowMSAA = !Cam._Camera.allowMSAA;
+				PlayerPrefs.SetInt("Antialiasing", Cam._Camera.allowMSAA ? 1 : 0);
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Simple Enemy Colors: " + (MainNetwork.SimpleEnemyColors ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				MainNetwork.SimpleEnemyColors = !MainNetwork.SimpleEnemyColors;
+				PlayerPrefs.SetInt("SimpleEnemyColors", MainNetwork.SimpleEnemyColors ? 1 : 0);
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Extra Enemy Outline: " + (MainNetwork.ExtraEnemyOutline ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				MainNetwork.ExtraEnemyOutline = !MainNetwork.ExtraEnemyOutline;
+				PlayerPrefs.SetInt("ExtraEnemyOutline", MainNetwork.ExtraEnemyOutline ? 1 : 0);
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Extra Player Outline: " + (MainNetwork.ExtraPlayerOutline ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				MainNetwork.ExtraPlayerOutline = !MainNetwork.ExtraPlayerOutline;
+				PlayerPrefs.SetInt("ExtraPlayerOutline", MainNetwork.ExtraPlayerOutline ? 1 : 0);
+			}
+			Y += Step * 1.5f;
+			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				PlayerPrefs.Save();
+				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "Controls")
+		{
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Controls"}, 70, Color.white, Center, false);
+			Y += Step * 1.5f;
+			
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Player " + (PlayerInputToEdit + 1).ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){PlayerInputToEdit = (PlayerInputToEdit + 1) % 4;}
+			if(Res == 1){PlayerInputToEdit = Mathf.Max(0, PlayerInputToEdit - 1);}
+			if(Res == 2){PlayerInputToEdit = Mathf.Min(3, PlayerInputToEdit + 1);}
+			Y += Step;
+			
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{SetBindings == 0 ? "Keyboard" : "Gamepad", "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res >= 0){SetBindings = 1 - SetBindings;}
+			Y += Step * 1.5f;
+			
+			if(SetBindings == 0)
+			{
+				string[] Keys = new string[]{"Left", "Right", "Up", "Down", "Jump", "Bomb", "Confirm", "Drop Coins", "Show Stats", "Talk", "Active Item"};
+				string[][] Inputs = new string[][]{MyInputManager.Input_Keyboard_Left, MyInputManager.Input_Keyboard_Right, MyInputManager.Input_Keyboard_Up, MyInputManager.Input_Keyboard_Down, MyInputManager.Input_Keyboard_Jump, MyInputManager.Input_Keyboard_Bomb,
+													MyInputManager.Input_Keyboard_Confirm, MyInputManager.Input_Keyboard_DropCoins, MyInputManager.Input_Keyboard_ShowStats, MyInputManager.Input_Keyboard_Talk, MyInputManager.Input_Keyboard_ActiveItem};
+				for(int i = 0; i < Keys.Length; i++)
+				{
+					if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{Keys[i] + ": " + Inputs[i][PlayerInputToEdit]}, 40, Color.white, Center, true) == 0)
+					{
+						_MyInputManager.StartCoroutine(_MyInputManager.SetInput(Keys[i].Replace(" ", ""), PlayerInputToEdit));
+					}
+					Y += Step * 0.85f;
+				}
+			}
+			else
+			{
+				string GamepadText = _MyInputManager.Input_InControl_InputDevice[PlayerInputToEdit] == null ? "Any" : "Set";
+				if(_MyInputManager.CurrentlySettingInputGamepad){GamepadText = "Press a button . . .";}
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Gamepad: " + GamepadText}, 40, Color.white, Center, true) == 0)
+				{
+					_MyInputManager.StartCoroutine(_MyInputManager.SetInput_InControl_Gamepad(PlayerInputToEdit));
+				}
+				Y += Step * 0.85f;
+				
+				string[] Keys = new string[]{"Jump", "Bomb", "Confirm", "Drop Coins", "Show Stats", "Active Item"};
+				string[][] Inputs = new string[][]{MyInputManager.Input_Gamepad_Jump, MyInputManager.Input_Gamepad_Bomb, MyInputManager.Input_Gamepad_Confirm, MyInputManager.Input_Gamepad_DropCoins, MyInputManager.Input_Gamepad_ShowStats, MyInputManager.Input_Gamepad_ActiveItem};
+				for(int i = 0; i < Keys.Length; i++)
+				{
+					if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{Keys[i] + ": " + GamepadInputToIcon(Inputs[i][PlayerInputToEdit])}, 40, Color.white, Center, true) == 0)
+					{
+						_MyInputManager.StartCoroutine(_MyInputManager.SetInput_InControl(Keys[i].Replace(" ", ""), PlayerInputToEdit));
+					}
+					Y += Step * 0.85f;
+				}
+			}
+			Y += Step * 0.5f;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "OnlineMenu")
+		{
+			bool Connected = PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster && !IsPingingServers;
+			if(!IsPingingServers)
+			{
+				if(Region == string.Empty) // the region with the lowest ping
+				{
+					Region = "EU";
+					if(US_Ping < EU_Ping && US_Ping <= JP_Ping){Region = "US";}
+					if(JP_Ping < EU_Ping && JP_Ping < US_Ping){Region = "JP";}
+				}
+				if(DoResetConnection && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
+				{
+					PhotonNetwork.Disconnect();
+				}
+				DoResetConnection = false;
+				if(PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated)
+				{
+					PhotonNetwork.ConnectToRegion(Region == "US" ? CloudRegionCode.us : (Region == "JP" ? CloudRegionCode.jp : CloudRegionCode.eu), MainNetwork.GameVersion);
+				}
+			}
+			
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Play Online"}, 70, Color.white, Center, false);
+			Y += Step * 1.5f;
+			
+			string[] Regions = new string[]{"EU", "US", "JP"};
+			int[] Pings = new int[]{EU_Ping, US_Ping, JP_Ping};
+			int[] PlayerCounts = new int[]{EU_PlayerCount, US_PlayerCount, JP_PlayerCount};
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Region: " + (Region == string.Empty ? ". . ." : Region), "<", ">"}, Size, IsPingingServers ? Grey : Color.white, Arrows, !IsPingingServers);
+			if(Res >= 0)
+			{
+				int RegionSet = System.Array.IndexOf(Regions, Region);
+				if(Res == 0 || Res == 2){RegionSet = (RegionSet + 1) % Regions.Length;}
+				if(Res == 1){RegionSet = (RegionSet + Regions.Length - 1) % Regions.Length;}
+				Region = Regions[RegionSet];
+				DoResetConnection = true;
+			}
+			Y += Step;
+			for(int i = 0; i < Regions.Length; i++)
+			{
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{Regions[i] + ": " + (Pings[i] >= 999 ? ". . ." : Pings[i].ToString() + " ms, " + PlayerCounts[i].ToString() + " players online")}, 30, Grey, Center, false);
+				Y += Step * 0.6f;
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{IsPingingServers ? "Pinging servers . . ." : (Connected ? "Connected" : "Connecting . . .")}, 30, Grey, Center, false);
+			Y += Step * 1.2f;
+			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Room Name: " + RoomName}, Size, Color.white, Center, true) == 0)
+			{
+				CreateRoom_EditName = true;
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Public Room: " + (RoomIsPublic ? "Yes" : "No")}, Size, Color.white, Center, true) == 0)
+			{
+				RoomIsPublic = !RoomIsPublic;
+			}
+			Y += Step;
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Max Players: " + RoomMaxPlayers.ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){RoomMaxPlayers = RoomMaxPlayers >= 4 ? 2 : RoomMaxPlayers + 1;}
+			if(Res == 1){RoomMaxPlayers = Mathf.Max(2, RoomMaxPlayers - 1);}
+			if(Res == 2){RoomMaxPlayers = Mathf.Min(4, RoomMaxPlayers + 1);}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Create Room"}, Size, Connected ? Color.white : Grey, Center, Connected) == 0)
+			{
+				if(RoomName == string.Empty)
+				{
+					RoomError_NoNameInput = Time.time + 3f;
+				}
+				else
+				{
+					MainNetwork.ResetGameOverStats();
+					PhotonNetwork.CreateRoom(RoomName, new RoomOptions() { MaxPlayers = (byte)RoomMaxPlayers, IsVisible = RoomIsPublic, PlayerTtl = 120000, EmptyRoomTtl = 0 }, TypedLobby.Default);
+				}
+			}
+			Y += Step * 1.5f;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Join Room by Name"}, Size, Connected ? Color.white : Grey, Center, Connected) == 0)
+			{
+				JoinRoomByName_EditName = true;
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Join Random Room"}, Size, Connected ? Color.white : Grey, Center, Connected) == 0)
+			{
+				MainNetwork.ResetGameOverStats();
+				PhotonNetwork.JoinRandomRoom();
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Room List"}, Size, Connected ? Color.white : Grey, Center, Connected) == 0)
+			{
+				PhotonNetwork.JoinLobby();
+			}
+			Y += Step * 1.5f;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				StopPingingServers = true;
+				if(PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
+				{
+					PhotonNetwork.Disconnect();
+				}
+				DoSwitchMenu("Main");
+			}
+			Y += Step;
+		}
+		else if(CurrentMenu == "Room List")
+		{
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Room List"}, 70, Color.white, Center, false);
+			RoomPosY = Mathf.RoundToInt(Y + Step * 1.5f);
+			if(RoomList.Length == 0)
+			{
+				MyButton(new Vector2[]{new Vector2(X, RoomPosY)}, new string[]{"No rooms found."}, Size, Grey, Center, false);
+			}
+			for(int i = MoveRoomList; i < RoomList.Length && i < MoveRoomList + 8; i++)
+			{
+				if(MyButton(new Vector2[]{new Vector2(X, RoomPosY)}, new string[]{RoomList[i].Name}, Size, Color.white, Center, true) == 0)
+				{
+					SelectedRoom = RoomList[i].Name;
+					MainNetwork.ResetGameOverStats();
+					PhotonNetwork.JoinRoom(SelectedRoom);
+				}
+				RoomPosY += Mathf.RoundToInt(Step);
+			}
+			Y += Step * 11f;
+			if(RoomList.Length > 8)
+			{
+				Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Page " + (MoveRoomList / 8 + 1).ToString() + "/" + ((RoomList.Length + 7) / 8).ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+				if(Res == 1){MoveRoomList = Mathf.Max(0, MoveRoomList - 8);}
+				if(Res == 0 || Res == 2){MoveRoomList = MoveRoomList + 8 < RoomList.Length ? MoveRoomList + 8 : MoveRoomList;}
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Refresh List"}, Size, Color.white, Center, true) == 0)
+			{
+				MoveRoomList = 0;
+				PhotonNetwork.JoinLobby();
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("OnlineMenu");
+			}
+			Y += Step;
+		}
+		
+		else if(CurrentMenu == "OnlineLobby" && PhotonNetwork.room != null)
+		{
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Room: " + PhotonNetwork.room.Name}, 70, Color.white, Center, false);
+			Y += Step;
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{PhotonNetwork.room.IsVisible ? "Public" : "Private"}, 30, Grey, Center, false);
+			Y += Step * 1.5f;
+			foreach(PhotonPlayer P_layer in PhotonNetwork.playerList)
+			{
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{P_layer.NickName}, Size, P_layer.IsMasterClient ? Color.yellow : Color.white, Center, true);
+				Y += Step;
+			}
+			Y += Step;
+			if(!PhotonNetwork.offlineMode)
+			{
+				if(PhotonNetwork.isMasterClient)
+				{
+					if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Start Game"}, Size, Color.white, Center, true) == 0)
+					{
+						MainNetwork.GenerateLevel(true, false);
+					}
+				}
+				else
+				{
+					MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Waiting for the host to start . . ."}, 36, Grey, Center, false);
+				}
+				Y += Step * 1.5f;
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+				{
+					PhotonNetwork.LeaveRoom();
+				}
+			}
+		}
+		
+		if(CurrentMenu == "OnlineMenu" || CurrentMenu == "Room List")
+		{
+			string RoomError = string.Empty;
+			if(RoomError_NoNameInput > Time.time){RoomError = "Please enter a room name!";}
+			if(RoomError_AlreadyExists > Time.time){RoomError = "A room with this name already exists!";}
+			if(RoomError_IsFull > Time.time){RoomError = "This room is full!";}
+			if(RoomError_DoesNotExist > Time.time){RoomError = "This room does not exist!";}
+			if(RoomError_RandomFail > Time.time){RoomError = "No open room found!";}
+			if(RoomError != string.Empty)
+			{
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{RoomError}, 36, Color.red, Center, false);
+			}
+		}
+		// Player animation beside the selected button
+		if(CurrentButton.y >= 0 && MapPlayerAnim.Length > 0)
+		{
+			GUI.color = Color.white;
+			float AnimSize = 60 * MapPlayerAnimScale;
+			GUI.DrawTexture(new Rect(CurrentButtonRect.x - 30 - AnimSize, CurrentButtonRect.y + CurrentButtonRect.height * 0.5f - AnimSize * 0.5f, AnimSize, AnimSize), MapPlayerAnim[Mathf.FloorToInt(Time.time * 10) % MapPlayerAnim.Length]);
+		}
+	}
+	
 	public static string GamepadInputToIcon(string _input)
 	{
 		string Result = _input;
