@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -29,6 +30,26 @@ public static class Game
 		{
 			EngineHost.Frame();
 		}
+	}
+
+	// as the start's "click TEXT": the centre of the last drawing of TEXT (the lit face), button down one frame, up the next
+	public static void Click(string text)
+	{
+		GUIRecord face = GUI.Drawn.Last(r => r.Text == text);
+		Input.SetMousePosition(new Vector3(face.Rect.x + face.Rect.width * 0.5f, Screen.height - (face.Rect.y + face.Rect.height * 0.5f), 0));
+		Input.SetMouseButton(0, true);
+		Frames(1);
+		Input.SetMouseButton(0, false);
+		Frames(20);
+	}
+
+	// as the start's "press KEY"
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Frames(1);
+		Input.SetKey(key, false);
+		Frames(1);
 	}
 
 	public static void Frames(int count)

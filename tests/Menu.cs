@@ -6,23 +6,12 @@ using Xunit;
 // The main menu's choices, clicked as a player clicks them.
 public class Menu
 {
-	// as the start's "click TEXT": the centre of the last drawing of TEXT (the lit face), button down one frame, up the next
-	static void Click(string text)
-	{
-		GUIRecord face = GUI.Drawn.Last(r => r.Text == text);
-		Input.SetMousePosition(new Vector3(face.Rect.x + face.Rect.width * 0.5f, Screen.height - (face.Rect.y + face.Rect.height * 0.5f), 0));
-		Input.SetMouseButton(0, true);
-		Game.Frames(1);
-		Input.SetMouseButton(0, false);
-		Game.Frames(20);
-	}
-
 	[Fact]
 	public void PlayJoinsTheOfflineRoomAndStartsTheRun()
 	{
 		Game.Start();
 		Game.Frames(120);
-		Click("Play");
+		Game.Click("Play");
 
 		Assert.Equal(ClientState.Joined, PhotonNetwork.connectionStateDetailed);
 		Assert.Equal("Off", PhotonNetwork.room.Name);
@@ -38,8 +27,8 @@ public class Menu
 	{
 		Game.Start();
 		Game.Frames(120);
-		Click("Settings");
-		Click("Show FPS: Off");
+		Game.Click("Settings");
+		Game.Click("Show FPS: Off");
 
 		Assert.True(IngameGui.ShowFps);
 		Assert.Equal(1, PlayerPrefs.GetInt("ShowFps", 0));
@@ -51,8 +40,8 @@ public class Menu
 	{
 		Game.Start();
 		Game.Frames(120);
-		Click("Controls");
-		Click("Jump: W");
+		Game.Click("Controls");
+		Game.Click("Jump: W");
 		Input.SetKey(KeyCode.K, true);
 		Game.Frames(2);
 		Input.SetKey(KeyCode.K, false);

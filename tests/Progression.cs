@@ -20,14 +20,6 @@ public class Progression
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { MainNetwork.MyPlayerPhotonView.viewID.ToString() + key, value } });
 	}
 
-	static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		Game.Frames(1);
-		Input.SetKey(key, false);
-		Game.Frames(1);
-	}
-
 	static List<string> Unlocked()
 	{
 		return ES3.Load<List<string>>("UnlockedItems_V2", MainNetwork._ES3Settings);
@@ -88,7 +80,7 @@ public class Progression
 		EnterHub(() => ES3.Save<int>("UpgradeCurrency", 40, MainNetwork._ES3Settings));
 		MainNetwork.MyPlayer.position = GameObject.Find("Hub_Upgrade").transform.position;
 		Game.Frames(80);
-		Press(KeyCode.E);
+		Game.Press(KeyCode.E);
 
 		string character = MainNetwork.MyPlayerScript._Animation_Pivot.GetChild(MainNetwork.MyPlayerScript._Character).name;
 		Assert.Equal(1, ES3.Load<int>(character + "Level_V2", MainNetwork._ES3Settings));
@@ -102,13 +94,13 @@ public class Progression
 		SetRoom("ItemList", new short[] { (short)ItemList.ItemNameToID("TNT") });
 
 		Input.SetKey(KeyCode.Tab, true);
-		Press(KeyCode.C);
+		Game.Press(KeyCode.C);
 		Input.SetKey(KeyCode.Tab, false);
 		Game.Frames(1);
 		Assert.Equal(1, MainNetwork.DoDropItem);
 		Assert.Contains(GUI.Drawn, r => r.Kind == "Texture" && r.Text == "TNT");
 
-		Press(KeyCode.E);
+		Game.Press(KeyCode.E);
 		Assert.Equal(0, MainNetwork.DoDropItem);
 		Assert.Empty((short[])PhotonNetwork.room.CustomProperties[MainNetwork.MyPlayerPhotonView.viewID.ToString() + "ItemList"]);
 		Assert.Contains(LevelMaster.LevelObjects, o => o != null && o.GetComponent<ItemNew>() != null);
