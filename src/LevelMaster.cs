@@ -101,7 +101,8 @@ public partial class LevelMaster : MonoBehaviour
 			if (MainNetwork._ZoneUnlockMsg != null) MainNetwork._ZoneUnlockMsg.SetActive(true);
 		}
 
-		// ---- master: room properties, then the networked entities ----
+		// ---- master: room properties, then the networked entities (they start in this level) ----
+		LevelIndex = _LevelIndex;
 		if (PhotonNetwork.isMasterClient) {
 			ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
 			hash.Add("UnlockedMaxWorld", _MaxWorld);
@@ -142,6 +143,8 @@ public partial class LevelMaster : MonoBehaviour
 			}
 		}
 
+		// the master's property writes above ask for a wave; the players still stand in the old level's rooms
+		MainNetwork.Do_SpawnLevelEnemys = false;
 		yield return null;
 
 		foreach (PlayerComponents p in MainNetwork.PlayersComponents) {
@@ -150,7 +153,6 @@ public partial class LevelMaster : MonoBehaviour
 			}
 		}
 
-		LevelIndex = _LevelIndex;
 		ZoneName = ZoneNames[Mathf.Clamp(_LevelIndex, 0, 6)];
 		WinStreak = _Room.ContainsKey("WinStreak") ? (int)_Room["WinStreak"] : ES3.Load<int>("WinStreak", 0, MainNetwork._ES3Settings);
 		UnlockedMaxWorld = _Room.ContainsKey("UnlockedMaxWorld") ? (int)_Room["UnlockedMaxWorld"] : _MaxWorld;

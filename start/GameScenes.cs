@@ -51,13 +51,19 @@ namespace Start
 			Make("Audio_ButtonClick", null, typeof(AudioSource));
 			Make("IngameGui", null, typeof(IngameGui));
 			Make("ItemList", null, typeof(ItemList));
-			Make("Music", null, typeof(Music));
+			Make("Music", null, typeof(Music)).GetComponent<Music>().AudioFiles = Array.ConvertAll(MusicFiles, file => new AudioClip { name = file });
 			Make("DiscordController", null, typeof(DiscordController));
 			Make("ItemUnlockGui", null, typeof(ItemUnlockGui));
 			Make("UnlockManager", null, typeof(UnlockManager));
 			Make("LevelHeadline", null, typeof(LevelHeadline));
 			Make("MobileJoystick", null, typeof(MobileJoystick));
 		}
+
+		// the music files of the Music object (blank clips), as Music.Start looks them up by name
+		static string[] MusicFiles = { "Rogue Glitch (Menu)", "Hub", "Megabyte Forest COMBAT", "Megabyte Forest LOOP", "Mega Piranha", "Sea of Data COMBAT", "Sea of Data LOOP", "Omega Cube",
+			"Variable Desert COMBAT", "Variable Desert LOOP", "Vector Defender", "Tower of Algorithms COMBAT", "Tower of Algorithms LOOP", "Function Dragon", "Realm of Decay COMBAT",
+			"Realm of Decay LOOP", "The Null Slug", "The Creator's Domain COMBAT", "The Creator's Domain LOOP", "Malfecto Battle", "Defect", "Shop", "Challenge", "Treasure Ambience",
+			"Treasure Ambience Mimic", "Corruption", "Secret Room", "Post-boss", "Implement Expand", "Game Over", "Escape_LOOP", "EscapeEdit" };
 
 		// An object with its scripts; the engine wakes the scene's scripts once the whole scene stands, as a scene loads.
 		static GameObject Make(string name, Transform parent, params Type[] components)

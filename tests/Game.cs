@@ -9,11 +9,14 @@ using UnityEngine;
 // game's static state as a new process has it.
 public static class Game
 {
-	public static void Start()
+	public static void Start(bool keepSave = false)
 	{
-		string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-		System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		File.Delete(Path.Combine(Application.dataPath, "../SaveData.glitch"));
+		if (!keepSave) // else a restart: the last run's PlayerPrefs and save file stay
+		{
+			string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+			System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+			File.Delete(Path.Combine(Application.dataPath, "../SaveData.glitch"));
+		}
 		EngineHost.Reset();
 		ResetStatics();
 		global::Start.GameScenes.Register();
@@ -21,11 +24,14 @@ public static class Game
 		Frames(1);
 	}
 
-	// From the booted menu, plays offline as the menu's Play choice does: MainNetwork makes room "Off" and the hub is built.
+	// From the booted menu, the Play choice: MainNetwork makes room "Off" and the hub is built.
 	public static void PlayOffline()
 	{
-		Frames(10);
-		PhotonNetwork.offlineMode = true;
+		for (int i = 0; i < 300 && !GUI.Drawn.Any(r => r.Text == "Play"); i++)
+		{
+			EngineHost.Frame();
+		}
+		Click("Play");
 		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
 		{
 			EngineHost.Frame();

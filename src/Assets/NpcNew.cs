@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static Npc;
 
 public class NpcNew : MonoBehaviour
 {
@@ -13,9 +14,6 @@ public class NpcNew : MonoBehaviour
         }
     }
 
-    public static GameObject PlayerIsTalkingTo = null;
-    public static bool PlayerCloseToNpc = false;
-    public static Vector3 ClosePosToNpc = Vector3.zero;
     public bool Interacting;
     public int TextLine = 0;
     public int TextState = 0;

@@ -72,7 +72,8 @@ namespace UnityEngine
 		}
 
 		// One frame: scene loads, Start, FixedUpdate, Update, Invoke and coroutines, LateUpdate, OnGUI,
-		// WaitForEndOfFrame, then the destroys that are due.
+		// WaitForEndOfFrame, then the destroys that are due. As Unity's delayed calls, Start runs before FixedUpdate,
+		// before Update, after Update's coroutines and after LateUpdate for the scripts made since.
 		public static void Frame()
 		{
 			frame++;
@@ -87,8 +88,10 @@ namespace UnityEngine
 			RunStarts();
 			Each("Update");
 			Coroutines.Resume(PhaseUpdate);
+			RunStarts();
 			phase = PhaseLate;
 			Each("LateUpdate");
+			RunStarts();
 			phase = PhaseGUI;
 			GUI.RunFrame();
 			phase = PhaseEnd;
@@ -230,7 +233,7 @@ namespace UnityEngine
 		}
 
 		// Brings a script's messages in line with its state: Awake the first time its object is active, OnEnable/OnDisable
-		// as it becomes active and enabled or not, Start queued for the next Update; coroutines end with the object's activity.
+		// as it becomes active and enabled or not, Start queued for the next delayed calls; coroutines end with the object's activity.
 		internal static void Refresh(MonoBehaviour mb)
 		{
 			GameObject go = mb.m_GameObject;
