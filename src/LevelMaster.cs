@@ -114,7 +114,10 @@ public partial class LevelMaster : MonoBehaviour
 				foreach (Entity E in S._LevelData._Entities) {
 					if (IsEnemy(E) || System.Array.IndexOf(Markers, E.type) >= 0) continue;
 					object[] _Data = GetEntityData(E, S);
-					if (_Data != null) PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
+					if (_Data != null) {
+						PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
+						print(E.type + " in " + S.Level_Name);
+					}
 				}
 				// a secret room: a bombable wall in its neighbour leads in, a secret portal leads back
 				if (System.Array.IndexOf(SecretEvents, S.Event) >= 0) {
@@ -392,6 +395,7 @@ public partial class LevelMaster : MonoBehaviour
 			if (IngameGui.LevelArray_Connections_Hash.Contains(S.Level_Pos + Dirs[d] * 0.5f)) _PortalScript.PortalDestinations.Add(DirNames[d]);
 		}
 		S.Portal = _Portal.transform;
+		print("Room " + S.Level_Name + " (" + S.Event + ") at " + S.Level_Pos + ", portal to: " + string.Join(" ", _PortalScript.PortalDestinations.ToArray()));
 		Vector3 _BossPortal = GetEntityPos(S, "Portal_Boss", Vector3.zero);
 		if (_BossPortal != Vector3.zero || S.Event == "Boss") {
 			GameObject _PortalBoss = (GameObject)Instantiate(Resources.Load("Portal_Boss"), (_BossPortal != Vector3.zero) ? _BossPortal : _Arrival, Quaternion.identity);
