@@ -28,6 +28,8 @@ public partial class LevelMaster : MonoBehaviour
 		if (_Level == -1) {
 			RemoveAll();
 			ClearLevelState();
+			MainNetwork.IsEndingScene = false;
+			MainNetwork.IsEndingSceneAlsoPlayersDownTakeDmg = false;
 			if (PhotonNetwork.isMasterClient) {
 				ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
 				hash.Add("LevelIndex", null);

@@ -93,6 +93,7 @@ public class Levels
 		Game.Start();
 		Game.PlayOffline();
 		NextLevel();
+		MainNetwork.IsEndingScene = true;
 
 		MainNetwork.GenerateLevel(true, true);
 
@@ -100,6 +101,7 @@ public class Levels
 		Assert.Equal(-1, LevelMaster.LevelIndex);
 		Assert.Empty(LevelMaster._LevelSettings_Hash.Keys);
 		Assert.False(PhotonNetwork.room.CustomProperties.ContainsKey("LevelIndex"));
+		Assert.False(MainNetwork.IsEndingScene);
 		Game.Frames(30);
 		Assert.Equal(0, LevelMaster.LevelIndex);
 	}
