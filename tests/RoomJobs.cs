@@ -513,8 +513,6 @@ public class RoomJobs
 		LevelSettings room = EnterRoom("Start");
 		Save statue = InRoom<Save>(room).Single();
 		SetMine("Coins", 9);
-		Game.Press(KeyCode.Escape); // a pause on the way: the menu reads the save again when it next shows
-		Game.Click("Back to Game");
 		int seed = (int)PhotonNetwork.room.CustomProperties["Seed"];
 
 		StandAt(statue.transform.position + Vector3.up, 5);

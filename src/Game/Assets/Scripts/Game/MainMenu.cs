@@ -335,6 +335,7 @@ public partial class MainMenu : MonoBehaviour
 		if(LevelMaster.Level_ID != -1 && LevelMaster.IsCurrentlyLoadingLevel)
 		{
 			MainNetwork._MainMenu.SetActive(false); // the run starts or the next level loads
+			CanContinue = -1; // the save is read again when the menu next shows
 			return;
 		}
 		
