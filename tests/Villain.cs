@@ -65,4 +65,34 @@ public class Villain
 		Game.Frames(100);
 		Assert.Contains(GUI.Drawn, r => r.Kind == "Texture" && r.Text == "ThankYouForPlayingTex");
 	}
+
+	[Fact]
+	public void ScratchFinal()
+	{
+		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+		System.Action<string> sink = EngineHost.LogSink;
+		EngineHost.LogSink = l => { log.Add(l); sink(l); };
+		try {
+		Game.Start();
+		Game.PlayOffline();
+		for (int zone = 1; zone <= 6; zone++)
+		{
+			MainNetwork.GenerateLevel(true, false);
+			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != zone || LevelMaster.IsCurrentlyLoadingLevel); i++)
+			{
+				Game.Frames(1);
+			}
+		}
+		Assert.Equal(6, LevelMaster.LevelIndex);
+		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
+		System.Console.WriteLine("ROOM " + room.Level_Name + " " + room.Zpos);
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		for (int f = 0; f < 1500; f++) {
+			Game.Frames(1);
+			if (f % 50 == 0) System.Console.WriteLine("F" + f + " anim=" + (Object.FindObjectOfType<VillainAnim>() != null) + " said=" + Said() + " form1=" + (Object.FindObjectOfType<FinalGlitch_Form1>() != null) + " form2=" + (Object.FindObjectOfType<FinalGlitch_Form2>() != null) + " virus=" + (Object.FindObjectOfType<FinalGlitch_Virus>() != null) + " bosses=" + string.Join(",", Object.FindObjectsOfType<EnemyVars>().Select(e => e.name + ":" + e.HP + ":" + e.IsActive)));
+			if (f > 500) foreach (EnemyVars e in Object.FindObjectsOfType<EnemyVars>()) if (e.HP > 0) e.DealDamage(e.HP);
+		}
+		} finally { EngineHost.LogSink = sink; }
+		System.IO.File.WriteAllLines("/tmp/final_log.txt", log);
+	}
 }
