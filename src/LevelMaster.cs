@@ -10,7 +10,7 @@ using MyFunctions;
 // an entity with "Wave:N" in its options is an enemy of wave N, every other entity is spawned by the master.
 public partial class LevelMaster : MonoBehaviour
 {
-	public static string[] ZoneNames = { "Hub", "Pixel Meadows", "Cube Caverns", "Vector Ruins", "Function Forge", "Null Depths", "The Glitch" };
+	public static string[] ZoneNames = { "Hub", "Megabyte Forest", "Sea of Data", "Variable Desert", "Tower of Algorithms", "Realm of Decay", "The Creator's Domain" }; // as Music names their tracks
 	static string[] SecretEvents = { "SecretRoom", "Faily", "Quick", "Nibble" };
 	static string[] Markers = { "_spawn", "left", "right", "dragonleft", "dragonright", "GlitchBossFloor", "Portal_Boss" };
 	static string[] Glitches = { "EnemyHPGlitch", "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
