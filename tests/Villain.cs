@@ -18,7 +18,6 @@ public class Villain
 		Game.Frames(10);
 		// what Snag's second form leaves when it dies (FinalGlitch_Form2.OnDestroy)
 		GameObject virus = PhotonNetwork.InstantiateSceneObject("FinalGlitch_Virus", MainNetwork.MyPlayer.position, Quaternion.identity, 0, null);
-		virus.GetComponent<FinalGlitch_Virus>().Pivot.gameObject.AddComponent<MoveInterpolate>(); // as on its prefab
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "VillainStarter", true } });
 
 		for (int i = 0; i < 400 && Object.FindObjectOfType<VillainAnim>() == null; i++)
@@ -66,13 +65,10 @@ public class Villain
 		Assert.Contains(GUI.Drawn, r => r.Kind == "Texture" && r.Text == "ThankYouForPlayingTex");
 	}
 
+	// zone 6's boss room: the first scene's lines, then Snag fights; beaten, the second scene turns it into its second form
 	[Fact]
-	public void ScratchFinal()
+	public void SnagsRoomPlaysTheFirstSceneThenSnagFightsAndBeatenTurnsIntoItsSecondForm()
 	{
-		System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
-		System.Action<string> sink = EngineHost.LogSink;
-		EngineHost.LogSink = l => { log.Add(l); sink(l); };
-		try {
 		Game.Start();
 		Game.PlayOffline();
 		for (int zone = 1; zone <= 6; zone++)
@@ -83,16 +79,31 @@ public class Villain
 				Game.Frames(1);
 			}
 		}
-		Assert.Equal(6, LevelMaster.LevelIndex);
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
-		System.Console.WriteLine("ROOM " + room.Level_Name + " " + room.Zpos);
 		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
-		for (int f = 0; f < 1500; f++) {
+		Game.Frames(150);
+		Assert.True(MainNetwork.IsVillainScene);
+		Assert.Contains(TXT.Villain_Text[1][0].Text, Said());
+		EnemyVars snag = Object.FindObjectOfType<FinalGlitch_Form1>().GetComponent<EnemyVars>();
+		Assert.False(snag.Hitbox_Main.gameObject.activeSelf);
+
+		Game.Frames(400);
+		Assert.False(MainNetwork.IsVillainScene);
+		Assert.True(snag.Hitbox_Main.gameObject.activeSelf);
+		Assert.Contains(GUI.Drawn, r => r.Text == "Snag");
+		float x = snag.transform.position.x;
+		Game.Frames(30);
+		Assert.NotEqual(x, snag.transform.position.x);
+
+		snag.DealDamage(snag.HP);
+		bool secondScene = false;
+		for (int i = 0; i < 1500 && Object.FindObjectOfType<FinalGlitch_Form2>() == null; i++)
+		{
 			Game.Frames(1);
-			if (f % 50 == 0) System.Console.WriteLine("F" + f + " anim=" + (Object.FindObjectOfType<VillainAnim>() != null) + " said=" + Said() + " form1=" + (Object.FindObjectOfType<FinalGlitch_Form1>() != null) + " form2=" + (Object.FindObjectOfType<FinalGlitch_Form2>() != null) + " virus=" + (Object.FindObjectOfType<FinalGlitch_Virus>() != null) + " bosses=" + string.Join(",", Object.FindObjectsOfType<EnemyVars>().Select(e => e.name + ":" + e.HP + ":" + e.IsActive)));
-			if (f > 500) foreach (EnemyVars e in Object.FindObjectsOfType<EnemyVars>()) if (e.HP > 0) e.DealDamage(e.HP);
+			secondScene |= Said().Contains(TXT.Villain_Text[2][0].Text);
 		}
-		} finally { EngineHost.LogSink = sink; }
-		System.IO.File.WriteAllLines("/tmp/final_log.txt", log);
+		Assert.True(secondScene);
+		Assert.True(snag == null);
+		Assert.NotNull(Object.FindObjectOfType<FinalGlitch_Form2>());
 	}
 }

@@ -564,7 +564,7 @@ public class VillainBoss : MonoBehaviour
                             {
                                 List<object> IDV = new List<object>();
                                 IDV.Add("ItemID:" + ItemList.ItemNameToID("Malbyte"));
-                                IDV.Add("OnlyForPlayerID:" + PC._PhotonView.owner.ID);
+                                IDV.Add("OnlyForPlayerID:" + PC._PhotonView.viewID);
 
                                 Vector3 CenterPos = _LevelSettings.LevelBounds.center;
                                 CenterPos.z = _LevelSettings.Zpos;
