@@ -1,5 +1,5 @@
 // Stand-in for the Steamworks.NET sample SteamManager with the game's online-DLC check added: Steam is not running
-// here, so SteamAPI.Init fails, Initialized stays false and the DLC counts as not owned.
+// here, so SteamAPI.Init fails, Initialized stays false and the DLC counts as not owned (unless a test sets it owned).
 using Steamworks;
 using UnityEngine;
 
@@ -11,6 +11,9 @@ public class SteamManager : MonoBehaviour
 	protected bool m_bInitialized;
 
 	public static bool OnlineDLCAvailable;
+
+	// Nothing here owns the online DLC; only a test sets this, to reach what the game keeps behind the check.
+	public static bool OnlineDLCOwnedByTest;
 
 	// The online DLC's app id is not in the game's sources.
 	public static AppId_t OnlineDLC = AppId_t.Invalid;
@@ -35,7 +38,7 @@ public class SteamManager : MonoBehaviour
 
 	public static void CheckDLC()
 	{
-		OnlineDLCAvailable = Initialized && SteamApps.BIsDlcInstalled(OnlineDLC);
+		OnlineDLCAvailable = OnlineDLCOwnedByTest || Initialized && SteamApps.BIsDlcInstalled(OnlineDLC);
 	}
 
 	protected virtual void Awake()

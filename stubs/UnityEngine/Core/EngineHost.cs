@@ -63,6 +63,7 @@ namespace UnityEngine
 			Screen.Reset();
 			Random.ResetToStartSeed();
 			PhotonNetwork.Reset();
+			SteamManager.OnlineDLCOwnedByTest = false;
 		}
 
 		// build index = order of registration
