@@ -107,6 +107,7 @@ public class Session
 	public void AnOnlineRoomIsMadeFromTheLobbyAndHiddenOnceTheRunLeavesTheHub()
 	{
 		Game.Start();
+		SteamManager.OnlineDLCOwnedByTest = true;
 		Game.Frames(120);
 		Game.Click("Play Online");
 		Game.Frames(40);
@@ -133,6 +134,7 @@ public class Session
 	public void AMissingRoomByNameAndAnEmptyRoomListSayWhy()
 	{
 		Game.Start();
+		SteamManager.OnlineDLCOwnedByTest = true;
 		Game.Frames(120);
 		Game.Click("Play Online");
 		Game.Frames(40);

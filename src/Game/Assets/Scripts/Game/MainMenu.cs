@@ -453,7 +453,8 @@ public partial class MainMenu : MonoBehaviour
 					PhotonNetwork.offlineMode = true;
 				}
 				Y += Step;
-				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Play Online"}, Size, Color.white, Center, true) == 0)
+				SteamManager.CheckDLC(); // online play is sold apart, as DiscordController.JoinGame checks
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Play Online"}, Size, SteamManager.OnlineDLCAvailable ? Color.white : Grey, Center, SteamManager.OnlineDLCAvailable) == 0)
 				{
 					if(RoomName == string.Empty)
 					{
@@ -466,6 +467,11 @@ public partial class MainMenu : MonoBehaviour
 					}
 				}
 				Y += Step;
+				if(!SteamManager.OnlineDLCAvailable)
+				{
+					MyButton(new Vector2[]{new Vector2(X, Y - 15)}, new string[]{"Online play needs the Online DLC"}, 26, Grey, Center, false);
+					Y += Step * 0.5f;
+				}
 			}
 			else
 			{
