@@ -487,6 +487,19 @@ public partial class MainMenu : MonoBehaviour
 					ShowSeed = (int)PhotonNetwork.room.CustomProperties["Seed"];
 				}
 				Y += Step;
+				foreach(MyFunctions.PlayerComponents comp in MainNetwork.PlayersComponents)
+				{
+					if(comp._PhotonView.isMine)
+					{
+						if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Collected Items" + (comp._Player.LocalPlayer > 0 ? " P" + (comp._Player.LocalPlayer + 1).ToString() : "")}, Size, Color.white, Center, true) == 0)
+						{
+							CollectedItemsPlayer = comp._Player.LocalPlayer;
+							Set_CollectedItems = true;
+							DoSwitchMenu("CollectedItems");
+						}
+						Y += Step;
+					}
+				}
 			}
 			
 			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Player Setup"}, Size, Color.white, Center, true) == 0)
@@ -504,6 +517,21 @@ public partial class MainMenu : MonoBehaviour
 				DoSwitchMenu("Controls");
 			}
 			Y += Step;
+			if(LevelMaster.Level_ID == -1)
+			{
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Unlocks"}, Size, Color.white, Center, true) == 0)
+				{
+					Set_UnlocksItems = true;
+					DoSwitchMenu("Unlocks");
+				}
+				Y += Step;
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Challenges"}, Size, Color.white, Center, true) == 0)
+				{
+					Set_ChallengesDone = true;
+					DoSwitchMenu("Challenges");
+				}
+				Y += Step;
+			}
 			if(LevelMaster.Level_ID != -1)
 			{
 				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Leave Game"}, Size, Color.white, Center, true) == 0)
@@ -721,6 +749,183 @@ public partial class MainMenu : MonoBehaviour
 			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
 			{
 				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "Unlocks")
+		{
+			if(Set_UnlocksItems) // the items that must be unlocked before they drop
+			{
+				Set_UnlocksItems = false;
+				UnlocksItems.Clear();
+				for(int i = 0; i < ItemList.Items.Count; i++)
+				{
+					if(ItemList.Items[i].ContainsKey("Locked"))
+					{
+						UnlocksItems.Add(i);
+					}
+				}
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Unlocks"}, 70, Color.white, Center, false);
+			Y += Step * 1.5f;
+			
+			int UnlockedCount = 0;
+			foreach(string CharName in CharacterList)
+			{
+				if(ItemList.UnlockedChars.Contains(CharName)){UnlockedCount++;}
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Characters: " + UnlockedCount.ToString() + "/" + CharacterList.Count.ToString()}, 36, Grey, Center, false);
+			Y += Step;
+			GUI.color = Color.white;
+			for(int i = 0; i < CharacterList.Count; i++)
+			{
+				bool Unlocked = ItemList.UnlockedChars.Contains(CharacterList[i]);
+				Rect CharRect = new Rect(X - 630 + (i % 7) * 180 + 50, Y + (i / 7) * 140, 80, 80);
+				if(!Unlocked){GUI.DrawTexture(CharRect, CharacterUnlockQuestionMark, ScaleMode.ScaleToFit);}
+				else if(CharacterAnim[i].Length == 0){GUI.DrawTexture(CharRect, CharacterUnlockWip, ScaleMode.ScaleToFit);}
+				else{GUI.DrawTexture(CharRect, CharacterAnim[i][Mathf.FloorToInt(Time.time * 10) % CharacterAnim[i].Length], ScaleMode.ScaleToFit);}
+				if(Unlocked && PlayerPrefs.GetInt("NewUnlockedChar" + CharacterList[i]) == 1)
+				{
+					GUI.DrawTexture(new Rect(CharRect.x + 55, CharRect.y - 15, 40, 40), UnlocksNewItem, ScaleMode.ScaleToFit);
+				}
+				MyButton(new Vector2[]{new Vector2(CharRect.x + 40, CharRect.y + 105)}, new string[]{Unlocked ? CharacterList[i] : "???"}, 24, Unlocked ? Color.white : Grey, Center, false);
+				GUI.color = Color.white;
+			}
+			Y += ((CharacterList.Count + 6) / 7) * 140 + Step * 0.5f;
+			
+			UnlockedCount = 0;
+			foreach(int ItemID in UnlocksItems)
+			{
+				if(ItemList.UnlockedItems.Contains(ItemID)){UnlockedCount++;}
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Items: " + UnlockedCount.ToString() + "/" + UnlocksItems.Count.ToString()}, 36, Grey, Center, false);
+			Y += Step;
+			GUI.color = Color.white;
+			for(int i = 0; i < UnlocksItems.Count; i++)
+			{
+				bool Unlocked = ItemList.UnlockedItems.Contains(UnlocksItems[i]);
+				Rect ItemRect = new Rect(X - 640 + (i % 16) * 80 + 5, Y + (i / 16) * 80, 70, 70);
+				GUI.DrawTexture(ItemRect, Unlocked ? (Texture)ItemList.Items[UnlocksItems[i]]["IconTex"] : Lock, ScaleMode.ScaleToFit);
+				if(Unlocked && PlayerPrefs.GetInt("NewUnlocked" + UnlocksItems[i].ToString()) == 1)
+				{
+					GUI.DrawTexture(new Rect(ItemRect.x + 40, ItemRect.y - 10, 35, 35), UnlocksNewItem, ScaleMode.ScaleToFit);
+				}
+			}
+			Y += ((UnlocksItems.Count + 15) / 16) * 80 + Step * 0.5f;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "Challenges")
+		{
+			List<MyFunctions.ChallengeInfo> Challenges = ChallengesManager.ChallengesList;
+			if(Set_ChallengesDone) // a challenge is done once what it unlocks is in the save
+			{
+				Set_ChallengesDone = false;
+				ChallengesShowX = 0;
+				ChallengesDone.Clear();
+				foreach(MyFunctions.ChallengeInfo Challenge in Challenges)
+				{
+					if(Challenge.UnlockType == "Char" ? ItemList.UnlockedChars.Contains(Challenge.Unlock) : ItemList.UnlockedItems.Contains(ItemList.ItemNameToID(Challenge.Unlock)))
+					{
+						ChallengesDone.Add(Challenge.Name);
+					}
+				}
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Challenges"}, 70, Color.white, Center, false);
+			Y += Step * 1.2f;
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Done: " + ChallengesDone.Count.ToString() + "/" + Challenges.Count.ToString()}, 36, Grey, Center, false);
+			Y += Step;
+			for(int i = ChallengesShowX; i < Challenges.Count && i < ChallengesShowX + 5; i++)
+			{
+				bool Done = ChallengesDone.Contains(Challenges[i].Name);
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{Challenges[i].Name + (Done ? " - Done" : "")}, 40, Done ? Color.green : Color.white, Center, false);
+				Y += Step * 0.7f;
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{Challenges[i].Desc}, 26, Grey, Center, false);
+				Y += Step * 0.5f;
+				if(Done)
+				{
+					string Unlock = Challenges[i].UnlockType == "Char" ? Challenges[i].Unlock : (string)ItemList.Items[ItemList.ItemNameToID(Challenges[i].Unlock)]["Name"];
+					MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Unlocked: " + Unlock}, 26, Grey, Center, false);
+				}
+				Y += Step;
+			}
+			Y += Step * 0.5f;
+			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Page " + (ChallengesShowX / 5 + 1).ToString() + "/" + ((Challenges.Count + 4) / 5).ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+			if(Res == 0){ChallengesShowX = ChallengesShowX + 5 < Challenges.Count ? ChallengesShowX + 5 : 0;}
+			if(Res == 1){ChallengesShowX = Mathf.Max(0, ChallengesShowX - 5);}
+			if(Res == 2 && ChallengesShowX + 5 < Challenges.Count){ChallengesShowX += 5;}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Main");
+			}
+		}
+		else if(CurrentMenu == "CollectedItems")
+		{
+			if(Set_CollectedItems) // the items the player holds, each once with its count
+			{
+				Set_CollectedItems = false;
+				CollectedItems.Clear();
+				CollectedItems_Count.Clear();
+				CollectedItems_ShowItemBlock = 0;
+				ShowItemInfo = -1;
+				foreach(MyFunctions.PlayerComponents comp in MainNetwork.PlayersComponents)
+				{
+					if(comp._PhotonView.isMine && comp._Player.LocalPlayer == CollectedItemsPlayer && PhotonNetwork.room.CustomProperties.ContainsKey(comp._PhotonView.viewID.ToString() + "ItemList"))
+					{
+						foreach(short ItemID in (short[])PhotonNetwork.room.CustomProperties[comp._PhotonView.viewID.ToString() + "ItemList"])
+						{
+							int Numb = CollectedItems.IndexOf(ItemID);
+							if(Numb == -1)
+							{
+								CollectedItems.Add(ItemID);
+								CollectedItems_Count.Add(1);
+							}
+							else
+							{
+								CollectedItems_Count[Numb]++;
+							}
+						}
+					}
+				}
+			}
+			MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Collected Items" + (CollectedItemsPlayer > 0 ? " P" + (CollectedItemsPlayer + 1).ToString() : "")}, 70, Color.white, Center, false);
+			Y += Step * 1.5f;
+			if(CollectedItems.Count == 0)
+			{
+				MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"No items collected."}, Size, Grey, Center, false);
+			}
+			for(int i = CollectedItems_ShowItemBlock * 10; i < CollectedItems.Count && i < CollectedItems_ShowItemBlock * 10 + 10; i++)
+			{
+				if(MyButton(new Vector2[]{new Vector2(X - 300, Y)}, new string[]{(string)ItemList.Items[CollectedItems[i]]["Name"] + " x" + CollectedItems_Count[i].ToString()}, 36, ShowItemInfo == CollectedItems[i] ? Color.yellow : Color.white, Center, true) == 0)
+				{
+					ShowItemInfo = CollectedItems[i];
+					ShowItemInfoText = ItemList.GetStatText(ShowItemInfo, 1.5f, 0f);
+					ShowItemInfoTextBlack = ItemList.GetStatText(ShowItemInfo, 1.5f, 1f);
+					ShowItemInfoPos = new Vector2(X + 50, Y - 20);
+				}
+				Y += Step * 0.8f;
+			}
+			Y += Step * 0.5f;
+			if(CollectedItems.Count > 10)
+			{
+				Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Page " + (CollectedItems_ShowItemBlock + 1).ToString() + "/" + ((CollectedItems.Count + 9) / 10).ToString(), "<", ">"}, Size, Color.white, Arrows, true);
+				if(Res == 0){CollectedItems_ShowItemBlock = (CollectedItems_ShowItemBlock + 1) * 10 < CollectedItems.Count ? CollectedItems_ShowItemBlock + 1 : 0;}
+				if(Res == 1){CollectedItems_ShowItemBlock = Mathf.Max(0, CollectedItems_ShowItemBlock - 1);}
+				if(Res == 2 && (CollectedItems_ShowItemBlock + 1) * 10 < CollectedItems.Count){CollectedItems_ShowItemBlock++;}
+			}
+			Y += Step;
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Back"}, Size, Color.white, Center, true) == 0)
+			{
+				DoSwitchMenu("Main");
+			}
+			if(ShowItemInfo >= 0) // the stat text as the item shows it, over its black shadow
+			{
+				GUI.skin.label.fontSize = 30;
+				GUI.color = Color.white;
+				GUI.Label(new Rect(ShowItemInfoPos.x + 3, ShowItemInfoPos.y + 3, 600, 500), ShowItemInfoTextBlack);
+				GUI.Label(new Rect(ShowItemInfoPos.x, ShowItemInfoPos.y, 600, 500), ShowItemInfoText);
 			}
 		}
 		else if(CurrentMenu == "OnlineMenu")
