@@ -973,6 +973,10 @@ public class ItemNew : MonoBehaviour
                     _PhotonView.RPC("Received", PhotonTargets.MasterClient, PickedUpByPlayerID);
 
                     PhotonView.Find(PickedUpByPlayerID).RPC("DoSqueeze", PhotonTargets.All, 2f);
+                    if (((string)ItemList.Items[ItemID]["Icon"]).Contains("Malbyte"))
+                    {
+                        ES3.Save<int>("UpgradeCurrency", ES3.Load<int>("UpgradeCurrency", 0, MainNetwork._ES3Settings) + 1, MainNetwork._ES3Settings);
+                    }
                     if (LevelMaster.LevelIndex >= 1 && (int)ItemList.Items[ItemID]["Rarity"] != 999)
                     {
                         MainNetwork.GameOverStats("ItemsAquired", 1);

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// What the player keeps between runs: Malbytes to spend on upgrades, the win streak, the characters unlocked by
+// challenges, and the damage numbers setting.
+public class ProgressionValues
+{
+	// the master moves the run on to the next zone
+	static void NextZone()
+	{
+		int next = LevelMaster.LevelIndex + 1;
+		MainNetwork.GenerateLevel(true, false);
+		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != next || LevelMaster.IsCurrentlyLoadingLevel); i++)
+		{
+			Game.Frames(1);
+		}
+	}
+
+	static void TeleportTo(LevelSettings room)
+	{
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.Frames(150);
+	}
+
+	static void SetMine(string key, object value)
+	{
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { MainNetwork.MyPlayerPhotonView.viewID + key, value } });
+	}
+
+	static int Saved(string key)
+	{
+		return ES3.Load<int>(key, 0, MainNetwork._ES3Settings);
+	}
+
+	[Fact]
+	public void ABossesMalbyteTakenAddsOneToTheSavedCurrencyThatTheUpgradeStationSpends()
+	{
+		Game.Start();
+		Game.Frames(120);
+		ES3.Save<int>("UpgradeCurrency", 9, MainNetwork._ES3Settings);
+		Game.PlayOffline();
+		NextZone();
+		TeleportTo(IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss"));
+		EnemyVars boss = UnityEngine.Object.FindObjectsOfType<EnemyVars>().Single(e => e.IsBoss);
+		boss.DealDamage(boss.HP);
+		int malbyte = ItemList.ItemNameToID("Malbyte");
+		ItemNew drop = null;
+		for (int i = 0; i < 300 && drop == null; i++)
+		{
+			Game.Frames(1);
+			drop = UnityEngine.Object.FindObjectsOfType<ItemNew>().FirstOrDefault(item => item.ItemID == malbyte);
+		}
+		Assert.Equal(MainNetwork.MyPlayerPhotonView.viewID, drop.OnlyForPlayerID);
+
+		for (int i = 0; i < 200 && drop != null; i++)
+		{
+			MainNetwork.MyPlayer.position = drop.transform.position;
+			Game.Frames(1);
+		}
+		Game.Frames(60);
+		short[] items = (short[])PhotonNetwork.room.CustomProperties[MainNetwork.MyPlayerPhotonView.viewID + "ItemList"];
+		int taken = items.Count(id => id == malbyte);
+		Assert.InRange(taken, 1, 2);
+		Assert.Equal(9 + taken, Saved("UpgradeCurrency"));
+
+		// the next time the game starts, the upgrade station spends them
+		Game.Start(true);
+		Game.PlayOffline();
+		Game.Frames(60);
+		MainNetwork.MyPlayer.position = GameObject.Find("Hub_Upgrade").transform.position;
+		Game.Frames(80);
+		Game.Press(KeyCode.E);
+		string character = MainNetwork.MyPlayerScript._Animation_Pivot.GetChild(MainNetwork.MyPlayerScript._Character).name;
+		Assert.Equal(1, Saved(character + "Level_V2"));
+		Assert.Equal(9 + taken - 10, Saved("UpgradeCurrency"));
+	}
+}
