@@ -159,6 +159,10 @@ public partial class LevelMaster : MonoBehaviour
 		}
 
 		ZoneName = ZoneNames[Mathf.Clamp(_LevelIndex, 0, 6)];
+		if (_LevelIndex == 0 && ES3.Load<bool>("WinStreak_CurrentlyInGame", false, MainNetwork._ES3Settings)) {
+			ES3.Save("WinStreak", 0, MainNetwork._ES3Settings); // the last run was left without Save & Quit: it is lost
+		}
+		ES3.Save("WinStreak_CurrentlyInGame", _LevelIndex >= 1, MainNetwork._ES3Settings);
 		WinStreak = _Room.ContainsKey("WinStreak") ? (int)_Room["WinStreak"] : ES3.Load<int>("WinStreak", 0, MainNetwork._ES3Settings);
 		UnlockedMaxWorld = _Room.ContainsKey("UnlockedMaxWorld") ? (int)_Room["UnlockedMaxWorld"] : _MaxWorld;
 		IngameGui.SetVisitedLevels();

@@ -77,4 +77,69 @@ public class ProgressionValues
 		Assert.Equal(1, Saved(character + "Level_V2"));
 		Assert.Equal(9 + taken - 10, Saved("UpgradeCurrency"));
 	}
+
+	[Fact]
+	public void AFinishedRunRaisesTheWinStreakAndAGameOverResetsIt()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		NextZone();
+		Assert.True(ES3.Load<bool>("WinStreak_CurrentlyInGame", MainNetwork._ES3Settings));
+
+		// the end of the ending scene, as its last villain scene ends it: every player is taken down in the ending
+		MainNetwork._PhotonView.RPC("DoEndingScene", PhotonTargets.AllBuffered);
+		SetMine("Health", 0);
+		Game.Frames(250);
+		Assert.Contains(GUI.Drawn, r => r.Kind == "Texture" && r.Text == "ThankYouForPlayingTex");
+		Assert.Equal(1, LevelMaster.WinStreak);
+		Assert.Equal(1, Saved("WinStreak"));
+		Assert.False(ES3.Load<bool>("WinStreak_CurrentlyInGame", MainNetwork._ES3Settings));
+
+		Game.Press(KeyCode.E);
+		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
+		{
+			Game.Frames(1);
+		}
+		Game.Frames(5);
+		Assert.Contains("Win Streak: 1", UnityEngine.Object.FindObjectOfType<Hub_Dev>()._TextMesh.text);
+
+		NextZone();
+		SetMine("Health", 0);
+		Game.Frames(5);
+		Assert.True(MainNetwork.AllPlayersDead);
+		Assert.Equal(0, LevelMaster.WinStreak);
+		Assert.Equal(0, Saved("WinStreak"));
+	}
+
+	[Fact]
+	public void ASeedChangeAndARunLeftWithoutSaveAndQuitResetTheWinStreak()
+	{
+		Game.Start();
+		Game.Frames(120);
+		ES3.Save("WinStreak", 3, MainNetwork._ES3Settings);
+		ES3.Save("UnlockedItems_V2", ItemList.Items.Select(i => (string)i["Icon"]).ToList(), MainNetwork._ES3Settings);
+		Game.PlayOffline();
+		Assert.Equal(3, LevelMaster.WinStreak);
+		MainNetwork.MyPlayer.position = UnityEngine.Object.FindObjectOfType<GameModifiers>().transform.position;
+		Game.Frames(60);
+		Game.Press(KeyCode.E);
+		Game.Frames(20);
+		Input.SetInputString("4242");
+		Game.Frames(1);
+		Input.SetInputString("");
+		Game.Press(KeyCode.Return);
+		Game.Frames(30);
+		Assert.Equal(4242, (int)PhotonNetwork.room.CustomProperties["Seed"]);
+		Assert.Equal(0, LevelMaster.WinStreak);
+		Assert.Equal(0, Saved("WinStreak"));
+
+		// a streak, then a run that the game is closed in
+		ES3.Save("WinStreak", 2, MainNetwork._ES3Settings);
+		NextZone();
+		Assert.Equal(2, LevelMaster.WinStreak);
+		Game.Start(true);
+		Game.PlayOffline();
+		Assert.Equal(0, LevelMaster.WinStreak);
+		Assert.Equal(0, Saved("WinStreak"));
+	}
 }

@@ -518,6 +518,17 @@ public class MainNetwork : MonoBehaviour
                     SetDeathTime = false;
                     PlayerPrefs.SetString("DeathTime", System.DateTime.Now.Year.ToString() + "," + System.DateTime.Now.Month.ToString() + "," + System.DateTime.Now.Day.ToString() + "," + System.DateTime.Now.Hour.ToString() + "," + System.DateTime.Now.Minute.ToString() + "," + System.DateTime.Now.Second.ToString());
                     _ItemUnlockGui.SetActive(true);
+
+                    // the run is over: the ending scene finishes it as a win, anything else is a game over
+                    LevelMaster.WinStreak = IsEndingScene ? LevelMaster.WinStreak + 1 : 0;
+                    ES3.Save("WinStreak", LevelMaster.WinStreak, _ES3Settings);
+                    ES3.Save("WinStreak_CurrentlyInGame", false, _ES3Settings);
+                    if (PhotonNetwork.room.CustomProperties.ContainsKey("WinStreak"))
+                    {
+                        ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
+                        hash.Add("WinStreak", null);// a continued run's streak: the next levels read the save again
+                        PhotonNetwork.room.SetCustomProperties(hash);
+                    }
                 }
             }
             else

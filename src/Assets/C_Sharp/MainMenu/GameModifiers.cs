@@ -365,6 +365,8 @@ public class GameModifiers : MonoBehaviour
                     EditSeed = false;
                     if (Seed != string.Empty && int.Parse(Seed) > 0)
                     {
+                        LevelMaster.WinStreak = 0;
+                        ES3.Save("WinStreak", 0, MainNetwork._ES3Settings);
                         MainNetwork.ChangeSeed(int.Parse(Seed));
                     }
                 }
