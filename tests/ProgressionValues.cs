@@ -142,4 +142,39 @@ public class ProgressionValues
 		Assert.Equal(0, LevelMaster.WinStreak);
 		Assert.Equal(0, Saved("WinStreak"));
 	}
+
+	[Fact]
+	public void EachChallengeCharacterUnlockedShowsItsMessage()
+	{
+		List<string> log = new List<string>();
+		Action<string> sink = EngineHost.LogSink;
+		EngineHost.LogSink = log.Add;
+		HashSet<string> shown = new HashSet<string>();
+		string[] characters;
+		try
+		{
+			Game.Start();
+			Game.PlayOffline();
+			MyFunctions.ChallengeInfo[] challenges = ChallengesManager.ChallengesList.Where(c => c.UnlockType == "Char").ToArray();
+			characters = challenges.Select(c => c.Unlock).ToArray();
+			foreach (MyFunctions.ChallengeInfo challenge in challenges)
+			{
+				MainNetwork._PhotonView.RPC("DoUnlockChallenge", PhotonTargets.All, challenge.Name);
+			}
+			for (int i = 0; i < characters.Length * 520; i++)
+			{
+				Game.Frames(1);
+				GUI.Drawn.ForEach(r => shown.Add(r.Text));
+			}
+		}
+		finally
+		{
+			EngineHost.LogSink = sink;
+		}
+
+		Assert.Equal(new[] { "Faily", "Igor", "Quick", "Bob", "Nibble" }.OrderBy(c => c), characters.OrderBy(c => c));
+		Assert.All(characters, c => Assert.Contains("<size=70>" + c + "</size>", shown));
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception") && !l.Contains("NotRunning"));
+		Assert.Equal(new[] { "Chap" }.Concat(characters), ES3.Load<List<string>>("UnlockedChars_V2", MainNetwork._ES3Settings));
+	}
 }
