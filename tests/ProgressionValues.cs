@@ -177,4 +177,31 @@ public class ProgressionValues
 		Assert.DoesNotContain(log, l => l.StartsWith("Exception") && !l.Contains("NotRunning"));
 		Assert.Equal(new[] { "Chap" }.Concat(characters), ES3.Load<List<string>>("UnlockedChars_V2", MainNetwork._ES3Settings));
 	}
+
+	[Fact]
+	public void DamageNumbersSwitchedOnInTheSettingsShowAHitsNumberAndStayOnAfterARestart()
+	{
+		Game.Start();
+		Game.Frames(120);
+		Game.Click("Settings");
+		Game.Click("Damage Numbers: Off");
+		Assert.Contains(GUI.Drawn, r => r.Text == "Damage Numbers: On");
+		Game.Click("Back");
+
+		Game.Start(true);
+		Game.PlayOffline();
+		Assert.True(MainNetwork.DmgNumbers);
+		LevelSettings tutorial = IngameGui.LevelArray_LevelSettings.Single(s => s.IsTutorial);
+		TeleportTo(tutorial);
+		DmgNumber number = null;
+		Input.SetKey(KeyCode.D, true);
+		for (int i = 0; i < 200 && number == null; i++)
+		{
+			Game.Frames(1);
+			number = UnityEngine.Object.FindObjectOfType<DmgNumber>();
+		}
+		Input.SetKey(KeyCode.D, false);
+		Assert.StartsWith("Dummy", number.HitEnemy);
+		Assert.True(float.Parse(number._TextMesh.text, System.Globalization.CultureInfo.InvariantCulture) > 0);
+	}
 }

@@ -180,6 +180,7 @@ public class MainNetwork : MonoBehaviour
         QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("VSync", 0), true);
         Application.targetFrameRate = PlayerPrefs.GetInt("MaxFps2", 120);
         IngameGui.ShowFps = PlayerPrefs.GetInt("ShowFps", 0) == 1;
+        DmgNumbers = PlayerPrefs.GetInt("DmgNumbers", 0) == 1;
         SimpleEnemyColors = (PlayerPrefs.GetInt("SimpleEnemyColors", 0) == 1);
         ExtraEnemyOutline = (PlayerPrefs.GetInt("ExtraEnemyOutline", 0) == 1);
         ExtraPlayerOutline = (PlayerPrefs.GetInt("ExtraPlayerOutline", 0) == 1);

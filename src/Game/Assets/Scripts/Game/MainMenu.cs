@@ -597,6 +597,13 @@ public partial class MainMenu : MonoBehaviour
 			}
 			Y += Step;
 			
+			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Damage Numbers: " + (MainNetwork.DmgNumbers ? "On" : "Off")}, Size, Color.white, Center, true) == 0)
+			{
+				MainNetwork.DmgNumbers = !MainNetwork.DmgNumbers;
+				PlayerPrefs.SetInt("DmgNumbers", MainNetwork.DmgNumbers ? 1 : 0);
+			}
+			Y += Step;
+			
 			Res = MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"GUI Scale: " + Mathf.RoundToInt(IngameGui.GuiScale * 100).ToString() + "%", "<", ">"}, Size, Color.white, Arrows, true);
 			if(Res == 0){IngameGui.GuiScale = IngameGui.GuiScale >= 1.49f ? 0.5f : IngameGui.GuiScale + 0.1f;}
 			if(Res == 1){IngameGui.GuiScale -= 0.1f;}
