@@ -60,6 +60,9 @@ namespace Start
 					case "screen":
 						Console.WriteLine(Screen(Drawn(GUI.Drawn)));
 						break;
+					case "world":
+						Console.WriteLine(World());
+						break;
 					default:
 						Console.WriteLine("unknown command: " + words[0]);
 						break;
@@ -111,6 +114,22 @@ namespace Start
 		static string Screen(string drawn)
 		{
 			return "--- screen (frame " + Time.frameCount + ") ---" + drawn;
+		}
+
+		// The texts placed in the world (TextMesh) that the camera sees, at their GUI coordinates.
+		static string World()
+		{
+			var lines = new System.Text.StringBuilder("--- world (frame " + Time.frameCount + ") ---");
+			foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+			{
+				Renderer renderer = text.GetComponent<Renderer>();
+				if (text.text != "" && renderer != null && renderer.enabled && renderer.isVisible)
+				{
+					Vector3 at = Cam._Camera.WorldToScreenPoint(text.transform.position);
+					lines.Append(string.Format(CultureInfo.InvariantCulture, "\n{0,-9} ({1:0},{2:0}) {3}", "Text", at.x, UnityEngine.Screen.height - at.y, text.text));
+				}
+			}
+			return lines.ToString();
 		}
 
 		static string Drawn(List<GUIRecord> drawn)
