@@ -38,6 +38,7 @@ public partial class LevelMaster : MonoBehaviour
 			IsCurrentlyLoadingLevel = false;
 			yield break;
 		}
+		ItemList.InitItemList(); // the drop pools now leave out the items still locked
 
 		yield return null;
 
