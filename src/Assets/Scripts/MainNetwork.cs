@@ -759,7 +759,7 @@ public class MainNetwork : MonoBehaviour
             {
                 if ((int)hash["LevelIndex"] == 0)
                 {
-                    if (PhotonNetwork.room.CustomProperties.ContainsKey("Seed"))
+                    if (PhotonNetwork.room.CustomProperties.ContainsKey("Seed") && (int)PhotonNetwork.room.CustomProperties["Seed"] != 0)
                     {
                         hash.Add("Seed", (int)PhotonNetwork.room.CustomProperties["Seed"]);
                         hash.Add("Level", (int)PhotonNetwork.room.CustomProperties["Seed"] + (int)hash["LevelIndex"]);
