@@ -114,14 +114,7 @@ public partial class LevelMaster : MonoBehaviour
 
 			Random.InitState(_Level);
 			foreach (LevelSettings S in IngameGui.LevelArray_LevelSettings) {
-				foreach (Entity E in S._LevelData._Entities) {
-					if (IsEnemy(E) || System.Array.IndexOf(Markers, E.type) >= 0) continue;
-					object[] _Data = GetEntityData(E, S);
-					if (_Data != null) {
-						PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
-						print(E.type + " in " + S.Level_Name);
-					}
-				}
+				DoSpawnEntities(S);
 				// a secret room: a bombable wall in its neighbour leads in, a secret portal leads back
 				if (System.Array.IndexOf(SecretEvents, S.Event) >= 0) {
 					LevelSettings N = IngameGui.LevelArray_LevelSettings[IngameGui.LevelArray_Used.IndexOf((Vector2)S.Event_Value)];
@@ -165,6 +158,19 @@ public partial class LevelMaster : MonoBehaviour
 		IngameGui.SetVisitedLevels();
 		if (PhotonNetwork.isMasterClient) MainNetwork.Do_SpawnLevelEnemys = true;
 		IsCurrentlyLoadingLevel = false;
+	}
+
+	void DoSpawnEntities(LevelSettings S) {
+		foreach (Entity E in S._LevelData._Entities) {
+			if (IsEnemy(E) || System.Array.IndexOf(Markers, E.type) >= 0) continue;
+			object[] _Data = GetEntityData(E, S);
+			if (_Data != null) {
+				GameObject _Object = PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
+				// a tutorial pedestal's options: the item it offers (none = item 0)
+				if (E.type == "TutorialItem" && E.options != string.Empty) _Object.GetComponent<TutorialItem>().ItemID = int.Parse(E.options);
+				print(E.type + " in " + S.Level_Name);
+			}
+		}
 	}
 
 	void ClearLevelState() {
