@@ -20,6 +20,7 @@ public partial class LevelMaster : MonoBehaviour
 
 	List<LevelData> AllLevelData = new List<LevelData>();
 	List<string> EnemyPool = new List<string>();
+	List<LevelSettings> UnenteredRooms = new List<LevelSettings>();
 
 	public IEnumerator LoadLevel(int _Level) {
 		IsCurrentlyLoadingLevel = true;
@@ -114,7 +115,12 @@ public partial class LevelMaster : MonoBehaviour
 
 			Random.InitState(_Level);
 			foreach (LevelSettings S in IngameGui.LevelArray_LevelSettings) {
-				DoSpawnEntities(S);
+				// the corrupt room's pickups count down from when they appear: they wait for the first player in (Update)
+				if (S.Event == "CorruptRoom") {
+					UnenteredRooms.Add(S);
+				} else {
+					DoSpawnEntities(S);
+				}
 				// a secret room: a bombable wall in its neighbour leads in, a secret portal leads back
 				if (System.Array.IndexOf(SecretEvents, S.Event) >= 0) {
 					LevelSettings N = IngameGui.LevelArray_LevelSettings[IngameGui.LevelArray_Used.IndexOf((Vector2)S.Event_Value)];
@@ -173,7 +179,18 @@ public partial class LevelMaster : MonoBehaviour
 		}
 	}
 
+	// master: a room's waiting entities are spawned once a player has been in it
+	void Update() {
+		for (int i = UnenteredRooms.Count - 1; i >= 0; i--) {
+			if (PhotonNetwork.isMasterClient && !IsCurrentlyLoadingLevel && IngameGui.LevelArray_Visited_Hash.Contains(UnenteredRooms[i].Level_Pos)) {
+				DoSpawnEntities(UnenteredRooms[i]);
+				UnenteredRooms.RemoveAt(i);
+			}
+		}
+	}
+
 	void ClearLevelState() {
+		UnenteredRooms.Clear();
 		_LevelSettings_Hash.Clear();
 		IngameGui.LevelArray_Used.Clear();
 		IngameGui.LevelArray_Used_Hash.Clear();
