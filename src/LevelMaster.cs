@@ -20,6 +20,7 @@ public partial class LevelMaster : MonoBehaviour
 
 	List<LevelData> AllLevelData = new List<LevelData>();
 	List<string> EnemyPool = new List<string>();
+	List<LevelSettings> UnenteredRooms = new List<LevelSettings>();
 
 	public IEnumerator LoadLevel(int _Level) {
 		IsCurrentlyLoadingLevel = true;
@@ -38,6 +39,7 @@ public partial class LevelMaster : MonoBehaviour
 			IsCurrentlyLoadingLevel = false;
 			yield break;
 		}
+		ItemList.InitItemList(); // the drop pools now leave out the items still locked
 
 		yield return null;
 
@@ -113,13 +115,11 @@ public partial class LevelMaster : MonoBehaviour
 
 			Random.InitState(_Level);
 			foreach (LevelSettings S in IngameGui.LevelArray_LevelSettings) {
-				foreach (Entity E in S._LevelData._Entities) {
-					if (IsEnemy(E) || System.Array.IndexOf(Markers, E.type) >= 0) continue;
-					object[] _Data = GetEntityData(E, S);
-					if (_Data != null) {
-						PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
-						print(E.type + " in " + S.Level_Name);
-					}
+				// the corrupt room's pickups count down from when they appear: they wait for the first player in (Update)
+				if (S.Event == "CorruptRoom") {
+					UnenteredRooms.Add(S);
+				} else {
+					DoSpawnEntities(S);
 				}
 				// a secret room: a bombable wall in its neighbour leads in, a secret portal leads back
 				if (System.Array.IndexOf(SecretEvents, S.Event) >= 0) {
@@ -170,7 +170,31 @@ public partial class LevelMaster : MonoBehaviour
 		IsCurrentlyLoadingLevel = false;
 	}
 
+	void DoSpawnEntities(LevelSettings S) {
+		foreach (Entity E in S._LevelData._Entities) {
+			if (IsEnemy(E) || System.Array.IndexOf(Markers, E.type) >= 0) continue;
+			object[] _Data = GetEntityData(E, S);
+			if (_Data != null) {
+				GameObject _Object = PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
+				// a tutorial pedestal's options: the item it offers (none = item 0)
+				if (E.type == "TutorialItem" && E.options != string.Empty) _Object.GetComponent<TutorialItem>().ItemID = int.Parse(E.options);
+				print(E.type + " in " + S.Level_Name);
+			}
+		}
+	}
+
+	// master: a room's waiting entities are spawned once a player has been in it
+	void Update() {
+		for (int i = UnenteredRooms.Count - 1; i >= 0; i--) {
+			if (PhotonNetwork.isMasterClient && !IsCurrentlyLoadingLevel && IngameGui.LevelArray_Visited_Hash.Contains(UnenteredRooms[i].Level_Pos)) {
+				DoSpawnEntities(UnenteredRooms[i]);
+				UnenteredRooms.RemoveAt(i);
+			}
+		}
+	}
+
 	void ClearLevelState() {
+		UnenteredRooms.Clear();
 		_LevelSettings_Hash.Clear();
 		IngameGui.LevelArray_Used.Clear();
 		IngameGui.LevelArray_Used_Hash.Clear();
