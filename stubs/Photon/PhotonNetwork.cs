@@ -147,6 +147,7 @@ public static class PhotonNetwork
 		if (isOfflineMode)
 		{
 			offlineMode = false;
+			LocalCleanupAnythingInstantiated();
 		}
 		else
 		{
@@ -254,7 +255,6 @@ public static class PhotonNetwork
 		SendMonoMessage("OnJoinedRoom");
 	}
 
-	// Networked objects stay: the game turns autoCleanUpPlayerObjects off and cleans up itself.
 	public static bool LeaveRoom(bool becomeInactive = true)
 	{
 		if (room == null)
@@ -278,7 +278,30 @@ public static class PhotonNetwork
 	{
 		room = null;
 		player.ChangeLocalID(-1);
+		LocalCleanupAnythingInstantiated();
 		SendMonoMessage("OnLeftRoom");
+	}
+
+	// As PUN when it leaves a room: every object that PhotonNetwork instantiated there goes (this client's own and,
+	// with no other client, the room's scene objects). PUN destroys them at the end of the frame; here they go at
+	// once, so that none of their scripts runs on in this frame without its room.
+	static void LocalCleanupAnythingInstantiated()
+	{
+		List<GameObject> instantiated = new List<GameObject>();
+		foreach (PhotonView view in photonViewList.Values)
+		{
+			if (view != null && view.instantiationId > 0 && !instantiated.Contains(view.gameObject))
+			{
+				instantiated.Add(view.gameObject);
+			}
+		}
+		foreach (GameObject go in instantiated)
+		{
+			Object.DestroyImmediate(go);
+		}
+		instantiationDataCache.Clear();
+		lastUsedViewSubId = 0;
+		lastUsedViewSubIdStatic = 0;
 	}
 
 	// The default lobby (autoJoinLobby is off: only JoinLobby enters it); its room list comes at once.
