@@ -79,6 +79,7 @@ namespace UnityEngine
 				return;
 			}
 			m_ActiveSelf = value;
+			hierarchyChanges++;
 			EngineHost.RefreshTree(this);
 		}
 
@@ -87,10 +88,15 @@ namespace UnityEngine
 			return this.tag == tag;
 		}
 
+		// Counts the components attached, the objects activated or deactivated and the transforms re-parented, anywhere:
+		// Physics lists the colliders again when it changes.
+		internal static long hierarchyChanges;
+
 		internal void Attach(Component c)
 		{
 			c.m_GameObject = this;
 			components.Add(c);
+			hierarchyChanges++;
 			if (inWorld && c is MonoBehaviour)
 			{
 				EngineHost.behaviours.Add((MonoBehaviour)c);

@@ -17,6 +17,10 @@ namespace UnityEngine
 		internal Vector3 m_LocalPosition = Vector3.zero;
 		internal Quaternion m_LocalRotation = Quaternion.identity;
 		internal Vector3 m_LocalScale = Vector3.one;
+		// Each new transform and each change of a local position, rotation, scale or parent takes the next stamp: the
+		// physics queries keep a collider's world shapes while no transform from it up to the root is newer than they are.
+		internal static long changes;
+		internal long m_Changed = ++changes;
 
 		internal Transform()
 		{
@@ -56,6 +60,8 @@ namespace UnityEngine
 				m_Parent.children.Remove(this);
 			}
 			m_Parent = parent;
+			m_Changed = ++changes;
+			GameObject.hierarchyChanges++;
 			if ((object)parent != null)
 			{
 				parent.children.Add(this);
@@ -134,37 +140,37 @@ namespace UnityEngine
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; }
+			set { m_LocalPosition = value; m_Changed = ++changes; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
+			set { m_LocalRotation = value; m_Changed = ++changes; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; }
+			set { m_LocalScale = value; m_Changed = ++changes; }
 		}
 
 		public Vector3 localEulerAngles
 		{
 			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
+			set { m_LocalRotation = Quaternion.Euler(value); m_Changed = ++changes; }
 		}
 
 		public Vector3 position
 		{
 			get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.localToWorldMatrix.MultiplyPoint3x4(m_LocalPosition); }
-			set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value); }
+			set { m_LocalPosition = (object)m_Parent == null ? value : m_Parent.worldToLocalMatrix.MultiplyPoint3x4(value); m_Changed = ++changes; }
 		}
 
 		public Quaternion rotation
 		{
 			get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+			set { m_LocalRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; m_Changed = ++changes; }
 		}
 
 		public Vector3 eulerAngles
@@ -243,6 +249,7 @@ namespace UnityEngine
 			if (relativeTo == Space.Self)
 			{
 				m_LocalRotation = m_LocalRotation * q;
+				m_Changed = ++changes;
 			}
 			else
 			{

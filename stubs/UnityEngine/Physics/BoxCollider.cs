@@ -11,13 +11,21 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
+			set
+			{
+				m_Center = value;
+				ShapeChanged();
+			}
 		}
 
 		public Vector3 size
 		{
 			get { return m_Size; }
-			set { m_Size = value; }
+			set
+			{
+				m_Size = value;
+				ShapeChanged();
+			}
 		}
 
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)

@@ -13,26 +13,42 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
+			set
+			{
+				m_Center = value;
+				ShapeChanged();
+			}
 		}
 
 		public float radius
 		{
 			get { return m_Radius; }
-			set { m_Radius = value; }
+			set
+			{
+				m_Radius = value;
+				ShapeChanged();
+			}
 		}
 
 		public float height
 		{
 			get { return m_Height; }
-			set { m_Height = value; }
+			set
+			{
+				m_Height = value;
+				ShapeChanged();
+			}
 		}
 
 		// 0 = X, 1 = Y, 2 = Z.
 		public int direction
 		{
 			get { return m_Direction; }
-			set { m_Direction = value; }
+			set
+			{
+				m_Direction = value;
+				ShapeChanged();
+			}
 		}
 
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)

@@ -12,19 +12,31 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
+			set
+			{
+				m_Center = value;
+				ShapeChanged();
+			}
 		}
 
 		public float radius
 		{
 			get { return m_Radius; }
-			set { m_Radius = value; }
+			set
+			{
+				m_Radius = value;
+				ShapeChanged();
+			}
 		}
 
 		public float height
 		{
 			get { return m_Height; }
-			set { m_Height = value; }
+			set
+			{
+				m_Height = value;
+				ShapeChanged();
+			}
 		}
 
 		// No collision response here (the game's own raycasts keep the player out of walls): the transform moves by

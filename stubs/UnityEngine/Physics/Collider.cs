@@ -76,10 +76,45 @@ namespace UnityEngine
 		{
 		}
 
+		// The world pieces are made once and kept until this transform or one above it changes (Transform's stamps) or
+		// the collider's own shape does. A copy made by Instantiate has new transforms, so it makes its own.
+		private List<PhysicsShape> m_WorldShapes;
+		private long m_WorldShapesAt;
+
 		internal void AppendWorldShapes(List<PhysicsShape> shapes)
 		{
-			Transform t = transform;
-			AppendShapes(t.localToWorldMatrix, t.lossyScale, shapes);
+			if (!WorldShapesKept()) {
+				Transform t = transform;
+				m_WorldShapes = new List<PhysicsShape>();
+				AppendShapes(t.localToWorldMatrix, t.lossyScale, m_WorldShapes);
+				m_WorldShapesAt = Transform.changes;
+			}
+			shapes.AddRange(m_WorldShapes);
+		}
+
+		private bool WorldShapesKept()
+		{
+			if (m_WorldShapes == null || !KeepsWorldShapes) {
+				return false;
+			}
+			for (Transform t = transform; (object)t != null; t = t.m_Parent) {
+				if (t.m_Changed > m_WorldShapesAt) {
+					return false;
+				}
+			}
+			return true;
+		}
+
+		// A mesh can change under its collider unseen: a mesh collider makes its pieces at each query.
+		internal virtual bool KeepsWorldShapes
+		{
+			get { return true; }
+		}
+
+		// Called by the setters of a collider's centre, size or radius.
+		internal void ShapeChanged()
+		{
+			m_WorldShapes = null;
 		}
 
 		internal static float MaxAbs(float a, float b)

@@ -14,6 +14,11 @@ namespace UnityEngine
 			set { m_SharedMesh = value; }
 		}
 
+		internal override bool KeepsWorldShapes
+		{
+			get { return false; }
+		}
+
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)
 		{
 			Mesh mesh = m_SharedMesh;

@@ -1,9 +1,10 @@
 // Stand-in for UnityEngine's Physics (no engine here): scene queries answered from the enabled colliders of active objects.
 //
-// Colliders come from Object.FindObjectsOfType<Collider>(), are filtered by enabled, active object, layer mask and
-// triggers (QueryTriggerInteraction; UseGlobal follows queriesHitTriggers, true by default as in Unity), and are cut
-// into the world-space pieces PhysicsShape describes (with the exact tests used below). Raycast and the casts give the
-// nearest hit; the Overlap calls list each collider once. Nothing is simulated (IgnoreCollision has nothing to act on).
+// Colliders are those that Object.FindObjectsOfType<Collider>() lists, in its order, filtered by layer mask and triggers
+// (QueryTriggerInteraction; UseGlobal follows queriesHitTriggers, true by default as in Unity), and are cut into the
+// world-space pieces PhysicsShape describes (with the exact tests used below); a collider keeps its pieces until it
+// moves. Raycast and the casts give the nearest hit; the Overlap calls list each collider once. Nothing is simulated
+// (IgnoreCollision has nothing to act on).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -24,17 +25,37 @@ namespace UnityEngine
 
 		// ---- gathering -----------------------------------------------------------------------------------------
 
+		// The colliders of the active objects in the world but the hidden blank parts, in their order, listed again after
+		// a change of the hierarchy (GameObject.hierarchyChanges: a new object gets its Transform so, and a blank part
+		// its flag before its components); the rest is read at each query.
+		private static List<Collider> s_Colliders = new List<Collider>();
+		private static long s_CollidersAt = -1;
+
 		private static List<PhysicsShape> Gather(int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 		{
 			bool hitTriggers = queryTriggerInteraction == QueryTriggerInteraction.Collide ||
 				(queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && s_QueriesHitTriggers);
+			if (s_CollidersAt != GameObject.hierarchyChanges) {
+				s_Colliders.Clear();
+				foreach (GameObject go in EngineHost.objects) {
+					if ((go.hideFlags & HideFlags.HideInHierarchy) != 0 || !go.activeInHierarchy) {
+						continue;
+					}
+					foreach (Component c in go.components) {
+						if (c is Collider) {
+							s_Colliders.Add((Collider)c);
+						}
+					}
+				}
+				s_CollidersAt = GameObject.hierarchyChanges;
+			}
 			List<PhysicsShape> shapes = new List<PhysicsShape>();
-			Collider[] colliders = Object.FindObjectsOfType<Collider>();
-			foreach (Collider c in colliders) {
-				if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) {
+			foreach (Collider c in s_Colliders) {
+				GameObject go = c.m_GameObject;
+				if (c.destroyed || !c.enabled) {
 					continue;
 				}
-				if (((1 << c.gameObject.layer) & layerMask) == 0) {
+				if (((1 << go.layer) & layerMask) == 0) {
 					continue;
 				}
 				if (c.isTrigger && !hitTriggers) {

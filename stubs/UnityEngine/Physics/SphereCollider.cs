@@ -11,13 +11,21 @@ namespace UnityEngine
 		public Vector3 center
 		{
 			get { return m_Center; }
-			set { m_Center = value; }
+			set
+			{
+				m_Center = value;
+				ShapeChanged();
+			}
 		}
 
 		public float radius
 		{
 			get { return m_Radius; }
-			set { m_Radius = value; }
+			set
+			{
+				m_Radius = value;
+				ShapeChanged();
+			}
 		}
 
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)
