@@ -1,4 +1,4 @@
-// Stand-in for PUN classic's PhotonClasses.cs: the PunRPC attribute, PhotonMessageInfo, PhotonStream and Photon.PunBehaviour.
+// Stand-in for PUN classic's PhotonClasses.cs: the PunRPC attribute, PhotonMessageInfo, PhotonStream and the Photon namespace.
 using System.Collections.Generic;
 
 public class PunRPC : System.Attribute
@@ -20,25 +20,19 @@ public struct PhotonMessageInfo
 }
 
 // OnPhotonSerializeView is never called here (this process is the only client, there are no remote copies
-// to update), but the stream keeps PUN's order: what is sent is read back in the same order.
+// to update), so no stream is made to write for it; a stream keeps PUN's order: what is sent is read back in order.
 public class PhotonStream
 {
-	bool write;
 	List<object> data = new List<object>();
 	int readPos;
 
-	public PhotonStream(bool write, object[] incomingData)
+	internal PhotonStream()
 	{
-		this.write = write;
-		if (incomingData != null)
-		{
-			data.AddRange(incomingData);
-		}
 	}
 
 	public bool isWriting
 	{
-		get { return write; }
+		get { return false; }
 	}
 
 	public void SendNext(object obj)
@@ -54,15 +48,10 @@ public class PhotonStream
 	}
 }
 
-// The game names `using Photon;` only (PlayerStats.cs). Photon.MonoBehaviour is left out: that file also has
-// `using UnityEngine;` and derives from a bare `MonoBehaviour`, which would become ambiguous.
+// The game names `using Photon;` only (PlayerStats.cs), and no type of it: a namespace with no type in it does not
+// exist in the built assembly, so it holds one internal placeholder type. Photon.MonoBehaviour is left out: that file
+// also has `using UnityEngine;` and derives from a bare `MonoBehaviour`, which would become ambiguous.
 namespace Photon
 {
-	public class PunBehaviour : UnityEngine.MonoBehaviour
-	{
-		public PhotonView photonView
-		{
-			get { return GetComponent<PhotonView>(); }
-		}
-	}
+	internal static class NamespaceMarker { }
 }
