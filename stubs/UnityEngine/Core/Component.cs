@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (no engine here): the script side of a GameObject; the loop in EngineHost sends the messages.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -18,47 +17,15 @@ namespace UnityEngine
 			get { return m_GameObject.m_Transform; }
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return m_GameObject.tag == tag;
-		}
-
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			m_GameObject.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			m_GameObject.BroadcastMessage(methodName, null, options);
 		}
 	}
 
@@ -82,11 +49,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && m_GameObject.activeInHierarchy; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -107,51 +69,6 @@ namespace UnityEngine
 				return null;
 			}
 			return Coroutines.Start(this, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Coroutines.Stop(this, routine, null);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, null, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Coroutines.StopAll(this);
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			Coroutines.Invoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Coroutines.Invoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Coroutines.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Coroutines.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Coroutines.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Coroutines.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutines and Invoke (no engine here): the yield instructions, AsyncOperation, and the scheduler the frame loop resumes.
+// Stand-in for Unity's coroutines (no engine here): the yield instructions, AsyncOperation, and the scheduler the frame loop resumes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,71 +36,6 @@ namespace UnityEngine
 	{
 	}
 
-	// A yield that waits while keepWaiting; the scheduler runs it as a nested IEnumerator.
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-
-		public object Current
-		{
-			get { return null; }
-		}
-
-		public bool MoveNext()
-		{
-			return keepWaiting;
-		}
-
-		public virtual void Reset()
-		{
-		}
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float until;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			until = Time.realtimeSinceStartup + time;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return Time.realtimeSinceStartup < until; }
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return predicate(); }
-		}
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
@@ -127,14 +62,13 @@ namespace UnityEngine
 
 	// The scheduler. A yielded value waits: null, WaitForSeconds and AsyncOperation until after Update (of a later
 	// frame), WaitForFixedUpdate after FixedUpdate, WaitForEndOfFrame after OnGUI, a Coroutine until it ends; an
-	// IEnumerator (CustomYieldInstruction too) runs nested at once.
+	// IEnumerator runs nested at once.
 	internal static class Coroutines
 	{
 		internal class Routine
 		{
 			public MonoBehaviour owner;
 			public Coroutine handle;
-			public IEnumerator root;
 			public Stack<IEnumerator> stack = new Stack<IEnumerator>();
 			public int waitPhase;
 			public int minFrame;
@@ -145,29 +79,17 @@ namespace UnityEngine
 			public bool done;
 		}
 
-		class Invocation
-		{
-			public MonoBehaviour owner;
-			public string name;
-			public float at;
-			public float rate;
-			public int minFrame;
-		}
-
 		static List<Routine> routines = new List<Routine>();
-		static List<Invocation> invokes = new List<Invocation>();
 
 		internal static void Reset()
 		{
 			routines.Clear();
-			invokes.Clear();
 		}
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator e)
 		{
 			Routine r = new Routine();
 			r.owner = owner;
-			r.root = e;
 			r.stack.Push(e);
 			r.handle = new Coroutine();
 			r.handle.routine = r;
@@ -274,13 +196,9 @@ namespace UnityEngine
 			}
 		}
 
-		// resumes the routines waiting for this phase of the frame (after Update: the due Invokes first)
+		// resumes the routines waiting for this phase of the frame
 		internal static void Resume(int phase)
 		{
-			if (phase == EngineHost.PhaseUpdate)
-			{
-				RunInvokes();
-			}
 			foreach (Routine r in routines.ToArray())
 			{
 				if (r.done || r.waitPhase != phase || EngineHost.frame < r.minFrame)
@@ -300,17 +218,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Stop(MonoBehaviour owner, Coroutine handle, IEnumerator root)
-		{
-			foreach (Routine r in routines.ToArray())
-			{
-				if (r.owner == owner && (handle != null && r.handle == handle || root != null && r.root == root))
-				{
-					Finish(r);
-				}
-			}
-		}
-
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Routine r in routines.ToArray())
@@ -322,55 +229,10 @@ namespace UnityEngine
 			}
 		}
 
-		// a destroyed script: its coroutines and Invokes end
+		// a destroyed script: its coroutines end
 		internal static void Forget(MonoBehaviour owner)
 		{
 			StopAll(owner);
-			invokes.RemoveAll(i => (object)i.owner == (object)owner);
-		}
-
-		internal static void Invoke(MonoBehaviour owner, string name, float time, float rate)
-		{
-			Invocation i = new Invocation();
-			i.owner = owner;
-			i.name = name;
-			i.at = Time.time + time;
-			i.rate = rate;
-			i.minFrame = EngineHost.phase <= EngineHost.PhaseUpdate ? EngineHost.frame : EngineHost.frame + 1;
-			invokes.Add(i);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (Invocation i in invokes.ToArray())
-			{
-				if (!invokes.Contains(i) || EngineHost.frame < i.minFrame || i.at > Time.time + 0.0001f)
-				{
-					continue;
-				}
-				if (i.rate > 0f)
-				{
-					i.at += i.rate;
-				}
-				else
-				{
-					invokes.Remove(i);
-				}
-				if (i.owner)
-				{
-					EngineHost.Call(i.owner, i.name);
-				}
-			}
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
-		{
-			invokes.RemoveAll(i => (object)i.owner == (object)owner && (name == null || i.name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return invokes.Exists(i => (object)i.owner == (object)owner && (name == null || i.name == name));
 		}
 	}
 }

@@ -71,7 +71,7 @@ namespace UnityEngine
 			SceneManager.Register(name, build);
 		}
 
-		// One frame: scene loads, Start, FixedUpdate, Update, Invoke and coroutines, LateUpdate, OnGUI,
+		// One frame: scene loads, Start, FixedUpdate, Update and coroutines, LateUpdate, OnGUI,
 		// WaitForEndOfFrame, then the destroys that are due. As Unity's delayed calls, Start runs before FixedUpdate,
 		// before Update, after Update's coroutines and after LateUpdate for the scripts made since.
 		public static void Frame()
