@@ -1,26 +1,9 @@
-// Stand-in for UnityEngine's Application, Time, Screen, Cursor and SystemInfo (no engine here): a headless desktop player with a fixed time step.
+// Stand-in for UnityEngine's Application, Time, Screen and Cursor (no engine here): a headless desktop player with a fixed time step.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
-	}
-
-	public enum DeviceType
-	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
-		Desktop = 3
-	}
-
 	public enum LogType
 	{
 		Error = 0,
@@ -51,11 +34,6 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.LinuxPlayer; }
-		}
-
 		public static int targetFrameRate { get; set; } = -1;
 
 		// a folder "Data" beside the build
@@ -82,10 +60,6 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			EngineHost.QuitRequested = true;
-		}
-
-		public static void OpenURL(string url)
-		{
 		}
 
 		internal static void Logged(string condition, string stackTrace, LogType type)
@@ -187,25 +161,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode
-	{
-		None = 0,
-		Locked = 1,
-		Confined = 2
-	}
-
 	public class Cursor
 	{
 		public static bool visible { get; set; } = true;
-
-		public static CursorLockMode lockState { get; set; }
-	}
-
-	public class SystemInfo
-	{
-		public static DeviceType deviceType
-		{
-			get { return DeviceType.Desktop; }
-		}
 	}
 }

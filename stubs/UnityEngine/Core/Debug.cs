@@ -19,19 +19,9 @@ namespace UnityEngine
 			Write(LogType.Log, "", Text(message), "");
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, "Warning: ", Text(message), "");
-		}
-
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
 		}
 
 		public static void LogError(object message)
@@ -52,11 +42,6 @@ namespace UnityEngine
 				EngineHost.LogSink("Exception: " + condition + "\n" + exception.StackTrace);
 			}
 			Application.Logged(condition, exception.StackTrace, LogType.Exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
 		}
 
 		static string Text(object message)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's immediate-mode GUI (no engine here): GUI, GUILayout and GUIUtility draw nothing; each element is recorded with its screen rect and text, and buttons, toggles, sliders and text fields take the host's input.
+// Stand-in for UnityEngine's immediate-mode GUI (no engine here): GUI, GUILayout and GUIUtility draw nothing; each element is recorded with its screen rect and text, and text fields take the host's input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +15,6 @@ namespace UnityEngine
 
 	public class GUI
 	{
-		public delegate void WindowFunction(int id);
-
 		// what OnGUI drew in the last completed frame
 		public static List<GUIRecord> Drawn = new List<GUIRecord>();
 
@@ -147,103 +145,9 @@ namespace UnityEngine
 			Record("Label", position, text);
 		}
 
-		public static void Label(Rect position, string text, GUIStyle style)
-		{
-			Record("Label", position, text);
-		}
-
-		public static void Box(Rect position, string text)
-		{
-			Record("Box", position, text);
-		}
-
-		public static void Box(Rect position, string text, GUIStyle style)
-		{
-			Record("Box", position, text);
-		}
-
-		public static bool Button(Rect position, string text)
-		{
-			Record("Button", position, text);
-			return Clicked(position);
-		}
-
-		public static bool Button(Rect position, string text, GUIStyle style)
-		{
-			return Button(position, text);
-		}
-
-		// true while the left button is held inside the rect
-		public static bool RepeatButton(Rect position, string text)
-		{
-			Record("RepeatButton", position, text);
-			return enabled && Event.current != null && Input.GetMouseButton(0) && Under(position, Event.current.mousePosition);
-		}
-
-		public static bool RepeatButton(Rect position, string text, GUIStyle style)
-		{
-			return RepeatButton(position, text);
-		}
-
-		public static bool Toggle(Rect position, bool value, string text)
-		{
-			Record("Toggle", position, text);
-			if (Clicked(position))
-			{
-				changed = true;
-				return !value;
-			}
-			return value;
-		}
-
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style)
-		{
-			return Toggle(position, value, text);
-		}
-
-		public static string TextField(Rect position, string text)
-		{
-			return TextEntry("TextField", position, text, -1, false, '\0');
-		}
-
-		public static string TextField(Rect position, string text, int maxLength)
-		{
-			return TextEntry("TextField", position, text, maxLength, false, '\0');
-		}
-
-		public static string TextField(Rect position, string text, GUIStyle style)
-		{
-			return TextEntry("TextField", position, text, -1, false, '\0');
-		}
-
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
-		{
-			return TextEntry("TextField", position, text, maxLength, false, '\0');
-		}
-
-		public static string TextArea(Rect position, string text)
-		{
-			return TextEntry("TextArea", position, text, -1, true, '\0');
-		}
-
-		public static string TextArea(Rect position, string text, int maxLength)
-		{
-			return TextEntry("TextArea", position, text, maxLength, true, '\0');
-		}
-
-		public static string PasswordField(Rect position, string password, char maskChar)
-		{
-			return TextEntry("PasswordField", position, password, -1, false, maskChar);
-		}
-
-		public static string PasswordField(Rect position, string password, char maskChar, int maxLength)
-		{
-			return TextEntry("PasswordField", position, password, maxLength, false, maskChar);
-		}
-
 		// The focused field takes this frame's Input.inputString ('\b' removes the last character); a script that
 		// changes Event.current.character changes (or with '\0' drops) the first typed character.
-		static string TextEntry(string kind, Rect position, string text, int maxLength, bool multiline, char mask)
+		public static string TextField(Rect position, string text, int maxLength)
 		{
 			text = text ?? "";
 			int index = textIndex++;
@@ -274,13 +178,6 @@ namespace UnityEngine
 							text = text.Substring(0, text.Length - 1);
 						}
 					}
-					else if (ch == '\n' || ch == '\r')
-					{
-						if (multiline)
-						{
-							text += "\n";
-						}
-					}
 					else if (!char.IsControl(ch) && (maxLength < 0 || text.Length < maxLength))
 					{
 						text += ch;
@@ -291,7 +188,7 @@ namespace UnityEngine
 					changed = true;
 				}
 			}
-			Record(kind, position, mask != '\0' ? new string(mask, text.Length) : text);
+			Record("TextField", position, text);
 			return text;
 		}
 
@@ -322,61 +219,7 @@ namespace UnityEngine
 			DrawTexture(position, image);
 		}
 
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
-		{
-			DrawTexture(position, image);
-		}
-
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
-		{
-			DrawTexture(position, image);
-		}
-
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords)
-		{
-			DrawTexture(position, image);
-		}
-
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend)
-		{
-			DrawTexture(position, image);
-		}
-
-		// a click inside sets the value from where it hit
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
-		{
-			Record("HorizontalSlider", position, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			if (Clicked(position))
-			{
-				Rect s = ToScreen(position);
-				value = leftValue + (rightValue - leftValue) * Mathf.Clamp01((Event.current.mousePosition.x - s.x) / s.width);
-				changed = true;
-			}
-			return value;
-		}
-
-		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue)
-		{
-			Record("VerticalSlider", position, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			if (Clicked(position))
-			{
-				Rect s = ToScreen(position);
-				value = topValue + (bottomValue - topValue) * Mathf.Clamp01((Event.current.mousePosition.y - s.y) / s.height);
-				changed = true;
-			}
-			return value;
-		}
-
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
-		{
-			Record("Window", clientRect, text);
-			BeginGroup(clientRect);
-			func(id);
-			EndGroup();
-			return clientRect;
-		}
-
-		// groups and scroll views move what is drawn inside by their position (less the scroll)
+		// groups move what is drawn inside by their position
 		public static void BeginGroup(Rect position)
 		{
 			groups.Push(offset);
@@ -389,18 +232,6 @@ namespace UnityEngine
 			{
 				offset = groups.Pop();
 			}
-		}
-
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)
-		{
-			groups.Push(offset);
-			offset = new Vector2(offset.x + position.x - scrollPosition.x, offset.y + position.y - scrollPosition.y);
-			return scrollPosition;
-		}
-
-		public static void EndScrollView()
-		{
-			EndGroup();
 		}
 
 		internal static Vector2 GroupOffset
@@ -456,12 +287,6 @@ namespace UnityEngine
 		{
 			Vector3 p = new Vector3(pivotPoint.x + GUI.GroupOffset.x, pivotPoint.y + GUI.GroupOffset.y, 0f);
 			GUI.matrix = Matrix4x4.TRS(p, Quaternion.Euler(0f, 0f, angle), Vector3.one) * Matrix4x4.TRS(-p, Quaternion.identity, Vector3.one) * GUI.matrix;
-		}
-
-		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint)
-		{
-			Vector3 p = new Vector3(pivotPoint.x + GUI.GroupOffset.x, pivotPoint.y + GUI.GroupOffset.y, 0f);
-			GUI.matrix = Matrix4x4.TRS(p, Quaternion.identity, new Vector3(scale.x, scale.y, 1f)) * Matrix4x4.TRS(-p, Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
 	}
 }

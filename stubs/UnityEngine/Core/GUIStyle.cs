@@ -16,20 +16,6 @@ namespace UnityEngine
 		LowerRight = 8
 	}
 
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
-	}
-
-	public enum TextClipping
-	{
-		Overflow = 0,
-		Clip = 1
-	}
-
 	public enum ScaleMode
 	{
 		StretchToFill = 0,
@@ -42,125 +28,38 @@ namespace UnityEngine
 		public Font()
 		{
 		}
-
-		public Font(string name)
-		{
-			this.name = name;
-		}
-	}
-
-	public class RectOffset
-	{
-		public int left;
-		public int right;
-		public int top;
-		public int bottom;
-
-		public RectOffset()
-		{
-		}
-
-		public RectOffset(int left, int right, int top, int bottom)
-		{
-			this.left = left;
-			this.right = right;
-			this.top = top;
-			this.bottom = bottom;
-		}
-
-		public int horizontal
-		{
-			get { return left + right; }
-		}
-
-		public int vertical
-		{
-			get { return top + bottom; }
-		}
 	}
 
 	public class GUIStyleState
 	{
 		public Color textColor = Color.white;
-		public Texture2D background;
 	}
 
 	public class GUIContent
 	{
 		public string text = "";
-		public Texture image;
 		public string tooltip = "";
-
-		public GUIContent()
-		{
-		}
 
 		public GUIContent(string text)
 		{
 			this.text = text;
-		}
-
-		public GUIContent(Texture image)
-		{
-			this.image = image;
-		}
-
-		public GUIContent(string text, Texture image)
-		{
-			this.text = text;
-			this.image = image;
 		}
 	}
 
 	public class GUIStyle
 	{
 		public string name = "";
-		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public bool wordWrap;
 		public bool richText = true;
-		public TextClipping clipping;
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyleState hover = new GUIStyleState();
 		public GUIStyleState active = new GUIStyleState();
 		public GUIStyleState focused = new GUIStyleState();
-		public RectOffset padding = new RectOffset();
-		public RectOffset margin = new RectOffset();
-		public float fixedWidth;
-		public float fixedHeight;
 
 		public GUIStyle()
 		{
-		}
-
-		public GUIStyle(GUIStyle other)
-		{
-			name = other.name;
-			font = other.font;
-			fontSize = other.fontSize;
-			fontStyle = other.fontStyle;
-			alignment = other.alignment;
-			wordWrap = other.wordWrap;
-			richText = other.richText;
-			clipping = other.clipping;
-			normal = Copy(other.normal);
-			hover = Copy(other.hover);
-			active = Copy(other.active);
-			focused = Copy(other.focused);
-			padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
-			margin = new RectOffset(other.margin.left, other.margin.right, other.margin.top, other.margin.bottom);
-			fixedWidth = other.fixedWidth;
-			fixedHeight = other.fixedHeight;
-		}
-
-		static GUIStyleState Copy(GUIStyleState s)
-		{
-			GUIStyleState c = new GUIStyleState();
-			c.textColor = s.textColor;
-			c.background = s.background;
-			return c;
 		}
 
 		// font size 0 means the default, 14

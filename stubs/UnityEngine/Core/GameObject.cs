@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's GameObject (no engine here): its components, tag, layer, activation, Find and messages.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -29,27 +28,9 @@ namespace UnityEngine
 			EngineHost.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return m_Transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
-		public Scene scene
-		{
-			get { return SceneManager.SceneOf(this); }
 		}
 
 		public bool activeSelf
@@ -83,11 +64,6 @@ namespace UnityEngine
 			EngineHost.RefreshTree(this);
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		// Counts the components attached, the objects activated or deactivated and the transforms re-parented, anywhere:
 		// Physics lists the colliders again when it changes.
 		internal static long hierarchyChanges;
@@ -112,12 +88,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if (GetComponent(req.m_Type0) == null)
 				{
-					if (t != null && GetComponent(t) == null)
-					{
-						AddComponent(t);
-					}
+					AddComponent(req.m_Type0);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -155,37 +128,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			Collect(type, false, false, found);
-			return found.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<Component> found = new List<Component>();
 			Collect(typeof(T), false, false, found);
 			return Cast<T>(found);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			Collect(type, true, includeInactive, found);
-			return found.Count > 0 ? found[0] : null;
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			Collect(type, true, includeInactive, found);
-			return found.ToArray();
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -271,34 +218,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<Component> found = new List<Component>();
-			Collect(typeof(MonoBehaviour), true, false, found);
-			bool received = false;
-			foreach (Component c in found)
-			{
-				if (EngineHost.Send((MonoBehaviour)c, methodName, parameter))
-				{
-					received = true;
-				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
 		// An active object by name, or by a path "a/b/c" (each part the name of the next child; "/a/b" starts at a root);
 		// blank parts (hidden) are not found.
 		public static GameObject Find(string name)
@@ -326,30 +245,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in EngineHost.objects)
-			{
-				if (!go.destroyed && go.tag == tag && go.activeInHierarchy)
-				{
-					found.Add(go);
-				}
-			}
-			return found.ToArray();
 		}
 
 		// A primitive: a GameObject with a mesh filter, a mesh renderer and the matching collider.

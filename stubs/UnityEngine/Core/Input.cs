@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input, KeyCode and Touch (no engine here): keys, mouse, axes and typed text are set by the host between frames.
+// Stand-in for UnityEngine's Input, KeyCode and Touch (no engine here): keys, mouse position and buttons and typed text are set by the host between frames; axes read 0.
 using System;
 using System.Collections.Generic;
 
@@ -345,7 +345,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
@@ -360,7 +359,6 @@ namespace UnityEngine
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static Vector3 mouse;
-		static Dictionary<string, float> axes = new Dictionary<string, float>();
 		static string pendingString = "";
 		static string typed = "";
 
@@ -372,7 +370,6 @@ namespace UnityEngine
 			down.Clear();
 			up.Clear();
 			mouse = Vector3.zero;
-			axes.Clear();
 			pendingString = "";
 			typed = "";
 		}
@@ -423,11 +420,6 @@ namespace UnityEngine
 			mouse = p;
 		}
 
-		public static void SetAxis(string name, float v)
-		{
-			axes[name] = v;
-		}
-
 		public static void SetInputString(string s)
 		{
 			pendingString += s;
@@ -469,10 +461,10 @@ namespace UnityEngine
 			get { return mouse; }
 		}
 
+		// No axis moves here: the host sets no mouse motion ("Mouse X", "Mouse Y") and no gamepad is attached.
 		public static float GetAxis(string axisName)
 		{
-			float v;
-			return axes.TryGetValue(axisName, out v) ? v : 0f;
+			return 0f;
 		}
 
 		public static string inputString

@@ -41,11 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetInstanceID()
-		{
-			return id;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -115,11 +110,6 @@ namespace UnityEngine
 			EngineHost.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			EngineHost.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -140,15 +130,11 @@ namespace UnityEngine
 		}
 
 		// Every enabled component (or active GameObject) of the type on active objects of the loaded scenes (blank parts left out).
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
+		// The game does not call it; the tests look its objects up with it.
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
+			T[] all = FindObjectsOfType<T>();
+			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static Object[] FindObjectsOfType(Type type)
@@ -184,50 +170,25 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Clone(original, null, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Clone(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Clone(original, parent, instantiateInWorldSpace, null, null);
+			return Clone(original, null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Clone(original, null, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Clone(original, parent, false, position, rotation);
+			return Clone(original, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Clone(original, null, false, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Clone(original, parent, false, null, null);
+			return (T)Clone(original, null, null);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)Clone(original, null, false, position, rotation);
+			return (T)Clone(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Clone(original, parent, false, position, rotation);
-		}
-
-		static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (!original)
 			{
@@ -277,13 +238,8 @@ namespace UnityEngine
 				Transform st = source.transform;
 				if (position.HasValue)
 				{
-					t.SetParent(parent, false);
 					t.position = position.Value;
 					t.rotation = rotation.Value;
-				}
-				else if ((object)parent != null && !worldSpace)
-				{
-					t.SetParent(parent, false);
 				}
 				else
 				{
@@ -291,7 +247,6 @@ namespace UnityEngine
 					t.m_LocalPosition = st.position;
 					t.m_LocalRotation = st.rotation;
 					t.m_LocalScale = st.lossyScale;
-					t.SetParent(parent, true);
 				}
 			}
 			finally

@@ -134,24 +134,5 @@ namespace UnityEngine
 			object v;
 			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-			{
-				Save();
-			}
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 	}
 }

@@ -63,11 +63,6 @@ namespace UnityEngine
 		{
 			get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd(); }
 		}
-
-		public byte[] bytes
-		{
-			get { return m_Bytes; }
-		}
 	}
 
 	public class Resources
@@ -115,11 +110,6 @@ namespace UnityEngine
 		public static Object[] LoadAll(string path)
 		{
 			return LoadAll(path, typeof(Object));
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			return (T[])LoadAll(path, typeof(T));
 		}
 
 		// every file under the folder (or the file itself) whose asset is of the type, ordered by path

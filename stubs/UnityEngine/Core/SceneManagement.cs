@@ -19,6 +19,7 @@ namespace UnityEngine.SceneManagement
 			this.handle = handle;
 		}
 
+		// The game does not read it; the tests check the loaded scene by it.
 		public string name
 		{
 			get { return SceneManager.NameOf(handle); }
@@ -27,16 +28,6 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex
 		{
 			get { return SceneManager.BuildIndexOf(handle); }
-		}
-
-		public bool isLoaded
-		{
-			get { return SceneManager.IsLoaded(handle); }
-		}
-
-		public bool IsValid()
-		{
-			return SceneManager.IsLoaded(handle);
 		}
 
 		public GameObject[] GetRootGameObjects()
@@ -50,16 +41,6 @@ namespace UnityEngine.SceneManagement
 				}
 			}
 			return roots.ToArray();
-		}
-
-		public static bool operator ==(Scene a, Scene b)
-		{
-			return a.handle == b.handle;
-		}
-
-		public static bool operator !=(Scene a, Scene b)
-		{
-			return a.handle != b.handle;
 		}
 
 		public override bool Equals(object other)
@@ -88,7 +69,6 @@ namespace UnityEngine.SceneManagement
 		static List<string> names = new List<string>();
 		static List<Action> builds = new List<Action>();
 		static Dictionary<int, int> buildIndexOf = new Dictionary<int, int>();
-		static List<int> loaded = new List<int> { 0 };
 		static List<LoadRequest> requests = new List<LoadRequest>();
 		static int lastHandle;
 		internal static int activeHandle;  // 0: the untitled scene before the first load
@@ -98,7 +78,6 @@ namespace UnityEngine.SceneManagement
 			names.Clear();
 			builds.Clear();
 			buildIndexOf.Clear();
-			loaded = new List<int> { 0 };
 			requests.Clear();
 			lastHandle = 0;
 			activeHandle = 0;
@@ -110,24 +89,9 @@ namespace UnityEngine.SceneManagement
 			builds.Add(build);
 		}
 
-		public static int sceneCount
-		{
-			get { return loaded.Count; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return names.Count; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return new Scene(activeHandle);
-		}
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			Request(names.IndexOf(sceneName), sceneName, mode, null);
 		}
 
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
@@ -138,11 +102,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			return Request(names.IndexOf(sceneName), sceneName, mode, new AsyncOperation());
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			return Request(sceneBuildIndex, sceneBuildIndex.ToString(), mode, new AsyncOperation());
 		}
 
 		static AsyncOperation Request(int index, string what, LoadSceneMode mode, AsyncOperation op)
@@ -197,10 +156,8 @@ namespace UnityEngine.SceneManagement
 						EngineHost.DestroyNow(go);
 					}
 				}
-				loaded.Clear();
 			}
 			int handle = ++lastHandle;
-			loaded.Add(handle);
 			buildIndexOf[handle] = index;
 			int previous = activeHandle;
 			activeHandle = handle;
@@ -209,11 +166,6 @@ namespace UnityEngine.SceneManagement
 			{
 				activeHandle = previous;
 			}
-		}
-
-		internal static Scene SceneOf(GameObject go)
-		{
-			return new Scene(go.m_Transform.root.m_GameObject.sceneHandle);
 		}
 
 		internal static string NameOf(int handle)
@@ -230,11 +182,6 @@ namespace UnityEngine.SceneManagement
 		{
 			int index;
 			return buildIndexOf.TryGetValue(handle, out index) ? index : -1;
-		}
-
-		internal static bool IsLoaded(int handle)
-		{
-			return handle == DontDestroyHandle || loaded.Contains(handle);
 		}
 	}
 }

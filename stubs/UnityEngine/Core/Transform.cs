@@ -32,11 +32,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
-		}
-
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if ((object)parent == (object)m_Parent)
@@ -198,21 +193,6 @@ namespace UnityEngine
 			get { return localToWorldMatrix.inverse; }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			return localToWorldMatrix.MultiplyPoint3x4(position);
@@ -226,11 +206,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
 		}
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
