@@ -263,21 +263,6 @@ namespace UnityEngine
 			_States[newName] = new AnimationState(this, clip, newName);
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in States.Values)
-				{
-					if (s.enabled)
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-		}
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = Find(name);

@@ -26,10 +26,6 @@ namespace UnityEngine
 	{
 		private List<Keyframe> _Keys = new List<Keyframe>();
 
-		public AnimationCurve()
-		{
-		}
-
 		public AnimationCurve(params Keyframe[] keys)
 		{
 			_Keys = new List<Keyframe>(keys);

@@ -350,15 +350,6 @@ namespace UnityEngine
 				ps._State.playing = false;
 			}
 		}
-
-		// Removes the particles: nothing stays alive after a stop.
-		public void Clear(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in WithChildren(withChildren))
-			{
-				ps._State.stopTime = float.NegativeInfinity;
-			}
-		}
 	}
 
 	public class ParticleSystemRenderer : Renderer

@@ -178,9 +178,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) { return lhs.Equals(rhs); }
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !lhs.Equals(rhs); }
-
 		public override bool Equals(object other)
 		{
 			return other is Matrix4x4 && Equals((Matrix4x4)other);

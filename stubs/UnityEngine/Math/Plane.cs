@@ -12,9 +12,6 @@ namespace UnityEngine
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
 
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
 		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
 		{
 			m_Normal = Vector3.Normalize(inNormal);

@@ -59,9 +59,6 @@ namespace UnityEngine
 			return dot > 1f - kEpsilon;
 		}
 
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return IsEqualUsingDot(Dot(lhs, rhs)); }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static float Angle(Quaternion a, Quaternion b)
