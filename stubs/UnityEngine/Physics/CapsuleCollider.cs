@@ -8,7 +8,7 @@ namespace UnityEngine
 		private Vector3 m_Center = Vector3.zero;
 		private float m_Radius = 0.5f;
 		private float m_Height = 2f;
-		private int m_Direction = 1;
+		private int m_Direction = 1;   // 0 = X, 1 = Y, 2 = Z
 
 		public Vector3 center
 		{
@@ -16,37 +16,6 @@ namespace UnityEngine
 			set
 			{
 				m_Center = value;
-				ShapeChanged();
-			}
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set
-			{
-				m_Radius = value;
-				ShapeChanged();
-			}
-		}
-
-		public float height
-		{
-			get { return m_Height; }
-			set
-			{
-				m_Height = value;
-				ShapeChanged();
-			}
-		}
-
-		// 0 = X, 1 = Y, 2 = Z.
-		public int direction
-		{
-			get { return m_Direction; }
-			set
-			{
-				m_Direction = value;
 				ShapeChanged();
 			}
 		}

@@ -9,36 +9,6 @@ namespace UnityEngine
 		private float m_Radius = 0.5f;
 		private float m_Height = 2f;
 
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set
-			{
-				m_Center = value;
-				ShapeChanged();
-			}
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set
-			{
-				m_Radius = value;
-				ShapeChanged();
-			}
-		}
-
-		public float height
-		{
-			get { return m_Height; }
-			set
-			{
-				m_Height = value;
-				ShapeChanged();
-			}
-		}
-
 		// No collision response here (the game's own raycasts keep the player out of walls): the transform moves by
 		// motion and nothing is reported as touched.
 		public CollisionFlags Move(Vector3 motion)

@@ -1,22 +1,10 @@
-// Stand-in for UnityEngine's Collision and ContactPoint (no engine here): the data of a contact message; with no simulation
-// nothing raises OnCollision* by itself, a host or test may build one.
+// Stand-in for UnityEngine's Collision and ContactPoint (no engine here): the data of a contact message. With no
+// simulation nothing raises OnCollision*, so none is ever made; they hold what the game's handlers read.
 namespace UnityEngine
 {
 	public struct ContactPoint
 	{
-		private Vector3 m_Point;
 		private Vector3 m_Normal;
-
-		public ContactPoint(Vector3 point, Vector3 normal)
-		{
-			m_Point = point;
-			m_Normal = normal;
-		}
-
-		public Vector3 point
-		{
-			get { return m_Point; }
-		}
 
 		public Vector3 normal
 		{
@@ -27,23 +15,10 @@ namespace UnityEngine
 	public class Collision
 	{
 		private Collider m_Collider;
-		private ContactPoint[] m_Contacts;
+		private ContactPoint[] m_Contacts = new ContactPoint[0];
 
-		public Collision()
+		internal Collision()
 		{
-			m_Contacts = new ContactPoint[0];
-		}
-
-		// other: the collider that was hit; contacts: the contact points.
-		public Collision(Collider other, ContactPoint[] contacts)
-		{
-			m_Collider = other;
-			m_Contacts = contacts ?? new ContactPoint[0];
-		}
-
-		public Collider collider
-		{
-			get { return m_Collider; }
 		}
 
 		// As Unity: the other collider's rigidbody transform when there is one, else its own.

@@ -51,8 +51,6 @@ namespace UnityEngine
 			return names;
 		}
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 
 		public static implicit operator LayerMask(int intVal)
@@ -60,14 +58,6 @@ namespace UnityEngine
 			LayerMask mask;
 			mask.m_Mask = intVal;
 			return mask;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer > 31) {
-				return string.Empty;
-			}
-			return LayerNames[layer];
 		}
 
 		public static int NameToLayer(string layerName)

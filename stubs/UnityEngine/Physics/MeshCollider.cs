@@ -5,15 +5,7 @@ namespace UnityEngine
 {
 	public class MeshCollider : Collider
 	{
-		private Mesh m_SharedMesh;
-
-		// Unset, it falls back to the MeshFilter's mesh on the same object (what Unity assigns when the collider is added).
-		public Mesh sharedMesh
-		{
-			get { return m_SharedMesh; }
-			set { m_SharedMesh = value; }
-		}
-
+		// The MeshFilter's mesh on the same object (what Unity assigns when the collider is added).
 		internal override bool KeepsWorldShapes
 		{
 			get { return false; }
@@ -21,16 +13,11 @@ namespace UnityEngine
 
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)
 		{
-			Mesh mesh = m_SharedMesh;
-			if (mesh == null) {
-				MeshFilter filter = GetComponent<MeshFilter>();
-				if (filter != null) {
-					mesh = filter.sharedMesh;
-				}
-			}
-			if (mesh == null) {
+			MeshFilter filter = GetComponent<MeshFilter>();
+			if (filter == null) {
 				return;
 			}
+			Mesh mesh = filter.sharedMesh;
 			Vector3[] vertices = mesh.vertices;
 			int[] triangles = mesh.triangles;
 			if (vertices == null || triangles == null) {

@@ -1,10 +1,10 @@
 // Stand-in for UnityEngine's Physics (no engine here): scene queries answered from the enabled colliders of active objects.
 //
 // Colliders are those that Object.FindObjectsOfType<Collider>() lists, in its order, filtered by layer mask and triggers
-// (QueryTriggerInteraction; UseGlobal follows queriesHitTriggers, true by default as in Unity), and are cut into the
-// world-space pieces PhysicsShape describes (with the exact tests used below); a collider keeps its pieces until it
-// moves. Raycast and the casts give the nearest hit; the Overlap calls list each collider once. Nothing is simulated
-// (IgnoreCollision has nothing to act on).
+// (QueryTriggerInteraction; UseGlobal hits triggers, Unity's default), and are cut into the world-space pieces
+// PhysicsShape describes (with the exact tests used below); a collider keeps its pieces until it moves. Raycast and the
+// casts give the nearest hit; the Overlap calls list each collider once. Nothing is simulated (IgnoreCollision has
+// nothing to act on).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,14 +14,6 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = ~0;
-
-		private static bool s_QueriesHitTriggers = true;
-
-		public static bool queriesHitTriggers
-		{
-			get { return s_QueriesHitTriggers; }
-			set { s_QueriesHitTriggers = value; }
-		}
 
 		// ---- gathering -----------------------------------------------------------------------------------------
 
@@ -33,8 +25,8 @@ namespace UnityEngine
 
 		private static List<PhysicsShape> Gather(int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 		{
-			bool hitTriggers = queryTriggerInteraction == QueryTriggerInteraction.Collide ||
-				(queryTriggerInteraction == QueryTriggerInteraction.UseGlobal && s_QueriesHitTriggers);
+			// UseGlobal follows Unity's default setting: queries hit triggers
+			bool hitTriggers = queryTriggerInteraction != QueryTriggerInteraction.Ignore;
 			if (s_CollidersAt != GameObject.hierarchyChanges) {
 				s_Colliders.Clear();
 				foreach (GameObject go in EngineHost.objects) {

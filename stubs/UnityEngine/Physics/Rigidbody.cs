@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		private Vector3 m_Velocity = Vector3.zero;
 		private Vector3 m_AngularVelocity = Vector3.zero;
-		private float m_Mass = 1f;
 		private bool m_UseGravity = true;
 		private RigidbodyConstraints m_Constraints = RigidbodyConstraints.None;
 		private CollisionDetectionMode m_CollisionDetectionMode = CollisionDetectionMode.Discrete;
@@ -16,18 +15,6 @@ namespace UnityEngine
 		{
 			get { return m_Velocity; }
 			set { m_Velocity = value; }
-		}
-
-		public Vector3 angularVelocity
-		{
-			get { return m_AngularVelocity; }
-			set { m_AngularVelocity = value; }
-		}
-
-		public float mass
-		{
-			get { return m_Mass; }
-			set { m_Mass = value; }
 		}
 
 		public bool useGravity
@@ -71,14 +58,13 @@ namespace UnityEngine
 			transform.position = position;
 		}
 
-		// The velocity change Unity's solver would apply for one fixed step.
+		// The velocity change Unity's solver would apply for one fixed step to a body of Unity's default mass, 1 (the
+		// game sets no mass).
 		private Vector3 VelocityChange(Vector3 amount, ForceMode mode)
 		{
-			float mass = m_Mass > 0f ? m_Mass : 1f;
 			switch (mode) {
-				case ForceMode.Force: return amount * (Time.fixedDeltaTime / mass);
+				case ForceMode.Force:
 				case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
-				case ForceMode.Impulse: return amount / mass;
 				default: return amount;
 			}
 		}
