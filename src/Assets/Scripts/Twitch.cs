@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
 
 public class Twitch : MonoBehaviour
 {
@@ -11,6 +14,7 @@ public class Twitch : MonoBehaviour
 	public static bool ItemVote = false;
 	public static List<GameObject> ItemVote_GameObjectList = new List<GameObject>();
 	public static List<int> ItemVote_VoteResultList = new List<int>();
+	public static List<string> ItemVote_Voters = new List<string>();
 	public static bool GlitchChests = false;
 	public static float VoteTimer = 0f;
 	public static float VoteEndedTime = -999f;
@@ -19,9 +23,17 @@ public class Twitch : MonoBehaviour
 	// viewer name -> bits drone
 	public static Hashtable ViewerBitsDrones = new Hashtable();
 
+	// the chat: the channel joined (null until the menu first joins the saved one); its host and port are settings
+	public static string Channel = null;
+
 	private static Twitch _Twitch;
 
-	public static void StartItemVote()
+	// the connection of this object: a thread reads the chat's lines, Update hands the messages on
+	private TcpClient _Client;
+	private bool _ConnectFailed;
+	private Queue<string> _Messages = new Queue<string>();
+
+	static void DoCreate()
 	{
 		if (_Twitch == null)
 		{
@@ -29,8 +41,120 @@ public class Twitch : MonoBehaviour
 			DontDestroyOnLoad(_GameObject);
 			_Twitch = _GameObject.AddComponent<Twitch>();
 		}
+	}
+
+	public static bool ConnectFailed
+	{
+		get { return _Twitch != null && _Twitch._ConnectFailed; }
+	}
+
+	// joins the channel's chat anonymously (read only), leaving the last one
+	public static void DoConnect(string _Channel)
+	{
+		DoCreate();
+		Channel = _Channel;
+		TcpClient _Last = _Twitch._Client;
+		_Twitch._Client = null;
+		_Twitch._ConnectFailed = false;
+		if (_Last != null)
+		{
+			_Last.Close();
+		}
+		if (_Channel == string.Empty)
+		{
+			return;
+		}
+		string _Host = PlayerPrefs.GetString("TwitchChatHost", "irc.chat.twitch.tv");
+		int _Port = PlayerPrefs.GetInt("TwitchChatPort", 6667);
+		TcpClient _Client = new TcpClient();
+		_Twitch._Client = _Client;
+		Twitch _This = _Twitch;
+		Thread _Thread = new Thread(() => _This.DoRead(_Client, _Host, _Port, _Channel.TrimStart('#').ToLower()));
+		_Thread.IsBackground = true;
+		_Thread.Start();
+	}
+
+	void DoRead(TcpClient _Client, string _Host, int _Port, string _Channel)
+	{
+		try
+		{
+			_Client.Connect(_Host, _Port);
+			StreamReader _Reader = new StreamReader(_Client.GetStream());
+			StreamWriter _Writer = new StreamWriter(_Client.GetStream());
+			_Writer.NewLine = "\r\n";
+			_Writer.AutoFlush = true;
+			_Writer.WriteLine("CAP REQ :twitch.tv/tags");
+			_Writer.WriteLine("NICK justinfan" + new System.Random().Next(10000, 99999));
+			_Writer.WriteLine("JOIN #" + _Channel);
+			string _Line;
+			while ((_Line = _Reader.ReadLine()) != null)
+			{
+				if (_Line.StartsWith("PING"))
+				{
+					_Writer.WriteLine("PONG" + _Line.Substring(4));
+				}
+				else if (_Line.Contains(" PRIVMSG "))
+				{
+					lock (_Messages)
+					{
+						_Messages.Enqueue(_Line);
+					}
+				}
+			}
+		}
+		catch (System.Exception)
+		{
+		}
+		// refused, closed by the chat or left for another channel
+		if (_Client == this._Client)
+		{
+			_ConnectFailed = true;
+		}
+		_Client.Close();
+	}
+
+	// "@bits=20;... :viewer!viewer@viewer.tmi.twitch.tv PRIVMSG #channel :text"
+	void DoMessage(string _Line)
+	{
+		string _Tags = string.Empty;
+		if (_Line.StartsWith("@"))
+		{
+			_Tags = _Line.Substring(1, _Line.IndexOf(' ') - 1);
+			_Line = _Line.Substring(_Line.IndexOf(' ') + 1);
+		}
+		string _Viewer = _Line.Split(' ')[0].TrimStart(':').Split('!')[0];
+		string _Text = _Line.Substring(_Line.IndexOf(" :") + 2).Trim();
+
+		// a vote: the number of an item on offer ("2" or "#2"), one a viewer
+		int _Vote;
+		if (ItemVote && int.TryParse(_Text.TrimStart('#'), out _Vote) && _Vote >= 1 && _Vote <= ItemVote_VoteResultList.Count && !ItemVote_Voters.Contains(_Viewer))
+		{
+			ItemVote_Voters.Add(_Viewer);
+			ItemVote_VoteResultList[_Vote - 1]++;
+		}
+
+		// a cheer: the master drops the viewer's bits item beside the player, one for every 10 bits
+		foreach (string _Tag in _Tags.Split(';'))
+		{
+			if (_Tag.StartsWith("bits=") && PhotonNetwork.isMasterClient && PhotonNetwork.room != null && MainNetwork.MyPlayer != null)
+			{
+				int _Bits = int.Parse(_Tag.Substring(5));
+				print("Twitch: " + _Viewer + " cheered " + _Bits + " bits");
+				int _ItemID = ItemList.Items.FindIndex(_Item => (string)_Item["Icon"] == "TwitchBits");
+				for (int i = 0; i < _Bits / 10; i++)
+				{
+					PhotonNetwork.InstantiateSceneObject("ItemNew", MainNetwork.MyPlayer.position + new Vector3(Random.Range(-5f, 5f), 0, 0), Quaternion.identity, 0, new object[] { "ItemID:" + _ItemID, "TwitchBits:" + _Viewer });
+				}
+			}
+		}
+	}
+
+	public static void StartItemVote()
+	{
+		DoCreate();
 		ItemVote_GameObjectList.Clear();
 		ItemVote_VoteResultList.Clear();
+		ItemVote_Voters.Clear();
 		GlitchChests = false;
 		ItemVote = true;
 		VoteTimer = VoteTime;
@@ -38,6 +162,14 @@ public class Twitch : MonoBehaviour
 
 	void Update()
 	{
+		lock (_Messages)
+		{
+			while (_Messages.Count > 0)
+			{
+				DoMessage(_Messages.Dequeue());
+			}
+		}
+
 		if (!ItemVote)
 		{
 			return;
@@ -88,6 +220,7 @@ public class Twitch : MonoBehaviour
 				ItemNew _ItemNew = _Item.GetComponent<ItemNew>();
 				_ItemNew.TwitchVote = false;
 				_ItemNew.TwitchCurrentVotes = string.Empty;
+				print("Twitch vote: item #" + (_Order[o] + 1) + " stays with " + ItemVote_VoteResultList[_Order[o]] + " votes");
 				_Hash["ItemSpawned" + _ItemNew.ItemID] = 0;
 			}
 			else
