@@ -330,6 +330,8 @@ public partial class MainMenu : MonoBehaviour
 
 	}
 	
+	bool Twitch_EditChannel;
+	
 	void OnGUI()
 	{
 		if(LevelMaster.Level_ID != -1 && LevelMaster.IsCurrentlyLoadingLevel)
@@ -366,9 +368,9 @@ public partial class MainMenu : MonoBehaviour
 		MyBox(new Rect(X - 700, 0, 1400, ScreenY), new Color(0, 0, 0, 0.3f));
 		
 		// Name input
-		if(PlayerSetup_EditName || CreateRoom_EditName || JoinRoomByName_EditName)
+		if(PlayerSetup_EditName || CreateRoom_EditName || JoinRoomByName_EditName || Twitch_EditChannel)
 		{
-			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.5f - 100)}, new string[]{PlayerSetup_EditName ? "Your Name:" : "Room Name:"}, Size, Color.white, Center, false);
+			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.5f - 100)}, new string[]{PlayerSetup_EditName ? "Your Name:" : Twitch_EditChannel ? "Twitch Channel:" : "Room Name:"}, Size, Color.white, Center, false);
 			
 			GUI.color = Color.white;
 			GUI.skin.textField.fontSize = Size;
@@ -378,6 +380,7 @@ public partial class MainMenu : MonoBehaviour
 			if(PlayerSetup_EditName){PlayerName = GUI.TextField(FieldRect, PlayerName, 20);}
 			if(CreateRoom_EditName){RoomName = GUI.TextField(FieldRect, RoomName, 20);}
 			if(JoinRoomByName_EditName){SelectedRoom = GUI.TextField(FieldRect, SelectedRoom, 20);}
+			if(Twitch_EditChannel){TwitchChannel = GUI.TextField(FieldRect, TwitchChannel, 25);}
 			
 			MyButton(new Vector2[]{new Vector2(X, ScreenY * 0.5f + 100)}, new string[]{"'Return' to accept, 'Escape' to cancel"}, 30, Grey, Center, false);
 			
@@ -387,6 +390,12 @@ public partial class MainMenu : MonoBehaviour
 				{
 					PlayerPrefs.SetString("PlayerName", PlayerName);
 					PhotonNetwork.playerName = PlayerName;
+				}
+				if(Twitch_EditChannel)
+				{
+					PlayerPrefs.SetString("TwitchChannel", TwitchChannel);
+					TwitchSetErrorTime = false;
+					Twitch.DoConnect(TwitchChannel);
 				}
 				if(JoinRoomByName_EditName)
 				{
@@ -407,6 +416,8 @@ public partial class MainMenu : MonoBehaviour
 				PlayerSetup_EditName = false;
 				CreateRoom_EditName = false;
 				JoinRoomByName_EditName = false;
+				if(Twitch_EditChannel){TwitchChannel = Twitch.Channel;}
+				Twitch_EditChannel = false;
 			}
 			return;
 		}
@@ -481,6 +492,31 @@ public partial class MainMenu : MonoBehaviour
 					ShowSeed = (int)PhotonNetwork.room.CustomProperties["Seed"];
 				}
 				Y += Step;
+			}
+			
+			// Twitch channel: the saved one is joined when the menu first shows
+			if(Twitch.IsActive)
+			{
+				if(Twitch.Channel == null)
+				{
+					TwitchChannel = PlayerPrefs.GetString("TwitchChannel", "");
+					Twitch.DoConnect(TwitchChannel);
+				}
+				if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Twitch Channel: " + TwitchChannel}, Size, Color.white, Center, true) == 0)
+				{
+					Twitch_EditChannel = true;
+				}
+				Y += Step;
+				if(Twitch.ConnectFailed && !TwitchSetErrorTime)
+				{
+					TwitchSetErrorTime = true;
+					TwitchErrorTime = Time.time + 5f;
+				}
+				if(Time.time < TwitchErrorTime)
+				{
+					MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"No connection to the Twitch chat!"}, 30, Color.red, Center, false);
+					Y += Step;
+				}
 			}
 			
 			if(MyButton(new Vector2[]{new Vector2(X, Y)}, new string[]{"Player Setup"}, Size, Color.white, Center, true) == 0)
