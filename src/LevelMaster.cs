@@ -6,12 +6,14 @@ using MyFunctions;
 // The level builder: the room's "Level" (a seed) and "LevelIndex" (0 = hub, 1..6 = zones) become rooms, the same on every client.
 // The level data in Resources/Levels is named "<zone>_<kind>_<name>": zone 0 = hub, 1..6 = that zone, X = every zone;
 // kind "Combat" is a normal room, any other kind is the room's Event (Start, Boss, Shop, ItemRoom, SecretRoom, ...).
-// Entities: markers (_spawn = arrival, left/right...) stay in the data, "Portal_Boss" places the boss portal,
-// an entity with "Wave:N" in its options is an enemy of wave N, every other entity is spawned by the master.
+// Entities: markers (_spawn = arrival, left/right...) stay in the data, "Portal_Boss" places the boss portal (options
+// "Villain": the villain portal), an entity with "Wave:N" in its options is an enemy of wave N, every other entity is
+// spawned by the master. Zone 6 ends in a row of rooms: Final1, Final2, Villain, Boss, Final4 (DoFinalRooms).
 public partial class LevelMaster : MonoBehaviour
 {
 	public static string[] ZoneNames = { "Hub", "Megabyte Forest", "Sea of Data", "Variable Desert", "Tower of Algorithms", "Realm of Decay", "The Creator's Domain" }; // as Music names their tracks
 	static string[] SecretEvents = { "SecretRoom", "Faily", "Quick", "Nibble" };
+	static string[] FinalRooms = { "Final1", "Final2", "Villain", "Boss", "Final4" }; // zone 6's way to the end, in order
 	static string[] Markers = { "_spawn", "left", "right", "dragonleft", "dragonright", "GlitchBossFloor", "Portal_Boss" };
 	static string[] Glitches = { "EnemyHPGlitch", "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
 	static Vector2[] Dirs = { Vector2.right, Vector2.left, Vector2.up, Vector2.down };
@@ -74,7 +76,7 @@ public partial class LevelMaster : MonoBehaviour
 		EnemyPool.Clear();
 		foreach (LevelData d in AllLevelData) {
 			foreach (Entity E in d._Entities) {
-				if (IsEnemy(E) && d.name.Split('_')[1] != "Boss" && !EnemyPool.Contains(E.type)) EnemyPool.Add(E.type);
+				if (IsEnemy(E) && System.Array.IndexOf(FinalRooms, d.name.Split('_')[1]) < 0 && !EnemyPool.Contains(E.type)) EnemyPool.Add(E.type);
 			}
 		}
 
@@ -254,16 +256,18 @@ public partial class LevelMaster : MonoBehaviour
 		}
 		IngameGui.LevelArray_Event[0].Name = "Start";
 		IngameGui.LevelArray_Event[_Boss].Name = "Boss";
+		int _Rooms = IngameGui.LevelArray_Used.Count;
+		if (_Zone == "6") DoFinalRooms(_Queue, ref _Boss);
 
 		// dead ends become special rooms: the shop first, then the item room, then the other kinds of the data at random
 		List<string> _Specials = new List<string>();
 		foreach (LevelData d in AllLevelData) {
 			string[] n = d.name.Split('_');
-			if ((n[0] == _Zone || n[0] == "X") && n[1] != "Start" && n[1] != "Combat" && n[1] != "Boss" && System.Array.IndexOf(SecretEvents, n[1]) < 0 && !_Specials.Contains(n[1])) {
+			if ((n[0] == _Zone || n[0] == "X") && n[1] != "Start" && n[1] != "Combat" && System.Array.IndexOf(FinalRooms, n[1]) < 0 && System.Array.IndexOf(SecretEvents, n[1]) < 0 && !_Specials.Contains(n[1])) {
 				_Specials.Add(n[1]);
 			}
 		}
-		for (int i = 1; i < IngameGui.LevelArray_Used.Count && _Specials.Count > 0; i++) {
+		for (int i = 1; i < _Rooms && _Specials.Count > 0; i++) {
 			int _Connections = 0;
 			foreach (Vector2 dir in Dirs) {
 				if (IngameGui.LevelArray_Connections_Hash.Contains(IngameGui.LevelArray_Used[i] + dir * 0.5f)) _Connections++;
@@ -280,7 +284,7 @@ public partial class LevelMaster : MonoBehaviour
 		// one secret room on a free cell beside a room (not the start or the boss), with no connection: Option = that neighbour
 		List<Vector2> _Free = new List<Vector2>();
 		List<Vector2> _FreeNeighbour = new List<Vector2>();
-		for (int i = 1; i < IngameGui.LevelArray_Used.Count; i++) {
+		for (int i = 1; i < _Rooms; i++) {
 			foreach (Vector2 dir in Dirs) {
 				if (i != _Boss && !IngameGui.LevelArray_Used.Contains(IngameGui.LevelArray_Used[i] + dir) && !_Free.Contains(IngameGui.LevelArray_Used[i] + dir)) {
 					_Free.Add(IngameGui.LevelArray_Used[i] + dir);
@@ -305,6 +309,27 @@ public partial class LevelMaster : MonoBehaviour
 			_Datas.Add(_Candidates[Random.Range(0, _Candidates.Count)]);
 		}
 		return _Datas;
+	}
+
+	// zone 6: the room farthest from the start that has four free cells in a row beside it becomes Final1 instead of the
+	// boss room; the cells become Final2, the villain's room, the villain's boss room and Final4, joined in that order
+	// but for the villain's room, which only Final2's villain portal leads into
+	void DoFinalRooms(List<int> _Queue, ref int _Boss) {
+		for (int q = _Queue.Count - 1; q > 0; q--) {
+			Vector2 cell = IngameGui.LevelArray_Used[_Queue[q]];
+			foreach (Vector2 dir in Dirs) {
+				if (IngameGui.LevelArray_Used.Contains(cell + dir) || IngameGui.LevelArray_Used.Contains(cell + dir * 2) || IngameGui.LevelArray_Used.Contains(cell + dir * 3) || IngameGui.LevelArray_Used.Contains(cell + dir * 4)) continue;
+				IngameGui.LevelArray_Event[_Boss].Name = string.Empty;
+				_Boss = _Queue[q];
+				IngameGui.LevelArray_Event[_Boss].Name = FinalRooms[0];
+				for (int k = 1; k < FinalRooms.Length; k++) {
+					IngameGui.LevelArray_Used.Add(cell + dir * k);
+					IngameGui.LevelArray_Event.Add(new RoomEvent(FinalRooms[k], null, false));
+					if (FinalRooms[k] != "Villain") DoConnect(cell + dir * (k - 1), cell + dir * k);
+				}
+				return;
+			}
+		}
 	}
 
 	void DoConnect(Vector2 A, Vector2 B) {
@@ -399,10 +424,11 @@ public partial class LevelMaster : MonoBehaviour
 		S.Portal = _Portal.transform;
 		print("Room " + S.Level_Name + " (" + S.Event + ") at " + S.Level_Pos + ", portal to: " + string.Join(" ", _PortalScript.PortalDestinations.ToArray()));
 		Vector3 _BossPortal = GetEntityPos(S, "Portal_Boss", Vector3.zero);
-		if (_BossPortal != Vector3.zero || S.Event == "Boss") {
+		if (_BossPortal != Vector3.zero || (S.Event == "Boss" && _LevelIndex < 6)) { // zone 6's boss room leads on to Final4
 			GameObject _PortalBoss = (GameObject)Instantiate(Resources.Load("Portal_Boss"), (_BossPortal != Vector3.zero) ? _BossPortal : _Arrival, Quaternion.identity);
 			_PortalBoss.transform.parent = _Object.transform;
 			_PortalBoss.GetComponent<Portal_Boss>().PortalLevel = S.Level_Pos;
+			_PortalBoss.GetComponent<Portal_Boss>().IsVillainPortal = _Data._Entities.Exists(E => E.type == "Portal_Boss" && E.options == "Villain");
 			S.Portal_Boss = _PortalBoss.transform;
 		}
 
@@ -413,15 +439,16 @@ public partial class LevelMaster : MonoBehaviour
 		}
 		if (S.Event == "Shop" && Random.value <= 0.1f) S.Glitch = "ShopGlitch_Free";
 
-		// enemy waves ("Wave:N"), the types changed by the "RandomEnemies" and "YourFavoriteEnemy" modifiers (not bosses)
+		// enemy waves ("Wave:N"), the types changed by the "RandomEnemies" and "YourFavoriteEnemy" modifiers (not in boss and final rooms)
+		bool _KeepTypes = System.Array.IndexOf(FinalRooms, S.Event) >= 0;
 		foreach (Entity E in _Data._Entities) {
 			if (!IsEnemy(E)) continue;
 			string[] _Options = E.options.Split(',');
 			int _Wave = int.Parse(System.Array.Find(_Options, o => o.StartsWith("Wave:")).Split(':')[1]);
 			string _Name = E.type;
-			if (S.Event != "Boss" && _Favorite != string.Empty) {
+			if (!_KeepTypes && _Favorite != string.Empty) {
 				_Name = _Favorite;
-			} else if (S.Event != "Boss" && _Room.ContainsKey("RandomEnemies")) {
+			} else if (!_KeepTypes && _Room.ContainsKey("RandomEnemies")) {
 				_Name = EnemyPool[Random.Range(0, EnemyPool.Count)];
 			}
 			while (S.EnemyList.Count <= _Wave) S.EnemyList.Add(new List<Hashtable>());
