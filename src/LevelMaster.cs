@@ -111,6 +111,7 @@ public partial class LevelMaster : MonoBehaviour
 			ExitGames.Client.Photon.Hashtable hash = new ExitGames.Client.Photon.Hashtable();
 			hash.Add("UnlockedMaxWorld", _MaxWorld);
 			hash.Add("LevelStarted", (int)PhotonNetwork.time);
+			hash.Add("VillainStarter", null); // the old level's scene no longer holds the portals
 			PhotonNetwork.room.SetCustomProperties(hash);
 
 			Random.InitState(_Level);
