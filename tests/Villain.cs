@@ -1,74 +1,88 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The villain's scenes (VillainAnim), reached as the final fight reaches them.
+// Zone 6's way to the end: Snag's room, the virus boss, the villain portal into the villain's room, the villain's boss
+// room and the escape, each scene and fight started by the game as the player reaches it.
 public class Villain
 {
-	static string Said()
-	{
-		return string.Join("|", Object.FindObjectsOfType<ChatMsg>().Select(c => c.GetComponent<TextMesh>().text));
-	}
+	static List<string> Tracks = new List<string>();
+	static List<string> Lines = new List<string>();
 
-	[Fact]
-	public void TheVirusSceneSaysItsLinesThenTheVirusFliesOffAndThePortalsOpen()
+	// frames, noting each music track the game picks and each line the villain says
+	static void Run(int frames)
 	{
-		Game.Start();
-		Game.PlayOffline();
-		Game.Frames(10);
-		// what Snag's second form leaves when it dies (FinalGlitch_Form2.OnDestroy)
-		GameObject virus = PhotonNetwork.InstantiateSceneObject("FinalGlitch_Virus", MainNetwork.MyPlayer.position, Quaternion.identity, 0, null);
-		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "VillainStarter", true } });
-
-		for (int i = 0; i < 400 && Object.FindObjectOfType<VillainAnim>() == null; i++)
+		Music music = Object.FindObjectOfType<Music>();
+		for (int i = 0; i < frames; i++)
 		{
 			Game.Frames(1);
+			string track = music._MusicTracksByName.FirstOrDefault(t => t.Value == Music.PlayTrack).Key;
+			if (track != null && (Tracks.Count == 0 || Tracks.Last() != track))
+			{
+				Tracks.Add(track);
+			}
+			foreach (ChatMsg msg in Object.FindObjectsOfType<ChatMsg>())
+			{
+				if (!Lines.Contains(msg.GetComponent<TextMesh>().text))
+				{
+					Lines.Add(msg.GetComponent<TextMesh>().text);
+				}
+			}
 		}
-		Game.Frames(1);
-		Assert.NotNull(Object.FindObjectOfType<VillainAnim>());
-		Assert.True(MainNetwork.IsVillainScene);
+	}
 
-		Game.Frames(100);
-		Assert.Contains(TXT.Villain_Text[3][0].Text, Said());
-		Assert.True(IngameGui.VillainBlackFadeAlpha > 0.5f);
-		Game.Frames(200);
-		Assert.Contains(TXT.Villain_Text[3][1].Text, Said());
-		Assert.DoesNotContain(TXT.Villain_Text[3][0].Text, Said());
-		Assert.False(virus.GetComponent<FinalGlitch_Virus>().FlyAway);
-		Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("VillainStarter"));
+	// the scene's last line, typed out in full
+	static bool Said(int scene)
+	{
+		return Lines.Any(l => l.Contains(TXT.Villain_Text[scene].Last().Text));
+	}
 
-		Game.Frames(300);
-		Assert.Null(Object.FindObjectOfType<VillainAnim>());
-		Assert.True(virus == null || virus.GetComponent<FinalGlitch_Virus>().FlyAway);
-		Assert.False(PhotonNetwork.room.CustomProperties.ContainsKey("VillainStarter"));
-		Assert.False(MainNetwork.IsVillainScene);
-		Assert.Equal("", Said());
+	static LevelSettings Room(string name)
+	{
+		return IngameGui.LevelArray_LevelSettings.Single(s => s.Event == name);
+	}
+
+	static LevelSettings Here()
+	{
+		return MainNetwork.MyPlayerScript.Current_LevelSettings;
+	}
+
+	// shots at whatever of the room shows its hitbox, until the room is clear and no scene runs
+	static void Fight(int frames)
+	{
+		for (int i = 0; i < frames / 20 && (Here().EnemyCount > 0 || Object.FindObjectOfType<VillainAnim>() != null || PhotonNetwork.room.CustomProperties.ContainsKey("VillainStarter")); i++)
+		{
+			foreach (EnemyVars enemy in Object.FindObjectsOfType<EnemyVars>().Where(e => e._LevelSettings == Here() && e.HP > 0 && e.Hitbox_Main != null && e.Hitbox_Main.gameObject.activeInHierarchy))
+			{
+				enemy._PhotonView.RPC("SendDmg", PhotonTargets.MasterClient, enemy.HP);
+			}
+			Run(20);
+		}
+	}
+
+	// back where the portal brought the player, a jump into the portal, then the way to the neighbour
+	static void Through(LevelSettings next)
+	{
+		MainNetwork.MyPlayer.position = LevelMaster.GetArrival(Here());
+		Run(20);
+		Input.SetKey(KeyCode.W, true);
+		Run(12);
+		Input.SetKey(KeyCode.W, false);
+		Run(20);
+		Vector2 way = next.Level_Pos - Here().Level_Pos;
+		KeyCode key = way.x > 0 ? KeyCode.D : way.x < 0 ? KeyCode.A : way.y > 0 ? KeyCode.W : KeyCode.S;
+		Input.SetKey(key, true);
+		Run(40);
+		Input.SetKey(key, false);
+		Run(60);
 	}
 
 	[Fact]
-	public void TheEndingSceneEndsTheGameOnBlack()
+	public void ZoneSixLeadsFromSnagThroughTheVirusBossTheVillainsRoomAndBossToTheEnding()
 	{
-		Game.Start();
-		Game.PlayOffline();
-		Game.Frames(10);
-		// what VillainEnding leaves after the final finish
-		PhotonNetwork.InstantiateSceneObject("VillainAnim", MainNetwork.MyPlayer.position + Vector3.right * 9999, Quaternion.identity, 0, new object[] { 6 });
-
-		Game.Frames(300);
-		Assert.Contains(TXT.Villain_Text[6][1].Text, Said());
-		Assert.False(MainNetwork.IsEndingScene);
-		Game.Frames(300);
-		Assert.True(MainNetwork.IsEndingScene);
-		Assert.True(MainNetwork.AllPlayersDead);
-		Assert.Equal(1f, IngameGui.EndingBlackFade);
-		Game.Frames(100);
-		Assert.Contains(GUI.Drawn, r => r.Kind == "Texture" && r.Text == "ThankYouForPlayingTex");
-	}
-
-	// zone 6's boss room: the first scene's lines, then Snag fights; beaten, the second scene turns it into its second form
-	[Fact]
-	public void SnagsRoomPlaysTheFirstSceneThenSnagFightsAndBeatenTurnsIntoItsSecondForm()
-	{
+		Tracks.Clear();
+		Lines.Clear();
 		Game.Start();
 		Game.PlayOffline();
 		for (int zone = 1; zone <= 6; zone++)
@@ -79,31 +93,85 @@ public class Villain
 				Game.Frames(1);
 			}
 		}
-		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
-		Game.Frames(150);
+		Assert.Null(IngameGui.LevelArray_LevelSettings.SingleOrDefault(s => s.Event == "Boss").Portal_Boss);
+		Assert.DoesNotContain((Room("Final2").Level_Pos + Room("Villain").Level_Pos) * 0.5f, IngameGui.LevelArray_Connections_Hash);
+
+		// Snag's room, as the map's portal brings the player: the first scene, Snag, its second form, the virus
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(Room("Final1")));
+		Run(100);
 		Assert.True(MainNetwork.IsVillainScene);
-		Assert.Contains(TXT.Villain_Text[1][0].Text, Said());
-		EnemyVars snag = Object.FindObjectOfType<FinalGlitch_Form1>().GetComponent<EnemyVars>();
-		Assert.False(snag.Hitbox_Main.gameObject.activeSelf);
+		Fight(3000);
+		Assert.Null(Object.FindObjectOfType<FinalGlitch_Form2>());
+		Assert.True(Said(3));
 
-		Game.Frames(400);
-		Assert.False(MainNetwork.IsVillainScene);
-		Assert.True(snag.Hitbox_Main.gameObject.activeSelf);
-		Assert.Contains(GUI.Drawn, r => r.Text == "Snag");
-		float x = snag.transform.position.x;
-		Game.Frames(30);
-		Assert.NotEqual(x, snag.transform.position.x);
+		// the virus boss, then its villain portal
+		Through(Room("Final2"));
+		Assert.Equal("Final2", Here().Event);
+		Run(20);
+		Assert.NotNull(Object.FindObjectOfType<FinalGlitch_VirusBoss>());
+		Fight(3000);
+		Assert.True(Said(4));
+		MainNetwork.MyPlayer.position = Here().Portal_Boss.position;
+		for (int i = 0; i < 600 && Here().Event != "Villain"; i++)
+		{
+			Run(1);
+		}
+		Assert.Equal("Villain", Here().Event);
 
-		snag.DealDamage(snag.HP);
-		bool secondScene = false;
-		for (int i = 0; i < 1500 && Object.FindObjectOfType<FinalGlitch_Form2>() == null; i++)
+		// the villain's room, then the villain's boss
+		Run(50);
+		Fight(1500);
+		Assert.True(Said(0));
+		Through(Room("Boss"));
+		Assert.Equal("Boss", Here().Event);
+		Run(20);
+		Assert.Contains(GUI.Drawn, r => r.Text == "Glitched Malfecto");
+		Fight(1500);
+		Assert.True(Said(5));
+		Run(20);
+
+		// the escape: the villain carries the players off, and the run ends as a finished one
+		Through(Room("Final4"));
+		Assert.Equal("Final4", Here().Event);
+		for (int i = 0; i < 3000 && !GUI.Drawn.Any(r => r.Text == "ThankYouForPlayingTex"); i++)
+		{
+			Run(1);
+		}
+		Assert.True(Said(6));
+		Assert.True(MainNetwork.IsEndingScene);
+		Assert.True(MainNetwork.AllPlayersDead);
+		Run(220);
+		Assert.Contains(GUI.Drawn, r => r.Text == "Press 'E' to restart the game!");
+		string[] picked = { "GlitchBoss", "PostBoss", "Boss" + Music.FinalGlitchVirusBossMusic, "PostBoss", "Villain", "Boss6", "PostBoss", "EscapeLoop", "Escape", "GameOver" };
+		int n = 0;
+		foreach (string track in Tracks)
+		{
+			if (n < picked.Length && track == picked[n])
+			{
+				n++;
+			}
+		}
+		Assert.Equal(picked.Length, n);
+	}
+
+	// a scene's key, left set by the old level (a player who took the boss portal during it), shuts no portal of the next
+	[Fact]
+	public void ANewLevelStartsWithoutTheScenesKey()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "VillainStarter", true } });
+		MainNetwork.GenerateLevel(true, false);
+		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
 		{
 			Game.Frames(1);
-			secondScene |= Said().Contains(TXT.Villain_Text[2][0].Text);
 		}
-		Assert.True(secondScene);
-		Assert.True(snag == null);
-		Assert.NotNull(Object.FindObjectOfType<FinalGlitch_Form2>());
+		Game.Frames(110);
+		Assert.False(PhotonNetwork.room.CustomProperties.ContainsKey("VillainStarter"));
+		Input.SetKey(KeyCode.W, true);
+		Game.Frames(12);
+		Input.SetKey(KeyCode.W, false);
+		Game.Frames(20);
+		Assert.True(Portal.PlayerIsPorting);
 	}
 }
