@@ -188,4 +188,36 @@ public class Fight
 		Assert.True(name >= 0);
 		Assert.Equal(GUI.Drawn[name + 2].Rect.width, GUI.Drawn[name + 3].Rect.width, 1); // the HP over its background, full
 	}
+
+	// zone 3's room of The Glitch (seed 29 is the first whose zone 3 draws that room among its dead ends): the boss over
+	// its floor markers, with its name and bar, taking the player's shots
+	[Fact]
+	public void ZoneThreesGlitchRoomHoldsTheGlitchWhichTakesShots()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		MainNetwork.ChangeSeed(29);
+		Game.Frames(5);
+		for (int zone = 1; zone <= 3; zone++)
+		{
+			MainNetwork.GenerateLevel(true, false);
+			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != zone || LevelMaster.IsCurrentlyLoadingLevel); i++)
+			{
+				Game.Frames(1);
+			}
+		}
+		LevelSettings room = IngameGui.LevelArray_LevelSettings.Single(r => r.Event == "GlitchBoss");
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.Frames(300);
+
+		EnemyVars boss = InRoom<EnemyVars>(room).Single(e => e.IsBoss);
+		Assert.NotNull(boss.GetComponent<GlitchBossV3>());
+		Assert.Equal("The Glitch!", boss.BossName);
+		Assert.Contains(GUI.Drawn, r => r.Text == "The Glitch!");
+		for (int i = 0; i < 1500 && boss.HP == boss.HPMax; i++) // it floats from floor to floor, now and then into the player's range
+		{
+			Game.Frames(1);
+		}
+		Assert.True(boss.HP < boss.HPMax);
+	}
 }
