@@ -140,7 +140,7 @@ public class Twitch : MonoBehaviour
 			{
 				int _Bits = int.Parse(_Tag.Substring(5));
 				print("Twitch: " + _Viewer + " cheered " + _Bits + " bits");
-				int _ItemID = ItemList.Items.FindIndex(_Item => (string)_Item["Icon"] == "TwitchBits");
+				int _ItemID = ItemList.ItemNameToID("TwitchBits");
 				for (int i = 0; i < _Bits / 10; i++)
 				{
 					PhotonNetwork.InstantiateSceneObject("ItemNew", MainNetwork.MyPlayer.position + new Vector3(Random.Range(-5f, 5f), 0, 0), Quaternion.identity, 0, new object[] { "ItemID:" + _ItemID, "TwitchBits:" + _Viewer });
