@@ -11,11 +11,7 @@ public class EnemyJobs
 	{
 		Game.Start();
 		Game.PlayOffline();
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.NextZone();
 		Game.Frames(120);
 	}
 
@@ -97,7 +93,7 @@ public class EnemyJobs
 	{
 		EnterZoneOne();
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Game.Frames(150);
 		EnemyVars boss = Object.FindObjectsOfType<EnemyVars>().Single(e => e.IsBoss);
 		float full = BossBar("Mega Piranha").width;

@@ -13,27 +13,9 @@ public class Fight
 	{
 		Game.Start();
 		Game.PlayOffline();
-		for (int seed = 1; ; seed++)
-		{
-			MainNetwork.ChangeSeed(seed);
-			Game.Frames(5);
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
-			LevelSettings room = IngameGui.LevelArray_LevelSettings.Find(s => s._LevelData.name == data && s.Glitch == string.Empty && s.RewardsList.Count > 0);
-			if (room != null)
-			{
-				Game.Frames(120);
-				return room;
-			}
-		}
-	}
-
-	static T[] InRoom<T>(LevelSettings room) where T : Component
-	{
-		return Object.FindObjectsOfType<T>().Where(c => Mathf.Abs(c.transform.position.z - room.Zpos) < 5).ToArray();
+		LevelSettings room = Game.ZoneOneWith(s => s._LevelData.name == data && s.Glitch == string.Empty && s.RewardsList.Count > 0);
+		Game.Frames(120);
+		return room;
 	}
 
 	// the log while the action runs
@@ -59,13 +41,13 @@ public class Fight
 	public void AFightRoomIsClearedWaveByWaveByThePlayersShotsThenItsPortalOpensAndItsRewardsCome()
 	{
 		LevelSettings room = ZoneOneWith("1_Combat_Ledges");
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Dictionary<string, int> waveOf = new Dictionary<string, int>();
 		List<string> log = Logged(() =>
 		{
 			for (int i = 0; i < 3000 && !room.RewardsSpawned; i++)
 			{
-				EnemyVars[] enemies = InRoom<EnemyVars>(room);
+				EnemyVars[] enemies = Game.InRoom<EnemyVars>(room);
 				foreach (EnemyVars e in enemies)
 				{
 					waveOf[e.name] = room.EnemyWave;
@@ -86,10 +68,10 @@ public class Fight
 
 		Assert.Contains(waveOf, w => w.Key.StartsWith("Jumpy") && w.Value == 0);
 		Assert.Contains(waveOf, w => w.Key.StartsWith("Fly") && w.Value == 1);
-		Assert.Empty(InRoom<EnemyVars>(room));
+		Assert.Empty(Game.InRoom<EnemyVars>(room));
 		Assert.Equal(room.EnemyList.Count, room.EnemyWave);
 		Assert.True(room.RewardsSpawned);
-		Assert.Single(InRoom<TreasureChest>(room));
+		Assert.Single(Game.InRoom<TreasureChest>(room));
 		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
 
 		for (int i = 0; i < 70 && !Portal.PlayerIsPorting; i++)
@@ -132,11 +114,7 @@ public class Fight
 	{
 		Game.Start();
 		Game.PlayOffline();
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.NextZone();
 		Game.Frames(120);
 		Vector3 at = new Vector3(6, 1, MainNetwork.MyPlayer.position.z);
 		GameObject spawned = PhotonNetwork.InstantiateSceneObject("Jumpy", at, Quaternion.identity, 0, new object[] { "SpawnDelay:0.1" });
@@ -170,17 +148,13 @@ public class Fight
 		Game.PlayOffline();
 		for (int zone = 1; zone <= 5; zone++)
 		{
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != zone || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
+			Game.NextZone();
 		}
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Game.Frames(150);
 
-		EnemyVars boss = InRoom<EnemyVars>(room).Single(e => e.IsBoss);
+		EnemyVars boss = Game.InRoom<EnemyVars>(room).Single(e => e.IsBoss);
 		Assert.NotNull(boss.GetComponent<BigGhost>());
 		Assert.Equal("The Null Slug", boss.BossName);
 		Assert.Equal(3500, boss.HPMax);
@@ -200,17 +174,13 @@ public class Fight
 		Game.Frames(5);
 		for (int zone = 1; zone <= 3; zone++)
 		{
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != zone || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
+			Game.NextZone();
 		}
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.Single(r => r.Event == "GlitchBoss");
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Game.Frames(300);
 
-		EnemyVars boss = InRoom<EnemyVars>(room).Single(e => e.IsBoss);
+		EnemyVars boss = Game.InRoom<EnemyVars>(room).Single(e => e.IsBoss);
 		Assert.NotNull(boss.GetComponent<GlitchBossV3>());
 		Assert.Equal("The Glitch!", boss.BossName);
 		Assert.Contains(GUI.Drawn, r => r.Text == "The Glitch!");

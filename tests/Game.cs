@@ -32,10 +32,52 @@ public static class Game
 			EngineHost.Frame();
 		}
 		Click("Play");
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
+		WaitForLevel(0);
+	}
+
+	// the frames until the level of that index (0 = hub, 1..6 = zones) is built
+	public static void WaitForLevel(int index)
+	{
+		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != index || LevelMaster.IsCurrentlyLoadingLevel); i++)
 		{
-			EngineHost.Frame();
+			Frames(1);
 		}
+	}
+
+	// the master moves the run on to the next zone
+	public static void NextZone()
+	{
+		int next = LevelMaster.LevelIndex + 1;
+		MainNetwork.GenerateLevel(true, false);
+		WaitForLevel(next);
+	}
+
+	// zone 1 of the first seed (from 1 on) whose level has a room that matches
+	public static LevelSettings ZoneOneWith(System.Predicate<LevelSettings> match)
+	{
+		for (int seed = 1; ; seed++)
+		{
+			MainNetwork.ChangeSeed(seed);
+			Frames(5);
+			MainNetwork.GenerateLevel(true, false);
+			WaitForLevel(1);
+			LevelSettings room = IngameGui.LevelArray_LevelSettings.Find(match);
+			if (room != null)
+			{
+				return room;
+			}
+		}
+	}
+
+	// the player brought to the room's arrival point, as a portal brings players
+	public static void TeleportTo(LevelSettings room)
+	{
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+	}
+
+	public static T[] InRoom<T>(LevelSettings room) where T : Component
+	{
+		return Object.FindObjectsOfType<T>().Where(c => Mathf.Abs(c.transform.position.z - room.Zpos) < 5).ToArray();
 	}
 
 	// as the start's "click TEXT": the centre of the last drawing of TEXT (the lit face), button down one frame, up the next

@@ -13,11 +13,7 @@ public class LeaveRun
 		Game.Start();
 		Game.PlayOffline();
 		Game.Frames(60);
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.NextZone();
 		Game.Frames(60);
 	}
 

@@ -13,17 +13,10 @@ public class PlayerJobs
 		MainNetwork.LocalPlayersEnabled[1] = players > 1;
 		Game.Frames(120);
 		Game.Click("Play");
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.WaitForLevel(0);
 		if (zone)
 		{
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
+			Game.NextZone();
 		}
 		Game.Frames(110);
 		return MainNetwork.MyPlayerScript.Current_LevelSettings;
@@ -179,10 +172,7 @@ public class PlayerJobs
 		Game.Frames(210);
 		Assert.Contains(GUI.Drawn, r => r.Text == "Press 'E' to restart the game!");
 		Game.Press(KeyCode.E);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.WaitForLevel(0);
 		Game.Frames(10);
 		Assert.False(MainNetwork.AllPlayersDead);
 		Assert.True((int)Mine("Health") > 0);

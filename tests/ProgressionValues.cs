@@ -8,23 +8,6 @@ using Xunit;
 // challenges, and the damage numbers setting.
 public class ProgressionValues
 {
-	// the master moves the run on to the next zone
-	static void NextZone()
-	{
-		int next = LevelMaster.LevelIndex + 1;
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != next || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
-	}
-
-	static void TeleportTo(LevelSettings room)
-	{
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
-		Game.Frames(150);
-	}
-
 	static void SetMine(string key, object value)
 	{
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { MainNetwork.MyPlayerPhotonView.viewID + key, value } });
@@ -42,8 +25,9 @@ public class ProgressionValues
 		Game.Frames(120);
 		ES3.Save<int>("UpgradeCurrency", 9, MainNetwork._ES3Settings);
 		Game.PlayOffline();
-		NextZone();
-		TeleportTo(IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss"));
+		Game.NextZone();
+		Game.TeleportTo(IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss"));
+		Game.Frames(150);
 		EnemyVars boss = UnityEngine.Object.FindObjectsOfType<EnemyVars>().Single(e => e.IsBoss);
 		boss.DealDamage(boss.HP);
 		int malbyte = ItemList.ItemNameToID("Malbyte");
@@ -83,7 +67,7 @@ public class ProgressionValues
 	{
 		Game.Start();
 		Game.PlayOffline();
-		NextZone();
+		Game.NextZone();
 		Assert.True(ES3.Load<bool>("WinStreak_CurrentlyInGame", MainNetwork._ES3Settings));
 
 		// the end of the ending scene, as its last villain scene ends it: every player is taken down in the ending
@@ -96,14 +80,11 @@ public class ProgressionValues
 		Assert.False(ES3.Load<bool>("WinStreak_CurrentlyInGame", MainNetwork._ES3Settings));
 
 		Game.Press(KeyCode.E);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.WaitForLevel(0);
 		Game.Frames(5);
 		Assert.Contains("Win Streak: 1", UnityEngine.Object.FindObjectOfType<Hub_Dev>()._TextMesh.text);
 
-		NextZone();
+		Game.NextZone();
 		SetMine("Health", 0);
 		Game.Frames(5);
 		Assert.True(MainNetwork.AllPlayersDead);
@@ -135,7 +116,7 @@ public class ProgressionValues
 
 		// a streak, then a run that the game is closed in
 		ES3.Save("WinStreak", 2, MainNetwork._ES3Settings);
-		NextZone();
+		Game.NextZone();
 		Assert.Equal(2, LevelMaster.WinStreak);
 		Game.Start(true);
 		Game.PlayOffline();
@@ -192,7 +173,8 @@ public class ProgressionValues
 		Game.PlayOffline();
 		Assert.True(MainNetwork.DmgNumbers);
 		LevelSettings tutorial = IngameGui.LevelArray_LevelSettings.Single(s => s.IsTutorial);
-		TeleportTo(tutorial);
+		Game.TeleportTo(tutorial);
+		Game.Frames(150);
 		DmgNumber number = null;
 		Input.SetKey(KeyCode.D, true);
 		for (int i = 0; i < 200 && number == null; i++)

@@ -15,25 +15,12 @@ public class RoomJobs
 		Game.Frames(120);
 		Game.Click("Play");
 		Game.Frames(100); // a while in the hub: the first seconds of a run are over (items wait 3 s between pickups)
-		for (int seed = 1; ; seed++)
-		{
-			MainNetwork.ChangeSeed(seed);
-			Game.Frames(5);
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
-			System.Predicate<LevelSettings>[] rooms = kinds.Select(k => (System.Predicate<LevelSettings>)(s => (s.Event == k || s._LevelData.name == k) && s.Glitch == string.Empty)).ToArray();
-			LevelSettings room = IngameGui.LevelArray_LevelSettings.Find(rooms[0]);
-			if (rooms.All(r => IngameGui.LevelArray_LevelSettings.Exists(r)))
-			{
-				MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, room.Portal.position);
-				Game.Frames(60);
-				Game.Press(KeyCode.E);
-				return room;
-			}
-		}
+		System.Predicate<LevelSettings>[] rooms = kinds.Select(k => (System.Predicate<LevelSettings>)(s => (s.Event == k || s._LevelData.name == k) && s.Glitch == string.Empty)).ToArray();
+		LevelSettings room = Game.ZoneOneWith(s => rooms[0](s) && rooms.All(r => IngameGui.LevelArray_LevelSettings.Exists(r)));
+		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, room.Portal.position);
+		Game.Frames(60);
+		Game.Press(KeyCode.E);
+		return room;
 	}
 
 	// the hub of an offline game, after what is set at the menu, the player brought to a station
@@ -47,11 +34,6 @@ public class RoomJobs
 		MainNetwork.MyPlayer.position = station.transform.position;
 		Game.Frames(60);
 		return station;
-	}
-
-	static T[] InRoom<T>(LevelSettings room) where T : Component
-	{
-		return Object.FindObjectsOfType<T>().Where(c => Mathf.Abs(c.transform.position.z - room.Zpos) < 5).ToArray();
 	}
 
 	static object Mine(string key)
@@ -76,7 +58,7 @@ public class RoomJobs
 
 	static ItemNew[] ItemsFor(LevelSettings room)
 	{
-		return InRoom<ItemNew>(room).Where(i => i.OnlyForPlayerID == MainNetwork.MyPlayerPhotonView.viewID).ToArray();
+		return Game.InRoom<ItemNew>(room).Where(i => i.OnlyForPlayerID == MainNetwork.MyPlayerPhotonView.viewID).ToArray();
 	}
 
 	// a chat bubble's line, the part still to be typed out included
@@ -100,7 +82,7 @@ public class RoomJobs
 	public void AnItemWalkedOntoJoinsThePlayersItems()
 	{
 		LevelSettings room = EnterRoom("X_ItemRoom_Treasure");
-		ItemNew item = InRoom<ItemNew>(room).Single();
+		ItemNew item = Game.InRoom<ItemNew>(room).Single();
 
 		StandAt(item.transform.position, 100);
 
@@ -114,7 +96,7 @@ public class RoomJobs
 	public void AShopItemIsBoughtOnlyForItsPriceAndTheShopkeeperThanks()
 	{
 		LevelSettings room = EnterRoom("X_Shop_Shop");
-		ItemNew item = InRoom<ItemNew>(room).First();
+		ItemNew item = Game.InRoom<ItemNew>(room).First();
 		Assert.Equal(15, item.Cost);
 
 		SetMine("Coins", 14);
@@ -134,7 +116,7 @@ public class RoomJobs
 	public void ThreeBombsInTheShopTurnTheShopkeeperAgainstThePlayers()
 	{
 		LevelSettings room = EnterRoom("X_Shop_Shop");
-		ShopOwner owner = InRoom<ShopOwner>(room).Single();
+		ShopOwner owner = Game.InRoom<ShopOwner>(room).Single();
 		SetMine("Bombs", 3);
 		for (int i = 0; i < 3; i++)
 		{
@@ -147,23 +129,23 @@ public class RoomJobs
 		Assert.True(keeper.IsBoss);
 		Assert.Equal("Shopkeeper", keeper.BossName);
 		Assert.Contains("WHUAAAA!!!", Said());
-		Assert.All(InRoom<ItemNew>(room), i => Assert.True(i.IsDisabled));
+		Assert.All(Game.InRoom<ItemNew>(room), i => Assert.True(i.IsDisabled));
 	}
 
 	[Fact]
 	public void AThiefCaughtInTheShopGivesTheStolenGoodsBackForSale()
 	{
 		LevelSettings room = EnterRoom("X_Shop_Thief");
-		EnemyVars thief = InRoom<ShopThief>(room).Single().GetComponent<EnemyVars>();
-		Assert.Empty(InRoom<ItemNew>(room));
+		EnemyVars thief = Game.InRoom<ShopThief>(room).Single().GetComponent<EnemyVars>();
+		Assert.Empty(Game.InRoom<ItemNew>(room));
 
 		thief.DealDamage(99999);
 		Game.Frames(100);
 
 		Assert.True(thief == null);
 		Assert.Contains("OOF! You Ass!", Said());
-		Assert.Single(InRoom<ShopThiefNpc>(room));
-		Assert.Equal(2, InRoom<ItemNew>(room).Count(i => i.Cost >= 10 && i.Cost <= 30));
+		Assert.Single(Game.InRoom<ShopThiefNpc>(room));
+		Assert.Equal(2, Game.InRoom<ItemNew>(room).Count(i => i.Cost >= 10 && i.Cost <= 30));
 	}
 
 	// coins, hearts and bombs
@@ -171,7 +153,7 @@ public class RoomJobs
 	public void AHeartIsBoughtInTheHospitalForFiveCoins()
 	{
 		LevelSettings room = EnterRoom("Hospital");
-		HeartSale sale = InRoom<HeartSale>(room).First();
+		HeartSale sale = Game.InRoom<HeartSale>(room).First();
 		int max = (int)Mine("HealthMax");
 		SetMine("Health", max - 1);
 		SetMine("Coins", 7);
@@ -192,7 +174,7 @@ public class RoomJobs
 		Vector3 at = MainNetwork.MyPlayer.position;
 		Game.Press(KeyCode.C);
 
-		MultCoins coins = InRoom<MultCoins>(room).Single();
+		MultCoins coins = Game.InRoom<MultCoins>(room).Single();
 		Assert.Equal(MainNetwork.MyPlayerPhotonView.viewID, coins.DroppedByPlayerID);
 		Assert.Equal(2, (int)Mine("Coins"));
 		Game.Frames(100);
@@ -218,12 +200,12 @@ public class RoomJobs
 		StandAt(at, 100);
 		Assert.Equal(bombs + 1, (int)Mine("Bombs"));
 		Assert.Equal(max, (int)Mine("Health"));
-		Assert.Single(InRoom<Pickup>(room));
+		Assert.Single(Game.InRoom<Pickup>(room));
 
 		SetMine("Health", max - 1);
 		StandAt(at, 100);
 		Assert.Equal(max, (int)Mine("Health"));
-		Assert.Empty(InRoom<Pickup>(room));
+		Assert.Empty(Game.InRoom<Pickup>(room));
 		Assert.Equal(1, PlayerPrefs.GetInt("HeartsRegained"));
 	}
 
@@ -240,11 +222,11 @@ public class RoomJobs
 		Assert.Equal(MainNetwork.MyPlayerPhotonView.viewID, pickup.PickedUpByPlayerID);
 		Assert.StartsWith("Corrupt", pickup.Type);
 
-		StandAt(InRoom<CorruptPickupsDude>(room).Single().transform.position + new Vector3(-4, 1, 0), 300);
+		StandAt(Game.InRoom<CorruptPickupsDude>(room).Single().transform.position + new Vector3(-4, 1, 0), 300);
 
 		Assert.True(pickup == null);
-		Assert.NotEmpty(InRoom<ItemNew>(room));
-		Assert.Contains(InRoom<Pickup>(room), p => p.Type == "Heart");
+		Assert.NotEmpty(Game.InRoom<ItemNew>(room));
+		Assert.Contains(Game.InRoom<Pickup>(room), p => p.Type == "Heart");
 	}
 
 	// chests
@@ -252,7 +234,7 @@ public class RoomJobs
 	public void AChestOpensOnConfirmForAnItemOfThePlayer()
 	{
 		LevelSettings room = EnterRoom("SecretRoom");
-		TreasureChest chest = InRoom<TreasureChest>(room).Single();
+		TreasureChest chest = Game.InRoom<TreasureChest>(room).Single();
 		Assert.Equal(1, room.TreasureChestsCount);
 
 		StandAt(chest.transform.position + new Vector3(2, 1, 0), 30);
@@ -268,7 +250,7 @@ public class RoomJobs
 	public void AMimicOpenedTurnsHostileAndLeavesAChestAndItsBlessingWhenBeaten()
 	{
 		LevelSettings room = EnterRoom("X_ItemRoom_Mimic");
-		MimicChest mimic = InRoom<MimicChest>(room).Single();
+		MimicChest mimic = Game.InRoom<MimicChest>(room).Single();
 		Assert.Equal(0, room.EnemyCount);
 
 		StandAt(mimic.transform.position + new Vector3(-3, 1, 0), 5);
@@ -279,8 +261,8 @@ public class RoomJobs
 		mimic.GetComponent<EnemyVars>().DealDamage(99999);
 		Game.Frames(100);
 		Assert.True(mimic == null);
-		Assert.Equal(1, InRoom<TreasureChest>(room).Single().Rarity);
-		Assert.Equal("MimicsBlessing", (string)ItemList.Items[InRoom<ItemNew>(room).Single().ItemID]["Icon"]);
+		Assert.Equal(1, Game.InRoom<TreasureChest>(room).Single().Rarity);
+		Assert.Equal("MimicsBlessing", (string)ItemList.Items[Game.InRoom<ItemNew>(room).Single().ItemID]["Icon"]);
 		Assert.True(ChallengesManager.ChallState.ContainsKey("MimicDefeat"));
 	}
 
@@ -289,7 +271,7 @@ public class RoomJobs
 	public void TheSlotMachineTakesTwentyCoinsAndUnlocksASkin()
 	{
 		LevelSettings room = EnterRoom("SlotMachine");
-		SlotMachine machine = InRoom<SlotMachine>(room).Single();
+		SlotMachine machine = Game.InRoom<SlotMachine>(room).Single();
 		SetMine("Coins", 25);
 
 		StandAt(machine.transform.position + new Vector3(-2, 1, 0), 10);
@@ -305,7 +287,7 @@ public class RoomJobs
 	public void TheItemMachineTradesOneOfThePlayersItemsForItsItem()
 	{
 		LevelSettings room = EnterRoom("ItemMachine");
-		ItemMachine machine = InRoom<ItemMachine>(room).Single();
+		ItemMachine machine = Game.InRoom<ItemMachine>(room).Single();
 		SetMine("ItemList", new[] { (short)ItemList.ItemNameToID("TNT") });
 		Game.Frames(2);
 
@@ -322,7 +304,7 @@ public class RoomJobs
 	public void TheHealthEaterBitesAMaxHealthForAnItem()
 	{
 		LevelSettings room = EnterRoom("LifeEater");
-		LifeEater eater = InRoom<LifeEater>(room).Single();
+		LifeEater eater = Game.InRoom<LifeEater>(room).Single();
 		int max = (int)Mine("HealthMax");
 
 		StandAt(eater.MouthPivot.position, 100);
@@ -336,7 +318,7 @@ public class RoomJobs
 	public void TheSkullDealTakesAMaxHealthForAUniqueItemAndGoes()
 	{
 		LevelSettings room = EnterRoom("SkullDeal");
-		SkullDeal skull = InRoom<SkullDeal>(room).Single();
+		SkullDeal skull = Game.InRoom<SkullDeal>(room).Single();
 		int max = (int)Mine("HealthMax");
 
 		StandAt(skull.transform.position + new Vector3(-2, 1, 0), 5);
@@ -355,14 +337,14 @@ public class RoomJobs
 	public void TheTimedChallengeStartsOnTheButtonAndRewardsAFastClearWithTheLargeChest()
 	{
 		LevelSettings room = EnterRoom("TimedChallenge");
-		Button button = InRoom<Button>(room).Single();
-		Assert.Empty(InRoom<EnemyVars>(room));
+		Button button = Game.InRoom<Button>(room).Single();
+		Assert.Empty(Game.InRoom<EnemyVars>(room));
 
 		StandAt(button.transform.position + Vector3.up, 5);
 		Game.Press(KeyCode.E);
 		Game.Frames(60);
 		Assert.Contains(PhotonNetwork.room.CustomProperties.Keys.Cast<object>(), k => ((string)k).StartsWith("TimedChallengeStart"));
-		EnemyVars[] enemies = InRoom<EnemyVars>(room);
+		EnemyVars[] enemies = Game.InRoom<EnemyVars>(room);
 		Assert.NotEmpty(enemies);
 
 		foreach (EnemyVars enemy in enemies)
@@ -371,23 +353,23 @@ public class RoomJobs
 		}
 		Game.Frames(200);
 		Assert.Contains(PhotonNetwork.room.CustomProperties.Keys.Cast<object>(), k => ((string)k).StartsWith("TimedChallengeEnd"));
-		Assert.Equal(2, InRoom<TreasureChest>(room).Single().Rarity);
+		Assert.Equal(2, Game.InRoom<TreasureChest>(room).Single().Rarity);
 	}
 
 	[Fact]
 	public void TheChallengeRoomsChestStartsItsWavesWhenOpened()
 	{
 		LevelSettings room = EnterRoom("ChallengeItemRoom");
-		TreasureChest chest = InRoom<TreasureChest>(room).Single();
+		TreasureChest chest = Game.InRoom<TreasureChest>(room).Single();
 		Game.Frames(60);
-		Assert.Empty(InRoom<EnemyVars>(room));
+		Assert.Empty(Game.InRoom<EnemyVars>(room));
 
 		StandAt(chest.transform.position + new Vector3(2, 1, 0), 5);
 		Game.Press(KeyCode.E);
 		Game.Frames(100);
 
 		Assert.Single(ItemsFor(room));
-		Assert.NotEmpty(InRoom<EnemyVars>(room));
+		Assert.NotEmpty(Game.InRoom<EnemyVars>(room));
 		Assert.False(room.AlwaysKeepObstaclesEnabled);
 	}
 
@@ -396,7 +378,7 @@ public class RoomJobs
 	public void AnNpcTalksLineByLineOnConfirmAndHoldsThePlayerClose()
 	{
 		LevelSettings room = EnterRoom("TimedChallenge");
-		NpcNew npc = InRoom<NpcNew>(room).Single();
+		NpcNew npc = Game.InRoom<NpcNew>(room).Single();
 
 		StandAt(npc.transform.position + Vector3.up * 0.5f, 5);
 		Game.Press(KeyCode.E);
@@ -511,7 +493,7 @@ public class RoomJobs
 	public void SaveAndQuitKeepsTheRunThatContinueResumes()
 	{
 		LevelSettings room = EnterRoom("Start");
-		Save statue = InRoom<Save>(room).Single();
+		Save statue = Game.InRoom<Save>(room).Single();
 		SetMine("Coins", 9);
 		int seed = (int)PhotonNetwork.room.CustomProperties["Seed"];
 

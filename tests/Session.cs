@@ -15,17 +15,6 @@ public class Session
 		Game.Frames(60);
 	}
 
-	// the master moves the run on to the next zone
-	static void NextZone()
-	{
-		int next = LevelMaster.LevelIndex + 1;
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != next || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
-	}
-
 	static LevelSettings CombatRoom()
 	{
 		return IngameGui.LevelArray_LevelSettings.First(r => r.Event == string.Empty && r.EnemyList.Count > 0);
@@ -33,13 +22,8 @@ public class Session
 
 	static void TeleportTo(LevelSettings room)
 	{
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Game.Frames(60);
-	}
-
-	static EnemyVars[] Enemies(LevelSettings room)
-	{
-		return Object.FindObjectsOfType<EnemyVars>().Where(e => Mathf.Abs(e.transform.position.z - room.Zpos) < 5).ToArray();
 	}
 
 	static bool Drawn(string text)
@@ -119,13 +103,10 @@ public class Session
 		Assert.True(Drawn("Room: " + PhotonNetwork.room.Name));
 
 		Game.Click("Start Game");
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 0 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.WaitForLevel(0);
 		Game.Frames(5);
 		Assert.True(PhotonNetwork.room.IsVisible);
-		NextZone();
+		Game.NextZone();
 		Game.Frames(5);
 		Assert.False(PhotonNetwork.room.IsVisible);
 	}
@@ -247,7 +228,7 @@ public class Session
 		Game.PlayOffline();
 		Game.Frames(60);
 		Assert.Equal("Hub", music._AudioSourceAmbient.clip.name);
-		NextZone();
+		Game.NextZone();
 		Game.Frames(150);
 		Assert.Equal("Megabyte Forest COMBAT", music._AudioSourceCombat.clip.name);
 		Assert.Equal("Megabyte Forest LOOP", music._AudioSourceAmbient.clip.name);
@@ -304,7 +285,7 @@ public class Session
 		Assert.DoesNotContain(GUI.Drawn, r => r.Text.StartsWith("Time:"));
 
 		IngameGui.ShowFps = true;
-		NextZone();
+		Game.NextZone();
 		TeleportTo(IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Shop"));
 		Assert.Contains(GUI.Drawn, r => r.Text.StartsWith("Time: "));
 		Assert.Contains(GUI.Drawn, r => r.Text.StartsWith("FPS: "));
@@ -339,15 +320,15 @@ public class Session
 	public void DebugDeleteKeySkipsTheEnemiesOfThePlayersRoom()
 	{
 		Hub();
-		NextZone();
+		Game.NextZone();
 		LevelSettings room = CombatRoom();
 		TeleportTo(room);
 		Game.Press(KeyCode.Delete);
-		Assert.NotEmpty(Enemies(room));
+		Assert.NotEmpty(Game.InRoom<EnemyVars>(room));
 
 		MainNetwork.Debug = true;
 		Game.Press(KeyCode.Delete);
-		Assert.Empty(Enemies(room));
+		Assert.Empty(Game.InRoom<EnemyVars>(room));
 		Assert.Equal(room.EnemyList.Count, room.EnemyWave);
 	}
 
@@ -358,13 +339,13 @@ public class Session
 		Game.Start();
 		Twitch.IsActive = true;
 		Game.PlayOffline();
-		NextZone();
+		Game.NextZone();
 		LevelSettings room = CombatRoom();
 		int wave = room.EnemyList[0].Count;
 		TeleportTo(room);
 
 		Assert.Equal(wave + (wave + 1) / 2, room.EnemyList[0].Count);
-		Assert.Equal(wave + (wave + 1) / 2, Enemies(room).Length);
+		Assert.Equal(wave + (wave + 1) / 2, Game.InRoom<EnemyVars>(room).Length);
 	}
 
 	[Fact]

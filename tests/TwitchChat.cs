@@ -120,16 +120,12 @@ public class TwitchChat
 		Game.Start();
 		Twitch.IsActive = true;
 		Game.PlayOffline();
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.NextZone();
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == string.Empty && r.EnemyList.Count > 0);
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(room));
+		Game.TeleportTo(room);
 		Game.Frames(200);
 
-		EnemyVars[] enemies = Object.FindObjectsOfType<EnemyVars>().Where(e => Mathf.Abs(e.transform.position.z - room.Zpos) < 5).ToArray();
+		EnemyVars[] enemies = Game.InRoom<EnemyVars>(room);
 		Assert.Equal(room.EnemyList[0].Count, enemies.Length);
 		Assert.All(enemies, e => Assert.True(e.SpawnDelay_Timer <= 0));
 	}

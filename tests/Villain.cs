@@ -87,17 +87,13 @@ public class Villain
 		Game.PlayOffline();
 		for (int zone = 1; zone <= 6; zone++)
 		{
-			MainNetwork.GenerateLevel(true, false);
-			for (int i = 0; i < 300 && (LevelMaster.LevelIndex != zone || LevelMaster.IsCurrentlyLoadingLevel); i++)
-			{
-				Game.Frames(1);
-			}
+			Game.NextZone();
 		}
 		Assert.Null(IngameGui.LevelArray_LevelSettings.SingleOrDefault(s => s.Event == "Boss").Portal_Boss);
 		Assert.DoesNotContain((Room("Final2").Level_Pos + Room("Villain").Level_Pos) * 0.5f, IngameGui.LevelArray_Connections_Hash);
 
 		// Snag's room, as the map's portal brings the player: the first scene, Snag, its second form, the virus
-		MainNetwork.MyPlayerPhotonView.RPC("DoTeleportTo", PhotonTargets.All, LevelMaster.GetArrival(Room("Final1")));
+		Game.TeleportTo(Room("Final1"));
 		Run(100);
 		Assert.True(MainNetwork.IsVillainScene);
 		Fight(3000);
@@ -161,11 +157,7 @@ public class Villain
 		Game.Start();
 		Game.PlayOffline();
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "VillainStarter", true } });
-		MainNetwork.GenerateLevel(true, false);
-		for (int i = 0; i < 300 && (LevelMaster.LevelIndex != 1 || LevelMaster.IsCurrentlyLoadingLevel); i++)
-		{
-			Game.Frames(1);
-		}
+		Game.NextZone();
 		Game.Frames(110);
 		Assert.False(PhotonNetwork.room.CustomProperties.ContainsKey("VillainStarter"));
 		Input.SetKey(KeyCode.W, true);
