@@ -16,6 +16,8 @@
 //   14 PlayerShotsBlock free pick
 //   15 Fly              free pick
 //   16 Spikes           free pick (the layer of the Spikes prefab; MyFunctions.LayerMaskIndex.SPIKES must be 16)
+//   17 FireFeet         free pick (the layer of the FireFeet prefab's tile marker)
+//   18 GlitchHSV        free pick (the layer of the GlitchHSV prefab)
 //   26 (no name)        code: MultCoins.cs:220 "gameObject.layer = 26; //No collider": a layer nothing names or queries
 //   30 BombTrigger      code: Explosion.cs:57, Bomb.cs:55
 // Every other index has no name: LayerToName gives "" and NameToLayer of an unknown name gives -1, as Unity.
@@ -47,6 +49,8 @@ namespace UnityEngine
 			names[14] = "PlayerShotsBlock";
 			names[15] = "Fly";
 			names[16] = "Spikes";
+			names[17] = "FireFeet";
+			names[18] = "GlitchHSV";
 			names[30] = "BombTrigger";
 			return names;
 		}
