@@ -15,7 +15,7 @@ public partial class LevelMaster : MonoBehaviour
 	static string[] SecretEvents = { "SecretRoom", "Faily", "Quick", "Nibble" };
 	static string[] FinalRooms = { "Final1", "Final2", "Villain", "Boss", "Final4" }; // zone 6's way to the end, in order
 	static string[] Markers = { "_spawn", "left", "right", "dragonleft", "dragonright", "GlitchBossFloor", "Portal_Boss" };
-	static string[] Glitches = { "EnemyHPGlitch", "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave" };
+	static string[] Glitches = { "EnemyHPGlitch", "StrongerEnemies", "PloppingEnemies", "ExtraEnemyWave", "HSVLevelGlitch" };
 	static Vector2[] Dirs = { Vector2.right, Vector2.left, Vector2.up, Vector2.down };
 	static string[] DirNames = { "right", "left", "up", "down" };
 	static int[] CubeTriangles = { 0, 2, 1, 1, 2, 3, 5, 7, 4, 4, 7, 6, 4, 6, 0, 0, 6, 2, 1, 3, 5, 5, 3, 7, 2, 6, 3, 3, 6, 7, 4, 0, 5, 5, 0, 1 };
@@ -413,7 +413,8 @@ public partial class LevelMaster : MonoBehaviour
 			IngameGui.LevelArray_SomeSecret[IngameGui.LevelArray_Used.IndexOf((Vector2)S.Event_Value)] = 1;
 		}
 
-		// bounds, standable points (a free cell above a block, twice) and the lava sea under the lowest block
+		// bounds, standable points (a free cell above a block, twice; not on the top row, the room's wall tops or ceiling) and
+		// the lava sea under the lowest block
 		HashSet<Vector2> _Solid = new HashSet<Vector2>();
 		for (int b = 0; b < _Data._MainBlocks.Count; b++) {
 			_Solid.Add(_Data._MainBlocks[b].pos);
@@ -425,7 +426,7 @@ public partial class LevelMaster : MonoBehaviour
 		}
 		foreach (Block b in _Data._Lava) _Solid.Add(b.pos);
 		foreach (Block b in _Data._MainBlocks) {
-			if (!_Solid.Contains(b.pos + Vector2.up) && !_Solid.Contains(b.pos + Vector2.up * 2)) S.EnemySpawnPoints.Add(b.pos + Vector2.up);
+			if (!_Solid.Contains(b.pos + Vector2.up) && !_Solid.Contains(b.pos + Vector2.up * 2) && b.pos.y < S.LevelBounds.max.y - 1) S.EnemySpawnPoints.Add(b.pos + Vector2.up);
 		}
 		List<Block> _LavaSea = new List<Block>();
 		if (_Data.LavaSea) {
@@ -465,6 +466,14 @@ public partial class LevelMaster : MonoBehaviour
 		if (S.Event == string.Empty && (_Room.ContainsKey("GlitchesOnly") || (_LevelIndex >= 2 && Random.value <= 0.15f))) {
 			S.Glitch = Glitches[Random.Range(0, Glitches.Length)];
 			S.GlitchCamRot = true;
+		}
+		// the HSV glitch: a few hazards over standable points, that hurt a player who stays in them
+		if (S.Glitch == "HSVLevelGlitch") {
+			for (int g = 0; g < 3; g++) {
+				Vector2 p = S.EnemySpawnPoints[Random.Range(0, S.EnemySpawnPoints.Count)];
+				GameObject _Hazard = (GameObject)Instantiate(Resources.Load("GlitchHSV"), new Vector3(p.x, p.y, S.Zpos), Quaternion.identity);
+				_Hazard.transform.parent = _Object.transform;
+			}
 		}
 		if (S.Event == "Shop" && Random.value <= 0.1f) S.Glitch = "ShopGlitch_Free";
 

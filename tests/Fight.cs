@@ -82,10 +82,11 @@ public class Fight
 		Assert.True(Portal.PlayerIsPorting);
 	}
 
-	// A later wave leaves out an enemy within 15 units of the player (MainNetwork.SpawnLevelEnemys): wherever a player
-	// stands in a fight room, some of each later wave is farther off.
+	// A later wave leaves out an enemy within 15 units of the player or of its last stable position, taken a second before
+	// (MainNetwork.SpawnLevelEnemys): wherever those two stand in a fight room, up to 25 units apart, some of each wave is
+	// farther off (wave 0 too: the ExtraEnemyWave glitch repeats it as a later wave).
 	[Fact]
-	public void EveryLaterWaveOfAFightRoomHasAnEnemyFarFromWhereverThePlayerStands()
+	public void EveryWaveOfAFightRoomHasAnEnemyFarFromAnyTwoFloorPositionsASecondApart()
 	{
 		Game.Start();
 		foreach (Object o in Resources.LoadAll("Levels"))
@@ -96,16 +97,42 @@ public class Fight
 				continue;
 			}
 			HashSet<Vector2> solid = new HashSet<Vector2>(data._MainBlocks.Select(b => b.pos).Concat(data._Lava.Select(b => b.pos)));
-			IEnumerable<Vector2> floor = data._MainBlocks.Select(b => b.pos + Vector2.up).Where(p => !solid.Contains(p) && !solid.Contains(p + Vector2.up));
-			IEnumerable<IGrouping<string, MyFunctions.Entity>> laterWaves = data._Entities.Where(e => e.options.Contains("Wave:") && !e.options.Contains("Wave:0")).GroupBy(e => e.options);
-			foreach (IGrouping<string, MyFunctions.Entity> wave in laterWaves)
+			Vector2[] floor = data._MainBlocks.Select(b => b.pos + Vector2.up).Where(p => !solid.Contains(p) && !solid.Contains(p + Vector2.up)).ToArray();
+			foreach (IGrouping<string, MyFunctions.Entity> wave in data._Entities.Where(e => e.options.Contains("Wave:")).GroupBy(e => e.options))
 			{
 				foreach (Vector2 stand in floor)
 				{
-					Assert.True(wave.Any(e => Vector2.Distance(stand, e.pos) > 15), data.name + " " + wave.Key + " at " + stand);
+					foreach (Vector2 stable in floor.Where(p => Vector2.Distance(p, stand) <= 25))
+					{
+						Assert.True(wave.Any(e => Vector2.Distance(stand, e.pos) > 15 && Vector2.Distance(stable, e.pos) > 15), data.name + " " + wave.Key + " at " + stand + " and " + stable);
+					}
 				}
 			}
 		}
+	}
+
+	// zone 1's "Ledges": the last enemy of wave 0 dies while the player stands on one side of the room and its last stable
+	// position lies on the other; the next wave comes all the same
+	[Fact]
+	public void TheNextWaveComesWhenTheLastEnemyDiesWithThePlayerAndItsLastStablePositionFarApart()
+	{
+		LevelSettings room = ZoneOneWith("1_Combat_Ledges");
+		Game.TeleportTo(room);
+		Game.Frames(150);
+		Assert.Equal(0, room.EnemyWave);
+		foreach (EnemyVars e in Game.InRoom<EnemyVars>(room))
+		{
+			e.DealDamage(e.HP);
+		}
+		for (int i = 0; i < 300 && room.EnemyWave == 0; i++)
+		{
+			MainNetwork.MyPlayer.position = new Vector3(-12.5f, 1.4f, room.Zpos);
+			MainNetwork.MyPlayerScript.LastStablePos = new Vector3(12.5f, 1.4f, room.Zpos);
+			Game.Frames(1);
+		}
+
+		Assert.Equal(1, room.EnemyWave);
+		Assert.NotEmpty(Game.InRoom<EnemyVars>(room));
 	}
 
 	// a dive from above onto a Jumpy: the stomp hurts it and its effect plays out with no exception
@@ -189,5 +216,130 @@ public class Fight
 			Game.Frames(1);
 		}
 		Assert.True(boss.HP < boss.HPMax);
+	}
+
+	// the Fire Feet item: a flame on each tile the player stands on, one however long it stays there
+	[Fact]
+	public void FireFeetLeavesOneFlameATile()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		Game.NextZone();
+		Game.Frames(120);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { MainNetwork.MyPlayerPhotonView.viewID + "ItemList", new short[] { (short)ItemList.ItemNameToID("FireFeet") } } });
+		Vector3 at = MainNetwork.MyPlayer.position;
+		for (int tile = 0; tile < 3; tile++)
+		{
+			MainNetwork.MyPlayer.position = at + Vector3.right * tile;
+			Game.Frames(40);
+		}
+
+		FireFeet[] flames = Object.FindObjectsOfType<FireFeet>();
+		Assert.Equal(3, flames.Length);
+		Assert.Equal(3, flames.Select(f => f.transform.position.x).Distinct().Count());
+	}
+
+	// a room with the HSV glitch (every normal room has a glitch with the GlitchesOnly modifier): its hazards hurt a
+	// player who stays in one
+	[Fact]
+	public void TheHSVGlitchsHazardHurtsAPlayerStandingInIt()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "GlitchesOnly", true } });
+		LevelSettings room = Game.ZoneOneWith(s => s.Glitch == "HSVLevelGlitch");
+		Game.TeleportTo(room);
+		Game.Frames(120);
+		GlitchHSV hazard = Game.InRoom<GlitchHSV>(room).First();
+		string health = MainNetwork.MyPlayerPhotonView.viewID + "Health";
+		int before = (int)PhotonNetwork.room.CustomProperties[health];
+		for (int i = 0; i < 200 && (int)PhotonNetwork.room.CustomProperties[health] == before; i++)
+		{
+			MainNetwork.MyPlayer.position = hazard.transform.position;
+			Game.Frames(1);
+		}
+
+		Assert.Equal(before - 1, (int)PhotonNetwork.room.CustomProperties[health]);
+	}
+
+	// the kinds the zones' fight rooms hold beside the walkers, jumpers and shooters the tests above meet
+	static string[] Kinds = { "LavaBeast", "FloorChomper", "EvilBat", "HidingDude", "RunningBombDude", "LittleBuffDude", "OrbGuy", "Worm", "Mush", "Bee", "BugSpawner", "BugSpawnerBig", "WanderDrone" };
+
+	// Zone by zone, the first fight room: each of those kinds comes with its wave, loses HP to the player's shots (the
+	// player kept a few units beside it, unhurt) and dies; every other enemy of the room dies at once.
+	[Fact]
+	public void EveryEnemyKindOfTheFightRoomsTakesThePlayersShotsAndDies()
+	{
+		Game.Start();
+		Game.PlayOffline();
+		HashSet<string> hit = new HashSet<string>();
+		HashSet<string> died = new HashSet<string>();
+		List<string> log = Logged(() =>
+		{
+			for (int zone = 1; zone <= 6; zone++)
+			{
+				Game.NextZone();
+				LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r._LevelData.name.Contains("_Combat_"));
+				Game.TeleportTo(room);
+				Dictionary<EnemyVars, KeyValuePair<string, float>> full = new Dictionary<EnemyVars, KeyValuePair<string, float>>(); // kind, first HP
+				for (int i = 0; i < 30000 && !room.RewardsSpawned; i++)
+				{
+					MainNetwork.MyPlayerScript.Invincible = 1;
+					EnemyVars target = null;
+					foreach (EnemyVars e in Game.InRoom<EnemyVars>(room))
+					{
+						string kind = e.name.Split('(')[0];
+						if (!Kinds.Contains(kind))
+						{
+							e.DealDamage(e.HP);
+							continue;
+						}
+						if (!full.ContainsKey(e))
+						{
+							full[e] = new KeyValuePair<string, float>(kind, e.HP);
+						}
+						if (e.HP < full[e].Value)
+						{
+							hit.Add(kind);
+						}
+						target = target ?? e;
+					}
+					foreach (EnemyVars gone in full.Keys.Where(e => e == null).ToArray())
+					{
+						died.Add(full[gone].Key);
+						full.Remove(gone);
+					}
+					if (target != null)
+					{
+						Vector3 at = target.transform.position + new Vector3(target.transform.position.x > 0 ? -4 : 4, -2, 0);
+						MainNetwork.MyPlayer.position = new Vector3(Mathf.Clamp(at.x, -30, 30), Mathf.Clamp(at.y, 1.4f, 4), room.Zpos);
+					}
+					Game.Frames(1);
+				}
+				Assert.True(room.RewardsSpawned, "zone " + zone);
+			}
+		});
+
+		Assert.Equal(Kinds.OrderBy(k => k), hit.Intersect(died).OrderBy(k => k));
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+	}
+
+	// an evil bat killed in a fight room while the zone's boss fight runs sends the big bat into the boss room
+	[Fact]
+	public void AnEvilBatsDeathSendsTheBigBatIntoTheBossRoom()
+	{
+		LevelSettings room = ZoneOneWith("1_Combat_Ledges");
+		LevelSettings boss = IngameGui.LevelArray_LevelSettings.First(r => r.Event == "Boss");
+		Game.TeleportTo(boss);
+		Game.Frames(150);
+		Game.TeleportTo(room);
+		Game.Frames(150);
+		EvilBat bat = Game.InRoom<EvilBat>(room).Single();
+		bat.GetComponent<EnemyVars>().DealDamage(bat.GetComponent<EnemyVars>().HP);
+		Game.Frames(20);
+
+		Assert.True(bat == null);
+		Assert.Single(Game.InRoom<EvilBatBoss>(boss));
+		Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("EvilBat"));
 	}
 }

@@ -123,11 +123,11 @@ public class TwitchChat
 		Game.NextZone();
 		LevelSettings room = IngameGui.LevelArray_LevelSettings.First(r => r.Event == string.Empty && r.EnemyList.Count > 0);
 		Game.TeleportTo(room);
-		Game.Frames(200);
+		Game.Frames(5);
 
-		EnemyVars[] enemies = Game.InRoom<EnemyVars>(room);
-		Assert.Equal(room.EnemyList[0].Count, enemies.Length);
-		Assert.All(enemies, e => Assert.True(e.SpawnDelay_Timer <= 0));
+		Assert.Equal(room.EnemyList[0].Count, Game.InRoom<EnemyVars>(room).Length);
+		Game.Frames(200);
+		Assert.All(Game.InRoom<EnemyVars>(room), e => Assert.True(e.SpawnDelay_Timer <= 0));
 	}
 
 	[Fact]
