@@ -35,8 +35,9 @@ public class Fight
 		return log;
 	}
 
-	// Zone 1's "Ledges": a Runner and a Jumpy, then a Fly and a Runner. The player clears it from left to right: it steps
-	// onto the floor beside the leftmost enemy (off the lava) when that one is out of reach, and its auto-aim does the rest.
+	// Zone 1's "Ledges": a Runner, a Jumpy, a FloorChomper and an EvilBat, then a Fly, a Runner and a LavaBeast. The player
+	// clears it from left to right: it steps onto the floor beside the leftmost enemy (off the lava) when that one is out
+	// of reach, and its auto-aim does the rest.
 	[Fact]
 	public void AFightRoomIsClearedWaveByWaveByThePlayersShotsThenItsPortalOpensAndItsRewardsCome()
 	{
