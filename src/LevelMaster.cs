@@ -440,6 +440,17 @@ public partial class LevelMaster : MonoBehaviour
 		DoBuildBlocks(_Object.transform, "Lava_Blocks", _Data._Lava, "Lava", Lava_Blocks);
 		DoBuildBlocks(_Object.transform, "LavaSea_Blocks", _LavaSea, "Lava", Lava_Blocks);
 
+		// the bounds closed on all four sides on the "Fly" layer, which the flyers' controllers collide with and nothing else
+		GameObject _FlyBounds = new GameObject("Fly_Bounds");
+		_FlyBounds.layer = LayerMask.NameToLayer("Fly");
+		_FlyBounds.transform.parent = _Object.transform;
+		_FlyBounds.transform.localPosition = Vector3.zero;
+		foreach (Vector2 dir in Dirs) {
+			BoxCollider _Box = _FlyBounds.AddComponent<BoxCollider>();
+			_Box.center = S.LevelBounds.center + Vector3.Scale(dir, S.LevelBounds.extents + Vector3.one * 0.5f);
+			_Box.size = new Vector3((dir.x == 0) ? S.LevelBounds.size.x + 2 : 1, (dir.y == 0) ? S.LevelBounds.size.y + 2 : 1, 1);
+		}
+
 		// the portal (arrival point) to the connected neighbours, and the boss portal
 		Vector3 _Arrival = GetArrival(S);
 		S.ItemRoom_ItemSpawnPos = GetEntityPos(S, "ItemNew", _Arrival);

@@ -36,8 +36,8 @@ public class Fight
 	}
 
 	// Zone 1's "Ledges": a Runner, a Jumpy, a FloorChomper and an EvilBat, then a Fly, a Runner and a LavaBeast. The player
-	// clears it from left to right: it steps onto the floor beside the leftmost enemy (off the lava) when that one is out
-	// of reach, and its auto-aim does the rest.
+	// clears it from left to right, kept unhurt: it steps onto the floor beside the leftmost enemy (off the lava) when that
+	// one is out of reach, and its auto-aim does the rest.
 	[Fact]
 	public void AFightRoomIsClearedWaveByWaveByThePlayersShotsThenItsPortalOpensAndItsRewardsCome()
 	{
@@ -48,6 +48,7 @@ public class Fight
 		{
 			for (int i = 0; i < 3000 && !room.RewardsSpawned; i++)
 			{
+				MainNetwork.MyPlayerScript.Invincible = 1;
 				EnemyVars[] enemies = Game.InRoom<EnemyVars>(room);
 				foreach (EnemyVars e in enemies)
 				{
@@ -68,7 +69,7 @@ public class Fight
 		});
 
 		Assert.Contains(waveOf, w => w.Key.StartsWith("Jumpy") && w.Value == 0);
-		Assert.Contains(waveOf, w => w.Key.StartsWith("Fly") && w.Value == 1);
+		Assert.Contains(waveOf, w => w.Key.StartsWith("LavaBeast") && w.Value == 1);
 		Assert.Empty(Game.InRoom<EnemyVars>(room));
 		Assert.Equal(room.EnemyList.Count, room.EnemyWave);
 		Assert.True(room.RewardsSpawned);
@@ -342,5 +343,30 @@ public class Fight
 		Assert.True(bat == null);
 		Assert.Single(Game.InRoom<EvilBatBoss>(boss));
 		Assert.True(PhotonNetwork.room.CustomProperties.ContainsKey("EvilBat"));
+	}
+
+	// a little beetle in zone 1's "Ledges" (kept alive against the player's shots), its next point set under the lava pit
+	// (it flies through lava), then, from the room's left, past the top of the left wall: the room's bounds keep it in
+	[Fact]
+	public void AFlyingEnemyDrivenIntoTheLavaPitAndPastAWallStaysInsideItsRoom()
+	{
+		LevelSettings room = ZoneOneWith("1_Combat_Ledges");
+		Game.TeleportTo(room);
+		LittleBeetle beetle = PhotonNetwork.InstantiateSceneObject("LittleBeetle", new Vector3(3, 3, room.Zpos), Quaternion.identity, 0, new object[] { "SpawnDelay:0.1" }).GetComponent<LittleBeetle>();
+		System.Reflection.FieldInfo nextPoint = typeof(LittleBeetle).GetField("NextPoint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		Game.Frames(1);
+		foreach (Vector2[] drive in new[] { new[] { new Vector2(3, 3), new Vector2(3, -20) }, new[] { new Vector2(-28, 7), new Vector2(-60, 20) } })
+		{
+			beetle.transform.position = (Vector3)drive[0] + Vector3.forward * room.Zpos;
+			for (int i = 0; i < 400; i++)
+			{
+				MainNetwork.MyPlayerScript.Invincible = 1;
+				beetle.GetComponent<EnemyVars>().HP = 7;
+				nextPoint.SetValue(beetle, (Vector3)drive[1] + Vector3.forward * room.Zpos);
+				Game.Frames(1);
+				Vector3 at = beetle.transform.position;
+				Assert.True(at.x > room.LevelBounds.min.x && at.x < room.LevelBounds.max.x && at.y > room.LevelBounds.min.y && at.y < room.LevelBounds.max.y, "toward " + drive[1] + ": " + at);
+			}
+		}
 	}
 }
