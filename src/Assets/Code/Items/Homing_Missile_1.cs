@@ -32,7 +32,7 @@ public class HomingMissile1 : MonoBehaviour {
             _Transform.rotation = Quaternion.RotateTowards(_Transform.rotation, Quaternion.Euler(0,0, Mathf.Atan2(Target.position.y - _Transform.position.y, Target.position.x - _Transform.position.x) * Mathf.Rad2Deg), 200*Mathf.Clamp(HomingVal, 0, 99)*Time.deltaTime);
 
             Speed += 1.1f * Time.deltaTime;
-            _Transform.Translate(_Transform.TransformDirection(Vector3.right)*(10*Mathf.Clamp(Speed, 1.2f, 3)*Time.deltaTime));
+            _Transform.Translate(_Transform.TransformDirection(Vector3.right)*(10*Mathf.Clamp(Speed, 1.2f, 3)*Time.deltaTime), Space.World);
 
             if(Vector2.Distance(_Transform.position, Target.position) < 1.5f) {
                 EnemyVars s = Target.GetComponent<HitBox>().Enemy.GetComponent<EnemyVars>();
@@ -59,7 +59,7 @@ public class HomingMissile1 : MonoBehaviour {
                 }
             }
 
-            _Transform.Translate(_Transform.TransformDirection(Vector3.right)*(10*Mathf.Clamp(Speed, 1.2f, 3)*Time.deltaTime));
+            _Transform.Translate(_Transform.TransformDirection(Vector3.right)*(10*Mathf.Clamp(Speed, 1.2f, 3)*Time.deltaTime), Space.World);
 
             AliveTimer -= Time.deltaTime;
             if(AliveTimer <= 0) {
