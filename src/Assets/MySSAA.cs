@@ -14,6 +14,15 @@ namespace UnityStandardAssets.ImageEffects
             this._RenderTexture = RenderTexture.GetTemporary(Mathf.RoundToInt(this.amount * (float)Screen.width), Mathf.RoundToInt(this.amount * (float)Screen.height), 16, RenderTextureFormat.ARGB32);
         }
 
+        private void OnDisable()
+        {
+            if (this._RenderTexture != null)
+            {
+                RenderTexture.ReleaseTemporary(this._RenderTexture);
+                this._RenderTexture = null;
+            }
+        }
+
         // Token: 0x060005F4 RID: 1524 RVA: 0x0012B187 File Offset: 0x00129387
         private void OnRenderImage(RenderTexture source, RenderTexture destination)
         {

@@ -55,5 +55,9 @@ namespace UnityEngine
 		{
 			return new RenderTexture(width, height, depthBuffer, format);
 		}
+
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+		}
 	}
 }
