@@ -448,7 +448,7 @@ public partial class Player : MonoBehaviour
 					{
 						if (_Object != null && _Object.GetComponent<EnemyVars>() && !_Object.GetComponent<EnemyVars>().IsBoss)
 						{
-							if (Mathf.Abs(_Object.transform.position.z - MainNetwork.MyPlayer.position.z) < 5f)
+							if (Mathf.Abs(_Object.transform.position.z - _Transform.position.z) < 5f)
 							{
 								_PhotonView.RPC("DoDeathParticles", PhotonTargets.All, _Object.transform.position);
 								PhotonNetwork.Destroy(_Object);
