@@ -235,7 +235,10 @@ public class ItemMachine : MonoBehaviour
 
 		Item_Renderer.material.color = Color.Lerp (Item_Renderer.material.color, Color.blue, 0.25f);
 
-		Item_Transform.localScale = new Vector3(-5 * (_Icon.width * 1.0f / (_Icon.height * 1.0f)), 5, 1) * (1 / transform.localScale.y);
+		if (_Icon != null)
+		{
+			Item_Transform.localScale = new Vector3(-5 * (_Icon.width * 1.0f / (_Icon.height * 1.0f)), 5, 1) * (1 / transform.localScale.y);
+		}
 
 		Vector3 _Location = (Vector3)((LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(transform.position.z / 100) * 100]).EnemySpawnPoints[0];
 		_Location.z = transform.position.z;
