@@ -73,6 +73,7 @@ public class Perks_Floor : MonoBehaviour
     [PunRPC]
     void DoDisable()
     {
+        if (!IsEnabled) return;
         IsEnabled = false;
 
         _LevelSettings.LevelBounds.size = new Vector3(_LevelSettings.LevelBounds.size.x - BoundsPushRight, _LevelSettings.LevelBounds.size.y, _LevelSettings.LevelBounds.size.z);
