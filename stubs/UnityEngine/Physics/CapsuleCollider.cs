@@ -10,16 +10,6 @@ namespace UnityEngine
 		private float m_Height = 2f;
 		private int m_Direction = 1;   // 0 = X, 1 = Y, 2 = Z
 
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set
-			{
-				m_Center = value;
-				ShapeChanged();
-			}
-		}
-
 		internal override void AppendShapes(Matrix4x4 pose, Vector3 scale, List<PhysicsShape> shapes)
 		{
 			AppendCapsule(pose, scale, m_Center, Mathf.Clamp(m_Direction, 0, 2), m_Radius, m_Height, shapes);

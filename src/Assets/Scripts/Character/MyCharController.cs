@@ -64,7 +64,7 @@ public class MyCharController : MonoBehaviour
                 {
                     OldSphereCenter = _SphereCollider.center;
                     _SphereCollider.center = Vector3.zero;
-                    if (Physics.ComputePenetration(_SphereCollider, _Transform.position + OldSphereCenter * _Transform.localScale.x, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, Quaternion.identity, out Direction, out Distance))
+                    if (Physics.ComputePenetration(_SphereCollider, _Transform.position + OldSphereCenter * _Transform.localScale.x, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, CollidersAround[numb_CollidersAround].transform.rotation, out Direction, out Distance))
                     {
                         FixPos += Direction.normalized * Distance;
                     }
@@ -72,21 +72,21 @@ public class MyCharController : MonoBehaviour
                 }
                 else if (_BoxCollider != null)
                 {
-                    if (Physics.ComputePenetration(_BoxCollider, _Transform.position + _BoxCollider.center, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, Quaternion.identity, out Direction, out Distance))
+                    if (Physics.ComputePenetration(_BoxCollider, _Transform.position, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, CollidersAround[numb_CollidersAround].transform.rotation, out Direction, out Distance))
                     {
                         FixPos += Direction.normalized * Distance;
                     }
                 }
                 else if (_CapsuleCollider != null)
                 {
-                    if (Physics.ComputePenetration(_CapsuleCollider, _Transform.position + _CapsuleCollider.center, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, Quaternion.identity, out Direction, out Distance))
+                    if (Physics.ComputePenetration(_CapsuleCollider, _Transform.position, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, CollidersAround[numb_CollidersAround].transform.rotation, out Direction, out Distance))
                     {
                         FixPos += Direction.normalized * Distance;
                     }
                 }
                 else if (_MeshCollider != null)
                 {
-                    if (Physics.ComputePenetration(_MeshCollider, _Transform.position, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, Quaternion.identity, out Direction, out Distance))
+                    if (Physics.ComputePenetration(_MeshCollider, _Transform.position, Quaternion.identity, CollidersAround[numb_CollidersAround], CollidersAround[numb_CollidersAround].transform.position, CollidersAround[numb_CollidersAround].transform.rotation, out Direction, out Distance))
                     {
                         FixPos += Direction.normalized * Distance;
                     }
