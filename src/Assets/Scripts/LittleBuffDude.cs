@@ -121,6 +121,7 @@ public class LittleBuffDude : MonoBehaviour
 								
 								_Transform.position += Vector3.right * 15 * RunSpeed* Dir* Time.deltaTime;
 								if (Mathf.Abs(_Transform.position.x-(FloorPos.x+FloorWidth*0.5f*Dir))<2 || NewFloorTimer <= 0) {
+										NewFloorTimer = UnityEngine.Random.Range(3f,7f);
 										Vector3 NextPoint = GetNextWalkPoint();
 										if (NextPoint.z <= -1) {
 												Dir *= -1;
@@ -143,9 +144,6 @@ public class LittleBuffDude : MonoBehaviour
 										}
 								}
 								NewFloorTimer -= Time.deltaTime;
-								if (NewFloorTimer <= 0) {
-										NewFloorTimer = UnityEngine.Random.Range(3f,7f);
-								}
 								FallTimer -= Time.deltaTime;
 								if (FallTimer <= 0) {
 										FallTimer = UnityEngine.Random.Range(5f,30f);
