@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class GlitchWorldInfection : MonoBehaviour
 {
@@ -93,10 +94,10 @@ public class GlitchWorldInfection : MonoBehaviour
 					float value = Random.value;
 					MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, MainNetwork.MyPlayerPhotonView.viewID, MainNetwork.PlayersComponents[Random.Range(0, MainNetwork.PlayersComponents.Length)]._Transform.position + Quaternion.Euler(0f, 0f, Random.value * 360f) * Vector3.up * Random.Range(16f, 90f), new string[5]
 					{
-						"Size:" + Random.Range(12f, 24f),
+						string.Format(CultureInfo.InvariantCulture, "Size:{0}", Random.Range(12f, 24f)),
 						"Dmg:0",
-						"Color:" + value,
-						"AudioPitch:" + Random.Range(0.4f, 0.7f),
+						string.Format(CultureInfo.InvariantCulture, "Color:{0}", value),
+						string.Format(CultureInfo.InvariantCulture, "AudioPitch:{0}", Random.Range(0.4f, 0.7f)),
 						"DontDoClusterBombs"
 					});
 				}

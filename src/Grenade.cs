@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Grenade : MonoBehaviour
 {
@@ -69,9 +70,9 @@ public class Grenade : MonoBehaviour
 		{
 			MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, PlayerID, _Transform.position, new string[3]
 			{
-				"Size:" + 3f * Size,
-				"Dmg:" + Damage,
-				"Color:" + Mathf.Repeat(HSV_Value - 0.12f, 1f)
+				string.Format(CultureInfo.InvariantCulture, "Size:{0}", 3f * Size),
+				string.Format(CultureInfo.InvariantCulture, "Dmg:{0}", Damage),
+				string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(HSV_Value - 0.12f, 1f))
 			});
 			MainNetwork._PhotonView.RPC("DoDestroyObject", PhotonTargets.All, base.gameObject.name);
 		}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class Missile : MonoBehaviour {
@@ -284,8 +285,8 @@ public class Missile : MonoBehaviour {
 							List<string> Params = new List<string>();
 							Params.Add("Size:" + 5);
 							Params.Add("Dmg:"  + 4);
-							Params.Add("Color:" + (Mathf.Repeat(_HSV_Value + 0.145f, 1)));
-							Params.Add("AudioPitch:" + 1.1f);
+							Params.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(_HSV_Value + 0.145f, 1)));
+							Params.Add("AudioPitch:1.1");
 
 							MainNetwork._PhotonView.RPC("DoExplodeNew",PhotonTargets.All, PlayerID, _Transform.position, Params.ToArray() );
 						}
@@ -397,8 +398,8 @@ public class Missile : MonoBehaviour {
 				List<string> Params = new List<string>();
 				Params.Add("Size:" + 4);
 				Params.Add("Dmg:"  + 4);
-				Params.Add("Color:" + (Mathf.Repeat(_HSV_Value , 1)));
-				Params.Add("AudioPitch:" + 1.14f);
+				Params.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(_HSV_Value , 1)));
+				Params.Add("AudioPitch:1.14");
 
 
 				MainNetwork._PhotonView.RPC("DoExplodeNew",PhotonTargets.All, PlayerID, _Transform.position, Params.ToArray() );

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ClusterBomb : MonoBehaviour
@@ -66,9 +67,9 @@ public class ClusterBomb : MonoBehaviour
             {
                 List<string> args = new List<string>();
 
-                args.Add("Size:" + (Size * 3));
-                args.Add("Dmg:" + Damage);
-                args.Add("Color:" + Mathf.Repeat(HSV_Value - 0.12f, 1));
+                args.Add(string.Format(CultureInfo.InvariantCulture, "Size:{0}", Size * 3));
+                args.Add(string.Format(CultureInfo.InvariantCulture, "Dmg:{0}", Damage));
+                args.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(HSV_Value - 0.12f, 1)));
                 args.Add("DontDoClusterBombs");
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class GlitchExplosions : MonoBehaviour
@@ -65,8 +66,8 @@ public class GlitchExplosions : MonoBehaviour
 				List<string> list = new List<string>();
 				list.Add("Size:8");
 				list.Add("Dmg:0");
-				list.Add("Color:" + _Col);
-				list.Add("AudioPitch:" + UnityEngine.Random.Range(0.4f, 0.7f));
+				list.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", _Col));
+				list.Add(string.Format(CultureInfo.InvariantCulture, "AudioPitch:{0}", UnityEngine.Random.Range(0.4f, 0.7f)));
 				list.Add("DontDoClusterBombs");
 				MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, MainNetwork.MyPlayerPhotonView.viewID, _Pos, list.ToArray());
 				break;

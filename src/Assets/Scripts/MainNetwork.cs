@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -1600,22 +1601,22 @@ public class MainNetwork : MonoBehaviour
             {
                 if (o.Contains("Size"))
                 {
-                    _Size = float.Parse(o.Split(":"[0])[1]);
+                    _Size = float.Parse(o.Split(":"[0])[1], CultureInfo.InvariantCulture);
                 }
                 if (o.Contains("Dmg"))
                 {
-                    _Dmg = float.Parse(o.Split(":"[0])[1]);
+                    _Dmg = float.Parse(o.Split(":"[0])[1], CultureInfo.InvariantCulture);
                 }
                 if (o.Contains("Color"))
                 {
                     string[] _Split = o.Split(":"[0]);
                     if (_Split.Length == 2)
                     {
-                        _Color = Color.HSVToRGB(float.Parse(_Split[1]), 1, 1);// hue: 0-1
+                        _Color = Color.HSVToRGB(float.Parse(_Split[1], CultureInfo.InvariantCulture), 1, 1);// hue: 0-1
                     }
                     else if (_Split.Length == 4)
                     {
-                        _Color = new Color(float.Parse(_Split[1]), float.Parse(_Split[2]), float.Parse(_Split[3]));
+                        _Color = new Color(float.Parse(_Split[1], CultureInfo.InvariantCulture), float.Parse(_Split[2], CultureInfo.InvariantCulture), float.Parse(_Split[3], CultureInfo.InvariantCulture));
                     }
                     
                 }
@@ -1625,7 +1626,7 @@ public class MainNetwork : MonoBehaviour
                 }
                 if (o.Contains("AudioPitch"))
                 {
-                    _AudioPitch = float.Parse(o.Split(":"[0])[1]);
+                    _AudioPitch = float.Parse(o.Split(":"[0])[1], CultureInfo.InvariantCulture);
                 }
 
                 if (o.Contains("DontDoClusterBombs"))
@@ -1635,7 +1636,7 @@ public class MainNetwork : MonoBehaviour
 
                 if (o.Contains("ClusterBombsChance"))
                 {
-                    if (Random.value <= float.Parse(o.Split(":"[0])[1]))
+                    if (Random.value <= float.Parse(o.Split(":"[0])[1], CultureInfo.InvariantCulture))
                     {
                         DontDoClusterBombs = true;
                     }
@@ -1661,7 +1662,7 @@ public class MainNetwork : MonoBehaviour
             }
             if (p._PlayerStats.ClusterBombs)
             {
-                if (!DontDoClusterBombs)
+                if (!DontDoClusterBombs && _CompExp.isMine)
                 {
                     ClusterBombID++;
                     _PhotonView.RPC("DoClusterBomb", PhotonTargets.All, _Pos, PlayerID, ClusterBombID);
@@ -1878,7 +1879,7 @@ public class MainNetwork : MonoBehaviour
                         List<string> Options = new List<string>();
                         Options.Add("Size:4");
                         Options.Add("Dmg:2");
-                        Options.Add("Color:" + _Player._HSV_Value);
+                        Options.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", _Player._HSV_Value));
                         Options.Add("AudioPitch:0.8");
                         if (Random.value <= 0.9f)
                         {
@@ -1914,20 +1915,20 @@ public class MainNetwork : MonoBehaviour
             List<string> Options0 = new List<string>();
             Options0.Add("Size:4");
             Options0.Add("Dmg:6");
-            Options0.Add("Color:" + _C.r + ":" + _C.g + ":" + _C.b);
+            Options0.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}:{1}:{2}", _C.r, _C.g, _C.b));
             Options0.Add("DontDoClusterBombs");
 
             List<string> Options1 = new List<string>();
             Options1.Add("Size:3.5");
             Options1.Add("Dmg:6");
-            Options1.Add("Color:" + _C.r + ":" + _C.g + ":" + _C.b);
+            Options1.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}:{1}:{2}", _C.r, _C.g, _C.b));
             Options1.Add("DontPlaySound");
             Options1.Add("DontDoClusterBombs");
 
             List<string> Options2 = new List<string>();
             Options2.Add("Size:3");
             Options2.Add("Dmg:6");
-            Options2.Add("Color:" + _C.r + ":" + _C.g + ":" + _C.b);
+            Options2.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}:{1}:{2}", _C.r, _C.g, _C.b));
             Options2.Add("DontPlaySound");
 
             _PhotonView.RPC("DoExplodeNew", PhotonTargets.All, PlayerID, _Pos, Options0.ToArray());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
@@ -836,7 +837,7 @@ public partial class Player : MonoBehaviour
 						List<string> explodeParams = new List<string>();
 						explodeParams.Add("Size:7");
 						explodeParams.Add("Dmg:5");
-						explodeParams.Add("Color:" + _HSV_Value);
+						explodeParams.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", _HSV_Value));
 						MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, new object[]
 						{
 							_PhotonView.viewID,

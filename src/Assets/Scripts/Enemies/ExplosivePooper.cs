@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
@@ -71,8 +72,8 @@ public class ExplosivePooper : MonoBehaviour
 			List<string> PhotonData = new List<string>();
 			PhotonData.Add("Size:7");
 			PhotonData.Add("Dmg:5");
-			PhotonData.Add("Color:" + 0.083333336f);
-			PhotonData.Add("AudioPitch:" + Random.Range(1.3f, 1.5f));
+			PhotonData.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", 0.083333336f));
+			PhotonData.Add(string.Format(CultureInfo.InvariantCulture, "AudioPitch:{0}", Random.Range(1.3f, 1.5f)));
 			MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, MainNetwork.MyPlayerPhotonView.viewID, _Transform.position - Vector3.up*3, PhotonData.ToArray());
 		}
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class KamikazeBomb : MonoBehaviour {
 
@@ -78,7 +79,7 @@ public class KamikazeBomb : MonoBehaviour {
 						List<string> _Ints = new List<string> ();
 						_Ints.Add ("Size:8");
 						_Ints.Add ("Dmg:20");
-						_Ints.Add ("Color:" + Mathf.Repeat(Owner.GetComponent<Player>()._HSV_Value - 0.47f, 1f));
+						_Ints.Add (string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(Owner.GetComponent<Player>()._HSV_Value - 0.47f, 1f)));
 						MainNetwork._PhotonView.RPC ("DoExplodeNew", PhotonTargets.All, PlayerID, _Animation_Transform.position, _Ints.ToArray());
 						ToAttack = null;
 					}
