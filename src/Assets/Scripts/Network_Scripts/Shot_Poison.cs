@@ -55,7 +55,7 @@ public class PoisonShots : MonoBehaviour
 				Timer = 0.25f;
 				Collider[] enemyColliders = Physics.OverlapSphere(_Transform.position, 3.8f, LayerMask.GetMask("EnemyHitBox"));
 				
-				if(enemyColliders.Length > 1)
+				if(enemyColliders.Length > 0)
 				{				
 					EnemyVars _EnemyVars = enemyColliders[Random.Range(0,enemyColliders.Length)].GetComponent<HitBox>().Enemy.GetComponent<EnemyVars>();
 					
