@@ -337,7 +337,7 @@ public class TreasureChest : MonoBehaviour
 			{
 				if(!_AllFewerItemPlayers.Contains(_PlayerID))
 				{
-					_PlayerID = MainNetwork.PlayersComponents[Random.Range(0, MainNetwork.PlayersComponents.Length)]._PhotonView.viewID;
+					_PlayerID = _AllFewerItemPlayers[Random.Range(0, _AllFewerItemPlayers.Count)];
 				}
 			}
 			
