@@ -33,7 +33,7 @@ public class WhimsicalStar : MonoBehaviour {
 
 		_Transform = transform;
 
-		ToFollow_Player = ToFollow.GetComponent<Player>();
+		if(ToFollow != null) ToFollow_Player = ToFollow.GetComponent<Player>();
 		Star_Renderer = Star_Transform.GetComponent<Renderer>();
 
 		NewPos = _Transform.position;
