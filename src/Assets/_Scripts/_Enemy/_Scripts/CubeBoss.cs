@@ -153,8 +153,9 @@ public class CubeBoss : MonoBehaviour
                             JumpEnd = _Transform.position;
                             while (Vector2.Distance(JumpStart, JumpEnd) < 5 || Vector2.Distance(JumpStart, JumpEnd) > 20)
                             {
-                                JumpEnd = new Vector3(Random.Range(FloorLeft, FloorRight)*SmallJumpsDelay, FloorY, _Transform.position.z);
+                                JumpEnd = new Vector3(Random.Range(FloorLeft, FloorRight), FloorY, _Transform.position.z);
                             }
+                            JumpEnd = Vector3.Lerp(JumpStart, JumpEnd, SmallJumpsDelay);
 
                             JumpHeight = Random.Range(14f, 18f)*SmallJumpsDelay;
 
