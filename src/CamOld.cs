@@ -78,6 +78,7 @@ public class CamOld : MonoBehaviour {
 						LevelMaster._Transform.GetComponent<LevelMaster> ().Level_Name = _LevelSettings.Level_Name;
 
 						Cam.LevelBounds = _LevelSettings.LevelBounds;
+						LevelBounds = _LevelSettings.LevelBounds;
 
 						Cam._Transform.GetComponent<Cam> ().FocusCam ();
 						break;
