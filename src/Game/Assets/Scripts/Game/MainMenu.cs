@@ -418,6 +418,7 @@ public partial class MainMenu : MonoBehaviour
 				JoinRoomByName_EditName = false;
 				if(Twitch_EditChannel){TwitchChannel = Twitch.Channel;}
 				Twitch_EditChannel = false;
+				MouseClicked = true;
 			}
 			return;
 		}
@@ -1267,12 +1268,15 @@ public partial class MainMenu : MonoBehaviour
 			//Connect to EU
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, MainNetwork.GameVersion);
 			
-			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && StopPingingServers == false)
 			{
 				yield return new WaitForEndOfFrame();
 			}
+			if(PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
 			EU_Ping = PhotonNetwork.GetPing();
 			EU_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers-1,0,99999));
+			}
 			
 		}
 		while(PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
@@ -1285,12 +1289,15 @@ public partial class MainMenu : MonoBehaviour
 			//Connect to US
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.us, MainNetwork.GameVersion);
 			
-			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && StopPingingServers == false)
 			{
 				yield return new WaitForEndOfFrame();
 			}
+			if(PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
 			US_Ping = PhotonNetwork.GetPing();
 			US_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers-1,0,99999));
+			}
 		}
 		while(PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated)
 		{
@@ -1301,12 +1308,15 @@ public partial class MainMenu : MonoBehaviour
 		{
 			//Connect to JP
 			PhotonNetwork.ConnectToRegion(CloudRegionCode.jp, MainNetwork.GameVersion);
-			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster)
+			while(PhotonNetwork.connectionStateDetailed != ClientState.ConnectedToMaster && PhotonNetwork.connectionStateDetailed != ClientState.PeerCreated && StopPingingServers == false)
 			{
 				yield return new WaitForEndOfFrame();
 			}
+			if(PhotonNetwork.connectionStateDetailed == ClientState.ConnectedToMaster)
+			{
 			JP_Ping = PhotonNetwork.GetPing();
 			JP_PlayerCount = Mathf.RoundToInt(Mathf.Clamp(PhotonNetwork.countOfPlayers-1,0,99999));
+			}
 		}
 
 		
