@@ -287,7 +287,7 @@ public class ItemUnlockGui : MonoBehaviour
 		
 		ProgressAnim = 0;
 		
-		if (MainNetwork.RoomsCleared > 0)
+		if (MainNetwork.RoomsCleared > 0 || ProgressToSpend > 0)
 		{
 			
 			ProgressToSpend += (MainNetwork.RoomsCleared * 8);
@@ -371,6 +371,10 @@ public class ItemUnlockGui : MonoBehaviour
 				gameObject.SetActive(false);
 			}
 			//End ProgressToSpend>0
+		}
+		else
+		{
+			gameObject.SetActive(false);
 		}
 
 	}

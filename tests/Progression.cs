@@ -72,6 +72,10 @@ public class Progression
 		Assert.Equal(1, ES3.Load<int>("ProgressLevel", MainNetwork._ES3Settings));
 		Assert.Equal(0, ES3.Load<int>("Progress", MainNetwork._ES3Settings));
 		Assert.Equal(unlocked + 1, Unlocked().Count);
+
+		// once the unlock has been shown, the points left over fill the next bar
+		Game.Frames(500);
+		Assert.Equal(13 * 8 - 100, ES3.Load<int>("Progress", MainNetwork._ES3Settings));
 	}
 
 	[Fact]
