@@ -180,7 +180,7 @@ public partial class LevelMaster : MonoBehaviour
 			if (_Data != null) {
 				GameObject _Object = PhotonNetwork.InstantiateSceneObject(E.type, new Vector3(E.pos.x, E.pos.y, S.Zpos), Quaternion.identity, 0, _Data);
 				// a tutorial pedestal's options: the item it offers (none = item 0)
-				if (E.type == "TutorialItem" && E.options != string.Empty) _Object.GetComponent<TutorialItem>().ItemID = int.Parse(E.options);
+				if (E.type == "TutorialItem" && !string.IsNullOrEmpty(E.options)) _Object.GetComponent<TutorialItem>().ItemID = int.Parse(E.options);
 				print(E.type + " in " + S.Level_Name);
 			}
 		}
