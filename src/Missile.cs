@@ -236,6 +236,7 @@ public class Missile : MonoBehaviour {
 				GameObject.Destroy(gameObject);
 
 			}
+			bool SplashAllowed = true;
 			if(hit.transform.gameObject.layer == LayerMask.NameToLayer("EnemyHitBox")){
 			
 			Transform Enemy = hit.collider.transform.GetComponent<HitBox>().Enemy;
@@ -248,6 +249,7 @@ public class Missile : MonoBehaviour {
 
 			if(IgnoredEnemy!=null && IgnoredEnemy == Enemy)
 				CanHit = false;
+			SplashAllowed = CanHit;
 
 			if(CanHit){
 
@@ -394,7 +396,7 @@ public class Missile : MonoBehaviour {
 			else if(TravelDistance>=3)
 				DoDestroy = true;
 
-			if(isMine && ExplosiveSplashes){
+			if(isMine && ExplosiveSplashes && SplashAllowed){
 				List<string> Params = new List<string>();
 				Params.Add("Size:" + 4);
 				Params.Add("Dmg:"  + 4);
@@ -464,6 +466,7 @@ public class Missile : MonoBehaviour {
 					StakeLauncher_Hitbox = null;
 					StakeLauncher = false;
 					GameObject Stake_Copy = GameObject.Instantiate(gameObject, _Transform.position, Quaternion.identity);
+					Stake_Copy.GetComponent<Missile>().PiercingShots_Hash = new HashSet<string>(PiercingShots_Hash);
 					StakeLauncher = true;
 					StakeLauncher_Hitbox = Temp_Hitbox;
 				}
