@@ -112,6 +112,11 @@ public class CorruptPickupsDude : MonoBehaviour
                 }
             }
 
+            if (State == 2 && PickupToEat == null)
+            {
+                State = 1;
+            }
+
             //Move to pickup
             if (State == 2)
             {
