@@ -31,6 +31,7 @@ public class MoveInterpolate : MonoBehaviour
         if (Parent == null)
         {
             DestroyImmediate(gameObject);
+            return;
         }
         if (PhotonNetwork.isMasterClient)
         {
