@@ -406,7 +406,10 @@ public class EnemyVars : MonoBehaviour
         if (SizeScale != 1)
         {
             _Transform.localScale *= SizeScale;
-			_Animation.transform.localScale *= SizeScale;
+            if (_Animation != null)
+            {
+                _Animation.transform.localScale *= SizeScale;
+            }
         }
         if (!IsBoss && !IsBossAsGlitchedVariant)
         {
