@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class FinalGlitch_VirusBoss : MonoBehaviour
 {
@@ -144,7 +145,7 @@ public class FinalGlitch_VirusBoss : MonoBehaviour
                             SpawnData.Add("IsBossAsGlitchedVariant");
                             SpawnData.Add("SpawnDelay:1");
                             SpawnData.Add("HP:1500");
-                            SpawnData.Add("SizeScale:" + Random.Range(0.6f, 1f).ToString());
+                            SpawnData.Add("SizeScale:" + Random.Range(0.6f, 1f).ToString(CultureInfo.InvariantCulture));
 
                             float XPos = -20;
                             SpawnSide = !SpawnSide;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,31 @@ public class EnemyJobs
 		Game.Frames(30);
 		Assert.True(Mathf.Abs(runner.transform.position.x - start.x) > 2);
 		Assert.InRange(runner.transform.position.y, 0.5f, 1f);
+	}
+
+	// on a system whose numbers take a decimal comma, the options written with a point read alike
+	[Fact]
+	public void SpawnDelayAndExplosionSizeWithADecimalPointReadAlikeUnderADecimalComma()
+	{
+		EnterZoneOne();
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			GameObject runner = Spawn("Runner", 6, 1, "SpawnDelay:0.5");
+			Game.Frames(40);
+			Assert.True(runner.GetComponent<EnemyVars>().IsActive);
+
+			MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, MainNetwork.MyPlayerPhotonView.viewID, new Vector3(-12, 1, MainNetwork.MyPlayer.position.z), new[] { "Size:3.5", "DontDoClusterBombs" });
+			Assert.Equal(3.5f, Object.FindObjectsOfType<Explosion>().Single().Size);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = before;
+		}
 	}
 
 	[Fact]

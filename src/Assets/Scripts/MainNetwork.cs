@@ -1718,7 +1718,7 @@ public class MainNetwork : MonoBehaviour
                                 Vector3.Distance(_Player.position, _Bounds.center), 1))
             {
                 List<object> Options = new List<object>();// Only host should create it, else all enemys will have a child magicstick
-                Options.Add("HP:" + _EnemyVars.HP);
+                Options.Add(string.Format(CultureInfo.InvariantCulture, "HP:{0}", _EnemyVars.HP));
                 PhotonNetwork.InstantiateSceneObject("JumpyMagicStick", _Bounds.center, Quaternion.identity, 0, Options.ToArray());
 
                 _PhotonView.RPC("DoMagicStickEffect", PhotonTargets.All, _Bounds.center, PlayerID);

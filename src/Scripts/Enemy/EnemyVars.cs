@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using MyFunctions;
 
@@ -108,16 +109,16 @@ public class EnemyVars : MonoBehaviour
                         }
                         if (((string)obj).Contains("SpawnDelay"))
                         {
-                            SpawnDelay_TimerMax = float.Parse(((string)obj).Split(':')[1]);
+                            SpawnDelay_TimerMax = float.Parse(((string)obj).Split(':')[1], CultureInfo.InvariantCulture);
                             SpawnDelay_Timer = SpawnDelay_TimerMax;
                         }
                         if (((string)obj).Contains("HP"))
                         {
-                            SetHP = float.Parse(((string)obj).Split(':')[1]);
+                            SetHP = float.Parse(((string)obj).Split(':')[1], CultureInfo.InvariantCulture);
                         }
                         if (((string)obj).Contains("GoldenAmulet_Timer"))
                         {
-                            GoldenAmulet_Timer = float.Parse(((string)obj).Split(':')[1]);
+                            GoldenAmulet_Timer = float.Parse(((string)obj).Split(':')[1], CultureInfo.InvariantCulture);
                         }
                         if (((string)obj).Contains("StrongerEnemy"))
                         {
@@ -144,7 +145,7 @@ public class EnemyVars : MonoBehaviour
                         }
                         if (((string)obj).Contains("SizeScale"))
                         {
-                            SizeScale = float.Parse(((string)obj).Split(':')[1]);
+                            SizeScale = float.Parse(((string)obj).Split(':')[1], CultureInfo.InvariantCulture);
                         }
                     }
                 }
