@@ -315,19 +315,19 @@ public class TreasureChest : MonoBehaviour
 		
 		if(BalanceItemsToPlayers)
 		{
-			int _LowestAssignedItemCount = -1;
+			int _HighestAssignedItemCount = -1;
 			foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
 			{
-				if(_LowestAssignedItemCount <= (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"])
+				if(_HighestAssignedItemCount <= (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"])
 				{
-					_LowestAssignedItemCount = (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"];
+					_HighestAssignedItemCount = (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"];
 				}
 			}
 			
 			List<int> _AllFewerItemPlayers = new List<int>();
 			foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
 			{
-				if(_LowestAssignedItemCount > (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"])
+				if(_HighestAssignedItemCount > (int)PhotonNetwork.room.CustomProperties[_Player._PhotonView.viewID.ToString() + "ItemsAssigned"])
 				{
 					_AllFewerItemPlayers.Add(_Player._PhotonView.viewID);
 				}
