@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class Missile : MonoBehaviour {
@@ -235,6 +236,7 @@ public class Missile : MonoBehaviour {
 				GameObject.Destroy(gameObject);
 
 			}
+			bool SplashAllowed = true;
 			if(hit.transform.gameObject.layer == LayerMask.NameToLayer("EnemyHitBox")){
 			
 			Transform Enemy = hit.collider.transform.GetComponent<HitBox>().Enemy;
@@ -247,6 +249,7 @@ public class Missile : MonoBehaviour {
 
 			if(IgnoredEnemy!=null && IgnoredEnemy == Enemy)
 				CanHit = false;
+			SplashAllowed = CanHit;
 
 			if(CanHit){
 
@@ -284,8 +287,8 @@ public class Missile : MonoBehaviour {
 							List<string> Params = new List<string>();
 							Params.Add("Size:" + 5);
 							Params.Add("Dmg:"  + 4);
-							Params.Add("Color:" + (Mathf.Repeat(_HSV_Value + 0.145f, 1)));
-							Params.Add("AudioPitch:" + 1.1f);
+							Params.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(_HSV_Value + 0.145f, 1)));
+							Params.Add("AudioPitch:1.1");
 
 							MainNetwork._PhotonView.RPC("DoExplodeNew",PhotonTargets.All, PlayerID, _Transform.position, Params.ToArray() );
 						}
@@ -393,12 +396,12 @@ public class Missile : MonoBehaviour {
 			else if(TravelDistance>=3)
 				DoDestroy = true;
 
-			if(isMine && ExplosiveSplashes){
+			if(isMine && ExplosiveSplashes && SplashAllowed){
 				List<string> Params = new List<string>();
 				Params.Add("Size:" + 4);
 				Params.Add("Dmg:"  + 4);
-				Params.Add("Color:" + (Mathf.Repeat(_HSV_Value , 1)));
-				Params.Add("AudioPitch:" + 1.14f);
+				Params.Add(string.Format(CultureInfo.InvariantCulture, "Color:{0}", Mathf.Repeat(_HSV_Value , 1)));
+				Params.Add("AudioPitch:1.14");
 
 
 				MainNetwork._PhotonView.RPC("DoExplodeNew",PhotonTargets.All, PlayerID, _Transform.position, Params.ToArray() );
@@ -463,6 +466,7 @@ public class Missile : MonoBehaviour {
 					StakeLauncher_Hitbox = null;
 					StakeLauncher = false;
 					GameObject Stake_Copy = GameObject.Instantiate(gameObject, _Transform.position, Quaternion.identity);
+					Stake_Copy.GetComponent<Missile>().PiercingShots_Hash = new HashSet<string>(PiercingShots_Hash);
 					StakeLauncher = true;
 					StakeLauncher_Hitbox = Temp_Hitbox;
 				}
