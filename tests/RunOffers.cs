@@ -74,6 +74,11 @@ public class RunOffers
 		Assert.DoesNotContain(locked[0], drops);
 		Assert.Contains(locked[1], drops);
 		Assert.Contains(ItemList.ItemNameToID("DamageUp"), drops);
+
+		// an item unlocked during the run, as at a level's end, drops from the next zone on
+		ItemList.Save_UnlockedItems(new List<int> { locked[1], locked[2] });
+		Game.NextZone();
+		Assert.Contains(locked[2], ItemList.Items_1);
 	}
 
 	[Fact]

@@ -848,6 +848,25 @@ public class ItemList : MonoBehaviour
 			"Electric",
 			3
 		});
+		if (ItemList.NameToIdHash == null)
+		{
+			ItemList.NameToIdHash = new Dictionary<string, int>();
+			int num2 = 0;
+			foreach (Dictionary<string, object> dictionary2 in ItemList.Items)
+			{
+				ItemList.NameToIdHash.Add(((string)dictionary2["Icon"]).ToLower(), num2);
+				num2++;
+			}
+		}
+		if (ES3.KeyExists("UnlockedItems_V2", MainNetwork._ES3Settings))
+		{
+			ItemList.UnlockedItems.Clear();
+			List<int> list = ItemList.Load_UnlockedItems();
+			foreach (int item in list)
+			{
+				ItemList.UnlockedItems.Add(item);
+			}
+		}
 		int num = 0;
 		foreach (Dictionary<string, object> dictionary in ItemList.Items)
 		{
@@ -895,25 +914,6 @@ public class ItemList : MonoBehaviour
 		UnityEngine.Debug.Log("Active Item Count: " + ItemList.Items_10.Count);
 		UnityEngine.Debug.Log("Synergy Item Count: " + ItemList.Items_20.Count);
 		UnityEngine.Debug.Log("All Item Count: " + (ItemList.Items_0.Count + ItemList.Items_1.Count + ItemList.Items_2.Count + ItemList.Items_10.Count + ItemList.Items_20.Count).ToString());
-		if (ItemList.NameToIdHash == null)
-		{
-			ItemList.NameToIdHash = new Dictionary<string, int>();
-			int num2 = 0;
-			foreach (Dictionary<string, object> dictionary2 in ItemList.Items)
-			{
-				ItemList.NameToIdHash.Add(((string)dictionary2["Icon"]).ToLower(), num2);
-				num2++;
-			}
-		}
-		if (ES3.KeyExists("UnlockedItems_V2", MainNetwork._ES3Settings))
-		{
-			ItemList.UnlockedItems.Clear();
-			List<int> list = ItemList.Load_UnlockedItems();
-			foreach (int item in list)
-			{
-				ItemList.UnlockedItems.Add(item);
-			}
-		}
 		if (ES3.KeyExists("UnlockedChars_V2", MainNetwork._ES3Settings))
 		{
 			ItemList.UnlockedChars.Clear();
